@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/*
+	effect "UNIT_ResGrow"
+	end
+ */
+public class Effect_UNIT_ResGrow : UnitEffect {
+}

@@ -1,0 +1,13 @@
+using System;
+
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
+public sealed class DontSaveAttribute : Attribute
+{
+    public DontSaveAttribute() { }
+}
+
+[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
+public sealed class MustSaveAttribute : Attribute
+{
+    public MustSaveAttribute() { }
+}

@@ -1,0 +1,9 @@
+using Tango;
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members.
+/// </summary>
+public class MAPED_OBS : MonoBehaviour
+{
+}

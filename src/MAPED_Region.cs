@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MAPED_Region : MonoBehaviour
+{
+    /// <summary>
+    /// Name stored with this region marker.
+    /// </summary>
+    public string trigger_name;
+
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class SK_CHARGE_ALL_SKILL : Skill
+{
+}
