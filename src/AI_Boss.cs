@@ -1,7 +1,5 @@
-using MEC;
 using System.Collections.Generic;
 using UnityEngine;
-using WorldGenerate;
 
 public class WaveEntrace
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using UniRx;
-using UniRx.Triggers;
 
 /// <summary>
 /// Plain data holder carrying one attack's weapon, its two ends and the units involved.

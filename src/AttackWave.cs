@@ -112,7 +112,7 @@ public class AttackWave
         // EVENT_ALL_DIE sets tobedel; OnEnd is what removes the icons and path.
         unit_group.EVENT_ALL_DIE += OnUnitAllDied;
 
-        string level_design = STG.level_data.map_design;
+        MapDesign level_design = STG.level_data.map_design;
         // Icons are chosen by the fraction of the first unit. An empty group keeps the current
         // names.
         if (group.units.Count > 0)

@@ -18,7 +18,7 @@ public class BB_AttackWaveBar : BB_AttackWave
             return;
 
         bar_def = lsp as UI_LEVEL_SP_DEF;
-        bar_def.SetState(UI_LEVEL_SP_DEF.SHOW_STATE.ATTACKING);
+        bar_def.SetState((int)UI_LEVEL_SP_DEF.SHOW_STATE.ATTACKING);
     }
 
     public override void Update()

@@ -1,4 +1,3 @@
-using Chillyroom.Map;
 using UnityEngine;
 /// <summary>
 /// Egg cluster event: when its timer runs out, the cluster chosen by "ind" hatches into an attack

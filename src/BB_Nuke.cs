@@ -1,4 +1,3 @@
-using Chillyroom.Map;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Chillyroom.Map;
 using UnityEngine;
 
 /// <summary>
@@ -113,14 +112,14 @@ public class BB_Rail : LevelBehaviour
     {
         base.Do();
         STG.self.bosses.AddWave(escort_wave);
-        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_0.StageState.AVAILABLE);
+        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_3.StageState.AVAILABLE);
         // The behaviour ends as soon as the wave is handed over; the wave events drive the rest.
         End();
     }
 
     public void OnRailDie(Vector3 wpos)
     {
-        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_0.StageState.DEAD);
+        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_3.StageState.DEAD);
     }
     /// <summary>
     /// Arrival counts as failure: the base takes the configured damage and the whole escort is
@@ -147,6 +146,6 @@ public class BB_Rail : LevelBehaviour
             pu.leave_corpse = false;
             pu.Die(true);
         }
-        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_0.StageState.UNAVAILABLE);
+        ld_rail.bar_rail.SetStateByIndex(cur_rail_ind,UI_LEVEL_SP_3_3.StageState.UNAVAILABLE);
     }
 }

@@ -11,7 +11,7 @@ public class BB_RepeatByWave : LevelBehaviour
     {
         base.Do();
 
-        List<Chillyroom.Map.MapNode> rm_list = new List<Chillyroom.Map.MapNode>();
+        List<MapNode> rm_list = new List<MapNode>();
         rm_list.AddRange(host.level.wave_nodes);
         
         int maxNum = po.GetAsInt("max_num",host.level.wave_nodes.Count);

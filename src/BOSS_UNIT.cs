@@ -1,4 +1,3 @@
-using MetaLife;
 using UnityEngine;
 
 public class BOSS_UNIT : STG_Unit

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Aya.Extension;
 //普通激光
 public class Beam: LineBase
 {

@@ -22,8 +22,8 @@ public class BuildingProgress : MonoBehaviour
 		if (setting != null)
 		{
 			OnBDStart(setting.sp_line, setting.sp_color);
-			sr1.transform.position += setting.offset;
-			sr2.transform.position += setting.offset;
+			sr1.transform.position += (Vector3)setting.offset;
+			sr2.transform.position += (Vector3)setting.offset;
 		} else
 		{
 			Debug.LogWarning("BuildingDelegate no building setting for " + res.name);

@@ -1,4 +1,3 @@
-using ObviTra.STGs;
 using UnityEngine;
 
 /// <summary>

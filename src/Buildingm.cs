@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.UIElements;
-using ObviTra.STGs;
 
 
 public class NBD_BIG_UNIT : STG_Unit

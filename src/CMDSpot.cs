@@ -36,7 +36,7 @@ public class CMDSpot : MonoBehaviour
             bool is_active = false;
             foreach (var  u in STG.self.command.units)
             {
-                if (u.move != null && u.sd.move_type == SD_Unit.MOVE_TYPE.LAND && u.move.moving)
+                if (u.move != null && u.sd.move_type == MOVE_TYPE.WALKER && u.move.moving)
                 {
                     is_active = true;
                     break;

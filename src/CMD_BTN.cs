@@ -2,14 +2,8 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
-using CoreKit;
-using AppInside;
-using Services;
-using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine.EventSystems;
-using UniRx;
-using AnyTag;
 using DG.Tweening;
 
 
@@ -104,7 +98,7 @@ public class CMD_BTN : CMN_BTN
         // state.
         btn_renderer.UpdateBG();
         var sp = data.sd.GetIconSp(data.icon_index);
-        btn_renderer.SetIcon(sp, gray: false); //把图标贴上去
+        btn_renderer.SetIcon(sp); //把图标贴上去
         if (data.use_capacity)
         {
             string s_value = $"{data.capacity.GetDesText()}";
@@ -128,7 +122,7 @@ public class CMD_BTN : CMN_BTN
     protected void Render(Item.ResType res_type)
     {
         btn_renderer.UpdateBG();
-        btn_renderer.SetIcon(data_item.GetSp(), gray: false); //把图标贴上去
+        btn_renderer.SetIcon(data_item.GetSp()); //把图标贴上去
         btn_renderer.SetIconFade(1);
     }
 
@@ -142,7 +136,7 @@ public class CMD_BTN : CMN_BTN
         // 塞图片
         btn_renderer.UpdateBG();
         var sp = sd.GetIconSp(-1);
-        btn_renderer.SetIcon(sp, gray: false); //把图标贴上去
+        btn_renderer.SetIcon(sp); //把图标贴上去
         if (render_new_state)
         {
             RenderNewState();

@@ -5,8 +5,6 @@ using DG.Tweening;
 using TMPro;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using UniSteam.Iface;
-using RealName;
 using UnityCommon.Util;
 
 using UnityRealName.UI;
@@ -20,6 +18,8 @@ public enum TARGET_CHANNEL
     IOS,
     IOS_CN,
     Domestic_Channels, // other domestic channels, like TapTap etc.
+    OverSea_Channel_1,
+    Domestic_PC,
 }
 
 /// <summary>

@@ -1,5 +1,3 @@
-using DecayVerbs;
-using DecayVerbs.UGUI;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TilemapDesigner;
 
 public class CP_MINIMAP_RENDER : MonoBehaviour
 {

@@ -19,7 +19,7 @@ public class CameraControl : MonoBehaviour
         wpos.z = -10;
         Camera.main.transform.localPosition = wpos;
     }
-    public void SetOrth(float value, float time)
+    public void SetOrth(float value, float time = 0)
     {
         Camera.main.DOOrthoSize(value, time);
         STG.self.input.UpdateBound();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Chilly;
 /// <summary>
 /// Random chapter: each completed level rolls a fresh set of choices, and seven completions finish
 /// the chapter.

@@ -6,8 +6,7 @@ using ChillyRoom.Services.Accounts.Features.Payment;
 using ChillyRoom.Services.Accounts.Sdk;
 using ChillyRoom.Services.Accounts.Utils;
 using ChillyRoom.Services.Accounts.Utils.UI;
-using Generated;
-using UniRx;
+using UnityCommon.UI;
 using UnityEngine;
 
 

@@ -1,4 +1,3 @@
-using Lean;
 using System.Collections.Generic;
 using UnityEngine;
 using static ConstData;
@@ -895,7 +894,7 @@ public class ConstData
         marker.Init();
         return marker;
     }
-    public static AttackMaker_Line CreateLineMarker(float len)
+    public static AttackMaker_Line CreateLineMarker(float len = 0)
     {
         var marker = STG.self.CreateRes<AttackMaker_Line>("AttackMarker_Line");
         marker.len = len;

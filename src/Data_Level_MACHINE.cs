@@ -9,9 +9,6 @@ using DG.Tweening;
 using Random = UnityEngine.Random;
 using Debug = UnityEngine.Debug;
 
-using STG_UI;
-using com.chillyroom.apis.STG_AI;
-using UnityEngine.SocialPlatforms;
 
 // SP 3_1
 public class LevelData_MACHINE_Solar_Farm : LevelData_StandardAssaultWave

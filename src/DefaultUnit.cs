@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.InputSystem.HID;
-using UnityEngine.UIElements;
 using UnityEngine.UI;
 
 public class DefaultUnit : STG_Unit

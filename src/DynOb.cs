@@ -172,11 +172,11 @@ public class DynOb
         }
     }
 
-    public bool GetKey_Bool(string key_name, bool default_value = false)
+    public bool GetKey_Bool(string key_name, bool defaultValue = false)
     {
         if (!dic_values.ContainsKey(key_name))
         {
-            return default_value;
+            return defaultValue;
         }
 
         if (dic_values[key_name].GetType() == typeof(bool))

@@ -649,7 +649,7 @@ public class Effect_CP_GLOBAL_UNIT_EFFECT : GlobalUnitEffect {
         // Pass-time effects use the older add call and others use AddUnitEffect_NEW; both get the
         // remaining time of this global effect.
         if(add_effect.time_type == EffectTimeType.TIME_PASS) {
-            unit.effect_host.AddUnitEffect(add_effect, time: time_left);
+            unit.effect_host.AddUnitEffect(add_effect, duration: time_left);
 
         } else {
             unit.effect_host.AddUnitEffect_NEW(add_effect, time: time_left);
@@ -959,7 +959,7 @@ public class Effect_UNIT_EATEN : UnitEffect {
         if(timer > tick) {
             timer = 0;
             if(!target.dead) {
-                STG.self.Damage(source.wp_data, target, damage, isbomb: true);
+                STG.self.Damage(source.wp_data, target, damage);
             }
         }
     }

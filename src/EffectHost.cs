@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ObviTra.STGs;
 using System;
 
 /// <summary>
@@ -59,7 +58,7 @@ public class EffectHost
     /// <param name="layer"></param>
     /// <param name="layer_fixed"></param>
     /// <returns></returns>
-    public Effect AddEffect_Layer(SD_Effect sd, int layer, bool layer_fixed)
+    public Effect AddEffect_Layer(SD_Effect sd, int layer, bool layer_fixed = false)
     {
         dirty = true;
         var e1 = GetEffect(sd);
@@ -104,7 +103,7 @@ public class EffectHost
     /// <summary>
     /// Unless force_new, an existing effect keeps the longer of its own and the new duration.
     /// </summary>
-    public UnitEffect AddUnitEffect(SD_Effect sd, STG_Unit source, float duration, bool force_new = false) 
+    public UnitEffect AddUnitEffect(SD_Effect sd, STG_Unit source = null, float duration = -1, bool force_new = false) 
     {
         dirty = true;
         if (!force_new)
@@ -146,7 +145,7 @@ public class EffectHost
     /// <param name="stackable"></param>
     /// <param name="link_cmd"></param>
     /// <returns></returns>
-    public UnitEffect AddUnitEffect_NEW(SD_Effect sd, STG_Unit source, int layer, float time, bool stackable = false, EqCmd link_cmd = null)
+    public UnitEffect AddUnitEffect_NEW(SD_Effect sd, STG_Unit source = null, int layer = 1, float time = -1, bool stackable = false, EqCmd link_cmd = null)
     {
         dirty = true;
         //已经有了，先检查叠加

@@ -21,9 +21,9 @@ public class Effect_CMD_SELF_TEACH : CmdEffect
         //所有的专家命令
         foreach (var item in STG.self.eq_skill)
         {
-            // Only teach commands that have a worker are scaled. Their time and metal cost both
+            // Only troop commands that have a worker are scaled. Their time and metal cost both
             // take multipliers that are undone with mods.
-            if(item.sd.type == CMD_TYPE.TEACH && item.worker != null)  //启动类命令需要时间
+            if(item.sd.type == CmdBaseType.TROOP && item.worker != null)  //启动类命令需要时间
             {
                 item.worker.time_max.CreateMod(ModAction.MUL,time_rate,mods);
                 item.cost_metal.CreateMod(ModAction.MUL, price_rate, mods);

@@ -40,7 +40,7 @@ public class Effect_FIRE_BAT_SPARK_BUFF : Effect_UNIT_Buff_Client
         {
             var unit = list[j].GetComponent<STG_Unit>();
             if (unit == null) continue;
-            STG.self.Damage(null, unit, damage, dir_plus: true);
+            STG.self.Damage(null, unit, damage);
         }
     }
 

@@ -81,7 +81,7 @@ public class Effect_MUT_EXTERNAL_BOMB : Effect
             }
             // Fired with no owner unit; the target position is passed both as origin and as aim
             // point.
-            sd_wp.TriggerAt(null, target_pos, target_pos, null);
+            sd_wp.TriggerAt((WeaponData)null, target_pos, target_pos, null);
         }
     }
 }

@@ -1,4 +1,3 @@
-using SuperLinq;
 using UnityEngine;
 
 /// <summary>

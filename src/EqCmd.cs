@@ -533,7 +533,7 @@ public class EqCmd : SuperObject, ISaveData
                 enumerator.Current.Activate();
             }
         }
-        using (List<string>.Enumerator enumerator2 = this.sd.cmd_effects.GetEnumerator())
+        using (IEnumerator<string> enumerator2 = ((IEnumerable<string>)this.sd.cmd_effects).GetEnumerator())
         {
             while (enumerator2.MoveNext())
             {
@@ -877,7 +877,7 @@ public class EqCmd : SuperObject, ISaveData
     {
     }
 
-    public static EqCmd CreateFromString(string str, CmdPurpose purpose)
+    public static EqCmd CreateFromString(string str, CmdPurpose purpose = CmdPurpose.NONE)
     {
         if (!SDBase<SD_Cmd>.dic.ContainsKey(str))
         {
@@ -1094,7 +1094,7 @@ public class EqCmd : SuperObject, ISaveData
                 if (this.HasValue("to_bd") && base.Get<bool>("to_bd").value)
                 {
                     flag = false;
-                    using (Dictionary<STG_Unit, int>.KeyCollection.Enumerator enumerator = STG.self.unit_manager.player.Keys.GetEnumerator())
+                    using (Dictionary<STG_Unit, bool>.KeyCollection.Enumerator enumerator = STG.self.unit_manager.player.Keys.GetEnumerator())
                     {
                         while (enumerator.MoveNext())
                         {
@@ -1175,7 +1175,7 @@ public class EqCmd : SuperObject, ISaveData
     /// is paid once per call, however large the multi-cast count is. Returns false, after playing
     /// error sounds, when the command cannot be used.
     /// </summary>
-    public virtual bool CastCMD_Single(Vector2 wpos, bool cost_res)
+    public virtual bool CastCMD_Single(Vector2 wpos, bool cost_res = true)
     {
         EqCmd.CMDUsableResult cmdusableResult = this.IsCMDUsable(cost_res);
         if (cmdusableResult != EqCmd.CMDUsableResult.OK)

@@ -63,7 +63,7 @@ public class EqCmd_BD : EqCmd {
 			// Selection waits until any upgrade in progress is done.
 			if ( !this.use_upgrade || upgrader.IsDone() ) {  
 				if ( !enter_selection ) {
-					if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.USABLE ) {
+					if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.OK ) {
 						enter_selection = true;
 						//点中
 						STG.self.callback_canbuild = ConstData.CanBuildCallback;

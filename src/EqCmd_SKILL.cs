@@ -44,7 +44,7 @@ public class EqCmd_SKILL : EqCmd {
 		if ( STG.self.selected_button != null && STG.self.selected_button.data_cmd == (EqCmd)this  ) {				
 			if ( !this.entered_selection ) {
 
-				if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.USABLE ) {
+				if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.OK ) {
 					this.entered_selection = true;
 					//点中
 					STG.self.EnterSelecting( OnPosSelected, false, this );

@@ -46,7 +46,7 @@ public class EqCmd_SW : EqCmd {
 		// Each toggle, whether on or off, pays costs and uses charges and use times.
 		var use_check = IsCMDUsable(cost_res);
 
-		if ( use_check != EqCmd.CMDUsableResult.USABLE ) {
+		if ( use_check != EqCmd.CMDUsableResult.OK ) {
 			if ( use_check == CMDUsableResult.CAN_NOT_AFFORD ) {
 				SingletonCMN<SFX>.self.Play( SFX.lib.voice_insufficient, SoundChannel.VOICE );
 			}

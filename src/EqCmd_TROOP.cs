@@ -54,7 +54,7 @@ public class EqCmd_TROOP : EqCmd
 				// entered_selection is cleared in OnButtonSelect, so picking is entered once per
 				// button selection and only while the command is usable.
 				if ( !entered_selection ) {
-					if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.USABLE ) {
+					if ( this.IsCMDUsable() == EqCmd.CMDUsableResult.OK ) {
 						entered_selection = true;
 						//点中
 						STG.self.EnterSelecting( OnPosSelected, false, this );

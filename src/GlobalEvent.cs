@@ -5,12 +5,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.Video;
-using DentedPixel;
-using UnityEngine.Animations;
-using UniRx;
-using UniRx.Triggers;
 using Newtonsoft.Json;
-using TalkingDataSDK;
 using DG.Tweening;
 using RTSTools;
 

@@ -6,29 +6,10 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using UnityEngine.Video;
-using DentedPixel;
-using UnityEngine.Animations;
-using UniRx;
-using UniRx.Triggers;
-using Services.Purchasing;
-using Services.Core;
 using Steamworks;
 using Newtonsoft.Json;
-using TalkingDataSDK;
 using DG.Tweening;
 
-
-/// <summary>
-/// Channel decides the defaults in GameStartConfig.GenWithChannel: purchase state, server use and
-/// real-name checks.
-/// </summary>
-public enum TARGET_CHANNEL
-{
-    Steam,
-    IOS_CN,
-    Domestic_Channels,
-    GooglePlay,
-}
 
 [System.Serializable]
 public struct GameStartConfig

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DentedPixel;
-using RTSMenu;
 
 public class HeroTech
 {

@@ -210,7 +210,7 @@ public class IAPManager : SingletonCMN<IAPManager>, IStoreListener
                 }
             });
         }
-        else if (SingletonCMN<GlobalObject>.self.target_channel == TARGET_CHANNEL.NORMAL) // google
+        else if (SingletonCMN<GlobalObject>.self.target_channel == TARGET_CHANNEL.GooglePlay)
         {
             extensions.GetExtension<IGooglePlayStoreExtensions>().RestoreTransactions((result) => {
                 SingletonCMN<PurchaseHelper>.self.restoring = false;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CoreGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -541,7 +540,7 @@ public class LevelData : CoroutineObject, ISaveData
                 {
                     // Random monster groups spawn at their flipped position; the 5 is passed as
                     // is.
-                    List<STG_Unit> stg_Units = MonsterGenAdvanced.CreateGuradUnits(MonsterGenAdvanced.GenMonsterGroupComplex(this, group.force), GetFlip(group.wpos), group.radius, 5);
+                    List<STG_Unit> stg_Units = MonsterGenAdvanced.CreateGuradUnits(MonsterGenAdvanced.GenMonsterGroupComplex(this, group.force, GROUP_TYPE.DEF), GetFlip(group.wpos), group.radius, 5);
                     unit_group.AddUnit(stg_Units);
                 }
             }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SpiritSpaceNs;
 
 /// <summary>
 /// Won when every target node is cleared.

@@ -6,13 +6,11 @@ using System.Collections;
 using UnityEngine.UI;
 
 using TMPro;
-using STG_UI;
 
 using DG.Tweening;
 
 using Random = UnityEngine.Random;
 using SceneManager = UnityEngine.SceneManagement.SceneManager;
-using com.chillyroom.apis.STG_AI;
 
 /// <summary>
 /// Base for tutorial-style levels: handles win, lose and give-up, opens and closes map gates, shows

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using WPP;
 
 public class LevelData_Tutorial_Third:LevelData_Tutorial_Base
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using Aya.Extension;
 
 public class LineBase : MonoBehaviour //LineBase本身没有渲染器
 {

@@ -1,4 +1,3 @@
-using Tango;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using Random = UnityEngine.Random;
-using ObviTra.STGs;
 
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using Random = UnityEngine.Random;
-using ObviTra.STGs;
 
 
 /// <summary>

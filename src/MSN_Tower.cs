@@ -1,9 +1,5 @@
 using DG.Tweening;
-using NodeCanvas.Tasks.Actions;
-using ObviTra.GreySystems.UIFilters;
-using ObviTra.STGs;
 using UnityEngine;
-using UnityEngine.UIElements;
 
 /// <summary>
 /// Tower that counts up once per game second and fires the MSN_TOWER_SUPER weapon each time the

@@ -313,7 +313,7 @@ public class MapEd : MonoBehaviour
                     {
                         // Units still at the default race are skipped. Among the rest, empty,
                         // OTHER and HERO debug types get no placement tool.
-                        if (unit.unit_race != default(SD_UNIT.UnitRace))
+                        if (unit.unit_race != default(UNIT_RACE))
                         {
                             if (unit.debug_type == "" || unit.debug_type == ("OTHER") || unit.debug_type == ("HERO"))
                             {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TOOL_Terrain;
+using static TOOL_Terrain;
 using RTSTools;
 using System.Linq;
 

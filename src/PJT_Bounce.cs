@@ -24,7 +24,7 @@ public class PJT_Bounce : PJT_Through
                 var unit = item.GetComponent<STG_Unit>();
                 if (unit != null && !hitted_units.Contains(unit))
                 {
-                    dir = unit.GetBodyCenter() - transform.position;
+                    dir = (Vector3)unit.GetBodyCenter() - transform.position;
                     dir.z = 0;
                     dir.Normalize();
                     // Spreads aim by up to ±rd_angle/2 degrees, e.g. 30 gives ±15.

@@ -75,7 +75,7 @@ public class PJT_Fall : PJTBase
                     {
                         // Keeps hovering over a live unit during the wait, with the same scatter
                         // offset.
-                        to_pos = unit_target.GetBodyCenter() + rd_offset;
+                        to_pos = (Vector3)unit_target.GetBodyCenter() + rd_offset;
                         transform.position = to_pos + new Vector3(0, max_height);
                     }
                     else if (tf_target)

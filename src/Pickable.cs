@@ -285,7 +285,7 @@ public class Pickable : MonoBehaviour
     }
 
 
-    public static Pickable GenPickable(Vector3 pos, bool big, PickableType type = PickableType.BOTH)
+    public static Pickable GenPickable(Vector3 pos, bool big = false, PickableType type = PickableType.BOTH)
     {
         var rsc = STG.self.CreateRes<Pickable>("Pickable", null);
         rsc.SetUp(pos, big, type);

@@ -603,7 +603,7 @@ public class SpriteSet
     /// <summary>
     /// Names containing "rare" go to the rare list. A sprite already listed is not added again.
     /// </summary>
-    public void RegSprite(Sprite sp, string latter)
+    public void RegSprite(Sprite sp, string latter = "")
     {
         if (latter != "" && latter.Contains("rare"))
         {

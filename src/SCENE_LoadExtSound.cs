@@ -1,14 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using CFG.LEVEL;
-using CFG.SD;
 using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using UnityEngine.Tilemaps;
 
 /// <summary>
 /// 读取外挂的音频

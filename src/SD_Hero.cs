@@ -645,7 +645,7 @@ public class SD_Localization : SDBase<SD_Localization>
         dic_terms_by_cate[this.cate].Add(this);
     }
 
-    public string GetLocalizedString(bool allow_empty)
+    public string GetLocalizedString(bool allow_empty = true)
     {
         // An empty cell for the current language falls back to strings[1], the English column, or
         // to "cate/name" so the missing text is visible.

@@ -2,7 +2,10 @@ using UnityEngine;
 public enum MUTATION_TYPE{
 	AMP,
 	WEAPON,
-	UNIT
+	UNIT,
+	GOOD,
+	BAD,
+	FIXED
 }
 /// <summary>
 /// Mutation row with up to three parsed effects; display text comes from localization keyed by

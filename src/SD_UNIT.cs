@@ -3,15 +3,23 @@ using System.Collections.Generic;
 using UnityEngine;
 public enum UNIT_TYPE{
 	TROOP,
-	BD
+	BD,
+	ALL,
+	GUARD,
+	NONE
 }
 
 
 public enum UNIT_RACE{
+	NONE,
 	HUMAN,
 	SEED,
 	MACHINE,
-	BEETLE
+	BEETLE,
+	PLAYER,
+	STONE,
+	BUG,
+	MAC
 }
 
 

@@ -227,7 +227,7 @@ public class SD_Weapon : SDBase<SD_Weapon>
 	/// <summary>
 	/// The attacker is dereferenced here, so it must not be null.
 	/// </summary>
-	public void TriggerAt ( STG_Unit attacker  ,  Vector3 wpos ,Vector3 from,Transform guntf =null){
+	public void TriggerAt ( STG_Unit attacker  ,  Vector3 wpos ,Vector3? from = null,Transform guntf =null){
 		if (sfx_atk!=""){
 			SFX.self.PlayAt(sfx_atk, wpos);
 		}
@@ -240,7 +240,7 @@ public class SD_Weapon : SDBase<SD_Weapon>
 			
 
 			action.tar_pos = wpos;
-			action.from_pos = from;
+			action.from_pos = from ?? wpos;
 			action.base_damage = dam;
 			if (action.wp_data != null)
 				action.base_damage = action.wp_data.damage.value;

@@ -49,7 +49,7 @@ public class SK_HERO_UNIT_SWTICH : Skill
             }
 
             STG.self.hero_unit.effect_host.AddUnitEffect_NEW(SDBase<SD_Effect>.dic[effect_name], null, 1, time,
-                replace_icon: false, cmd);
+                false, cmd);
         }
     }
 }

@@ -23,10 +23,10 @@ public class SK_OBLIVION : Skill
 
         foreach (var unit in units)
         {
-            unit.Die(revive: true);
+            unit.Die(true);
         }
 
-        // The player base is always killed too, with revive.
-        STG.level_data.player_base.Die(revive: true);
+        // The player base is always killed too.
+        STG.level_data.player_base.Die(true);
     }
 }

@@ -104,7 +104,6 @@ public class STG : MonoBehaviour
 
     //metal
     private float _metal = 0;
-    [HideInInspector]
     public float metal
     {
         get { return _metal; }
@@ -131,7 +130,6 @@ public class STG : MonoBehaviour
 
     //eng
     private float _eng = 0;
-    [HideInInspector]
     public float eng
     {
         get { return _eng; }
@@ -1185,7 +1183,7 @@ public class STG : MonoBehaviour
         }
     }
 
-    public void Heal(STG_Unit attacker,STG_Unit victim,float base_value,SD_Weapon weapon)
+    public void Heal(STG_Unit attacker,STG_Unit victim,float base_value,SD_Weapon weapon = null)
     {
         if(victim.reduced_hp > 0)
         {
@@ -1195,7 +1193,7 @@ public class STG : MonoBehaviour
         }
     }
 
-    public Effect AddUnitEffect(SD_Effect sd, STG_Unit target, STG_Unit source, float duration = -1)
+    public Effect AddUnitEffect(SD_Effect sd, STG_Unit target, STG_Unit source = null, float duration = -1)
     {
         if (target == null) return null;
         if (sd == null) return null;
@@ -1574,7 +1572,7 @@ public class STG : MonoBehaviour
         eleball = 0;
     }
 
-    public STG_Unit CreateUnitFromSD(string sd_name, Vector3 init_pos, Fraction frac)
+    public STG_Unit CreateUnitFromSD(string sd_name, Vector3 init_pos, Fraction frac = Fraction.PLAYER)
     {
         return STG_Unit.CreateUnit(SDBase<SD_UNIT>.dic[sd_name], frac, init_pos);
     }

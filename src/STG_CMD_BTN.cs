@@ -1,4 +1,3 @@
-using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
@@ -42,7 +41,7 @@ public class STG_CMD_BTN : CMN_BTN
         {
             switch (data_type)
             {
-                case CMN_DataType.CTRL_CMD:
+                case DataType.EQ:
                     if (data_cmd != null)
                     {
                         Render(data_cmd);
@@ -344,9 +343,9 @@ public class STG_CMD_BTN : CMN_BTN
             }
         }
         EqCmd.CMDUsableResult usable = data_eq.IsCMDUsable();
-        // Any non-NONE usability result blocks the command. Only UNIT_MAX adds a visible limit
+        // Any non-OK usability result blocks the command. Only UNIT_MAX adds a visible limit
         // label.
-        if (usable != EqCmd.CMDUsableResult.NONE)
+        if (usable != EqCmd.CMDUsableResult.OK)
         {
             if (usable == EqCmd.CMDUsableResult.UNIT_MAX)
             {

@@ -1,10 +1,5 @@
-using Deterministic.GamePlay.Sensor;
-using Deterministic.GamePlay.Team;
-using MEC;
 using System.Collections.Generic;
 using UnityEngine;
-using static Deterministic.GamePlay.Data.Structure.Blackboard;
-using static STG_UnitAI;
 
 public class STG_Command : MonoBehaviour
 {

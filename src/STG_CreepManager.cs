@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using WorldGenerate;
 using Random = UnityEngine.Random;
 
 public class STG_CreepManager

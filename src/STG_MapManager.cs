@@ -16,7 +16,7 @@ public class STG_MapManager : MonoBehaviour
     /// expand that set by a further len_max - len_min steps, so the result reaches out to len_max
     /// steps from start.
     /// </summary>
-    public List<Inctor2> BreathSimple(Inctor2 start, int len_max, int len_min)
+    public List<Inctor2> BreathSimple(Inctor2 start, int len_max, int len_min = 0)
     {
         var sc1 = new BreathSearch();
         var list_al = sc1.DoSearch(start, len_min, BreathCheck_Simple);

@@ -1100,7 +1100,7 @@ public class STG_Unit : MonoBehaviour
         non_battle_timer = 0;
     }
 
-    public virtual bool OnDam(float finalDamange, bool persistent, WeaponData atk_wpdata, STG_Unit attacker)
+    public virtual bool OnDam(float finalDamange, bool persistent = false, WeaponData atk_wpdata = null, STG_Unit attacker = null)
     {
         EVENT_Hurt?.Invoke(this, attacker, persistent);
         non_battle_timer = 0;

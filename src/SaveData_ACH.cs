@@ -1,7 +1,3 @@
-using CFG.ACH;
-using CFG.STG;
-using CFG.SUC;
-using DynObject;
 using UnityEngine;
 
 public class SaveData_ACH : ISaveData

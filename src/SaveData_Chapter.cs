@@ -1,6 +1,3 @@
-using CFG.CP;
-using CFG.SD;
-using DynObject;
 using UnityEngine;
 
 public class SaveData_Chapter : ISaveData

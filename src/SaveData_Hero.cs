@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CFG.REWARD;
-using CFG.SD;
-using DeadCellTD.Events;
-using DynObject;
 using UnityEngine;
 
 public class SaveData_Hero : ISaveData

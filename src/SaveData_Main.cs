@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CFG.CP;
-using CFG.RMS;
-using CFG.SD;
-using DynObject;
 using UnityEngine;
 
 public class SaveData_Main

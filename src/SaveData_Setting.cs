@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DynObject;
 using UnityEngine;
 
 public class SaveData_Setting : ISaveData

@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using AppInside;
 
 /// <summary>
 /// Base button that works out click, double click, long press, hotkey and drag from raw pointer

@@ -72,7 +72,7 @@ public class Skill : CoroutineObject
             }
             else
             {
-                sd_weapon_main.TriggerAt(null, wpos, from.Value, null);
+                sd_weapon_main.TriggerAt((WeaponData)null, wpos, from.Value, null);
             }
         }
     }

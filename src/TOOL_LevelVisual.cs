@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ISaveData;
 
 public class TOOL_LevelVisual : ISLED_Tool
 {

@@ -1,4 +1,3 @@
-using ISaveData;
 using System.Linq;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using TMPro;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using UI_backup;
 using System;
 
 public class UIDebugBtnBOOL : MonoBehaviour

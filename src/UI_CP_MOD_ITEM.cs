@@ -1,4 +1,3 @@
-using Chillyroom.UI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Chillyroom.UI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

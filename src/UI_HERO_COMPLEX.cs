@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Chillyroom.Analytics;
 
 public class UI_HERO_COMPLEX : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using Chillyroom.Tool;
 
 public class UI_HERO_INFO_CMD : UI_WINDOW, IUIHero
 {

@@ -19,9 +19,11 @@ public class UI_LEVEL_SP_3_3 : UI_LEVEL_SP_UI
         }
     }
 
-    public void SetStateByIndex(int index, int state)
+    public enum StageState { AVAILABLE, DEAD, UNAVAILABLE } // sprite index of a rail slot
+
+    public void SetStateByIndex(int index, StageState state = StageState.AVAILABLE)
     {
-        list_msp[index].setSprite(state);
+        list_msp[index].setSprite((int)state);
     }
 
 }

@@ -76,7 +76,7 @@ public class UI_LEVEL_SP_3_5 : UI_LEVEL_SP_UI
 
     }
 
-    public void DoReset(float time)
+    public void DoReset(float time = 0)
     {
         StopAllCoroutines();
         StartCoroutine(proc_DoReset(time));

@@ -10,6 +10,8 @@ public class UI_LEVEL_SP_DEF : UI_LEVEL_SP_UI
     public MulSp msp_bar;
     public MulSp msp_bg;
 
+    public enum SHOW_STATE { ATTACKING = 1 } // sprite index; state 1 is the attack-wave look (LevelData_Tutorial_Hook)
+
     /// <summary>
     /// Bar and background always share the same state index.
     /// </summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
-using Chillyroom.UI;
 
 public class UI_POP_ACH : UI_WINDOW
 {

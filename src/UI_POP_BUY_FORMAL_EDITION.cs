@@ -36,7 +36,7 @@ public class UI_POP_BUY_FORMAL_EDITION : UI_WINDOW
         // callback is null.
         cb_buy += (result,time)=>
         {
-            SingletonCMN<TAManager>.self.Purchase( result ? TAManager.PURCHASE_ACTION.SUBMIT : TAManager.PURCHASE_ACTION.CANCEL, cur_scene, time );
+            SingletonCMN<TAManager>.self.Purchase( result ? TAManager.PURCHASE_ACTION.PURCHASE : TAManager.PURCHASE_ACTION.LEAVE, cur_scene, time );
         };
 
         // Set after Show because the report lambda reads cur_scene only when it is invoked.

@@ -1,4 +1,3 @@
-using Chillyroom.Cp;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

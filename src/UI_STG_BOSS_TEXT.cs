@@ -111,7 +111,7 @@ public class UI_STG_BOSS_TEXT : MonoBehaviour
 		{
 			// Appends the "complete" suffix to the text already shown. Calling this twice appends
 			// it twice.
-			dic_txts[boss].RenderNode(dic_txts[boss].txt.text + "(" + SingletonCMN<GlobalLocalization>.self.GetLocalizedString("CMN", "complete", toUpper: true) + ")", node, -1f, -1f);
+			dic_txts[boss].RenderNode(dic_txts[boss].txt.text + "(" + SingletonCMN<GlobalLocalization>.self.GetLocalizedString("CMN", "complete").ToUpper() + ")", node, -1f, -1f);
 		}
 	}
 

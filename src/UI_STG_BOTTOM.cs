@@ -1,9 +1,6 @@
-using HeroMenu;
-using Save;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Util;
 using DG.Tweening;
 using System.Collections.Generic;
 using System;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Save;
 
 /// <summary>
 /// Lays out one CMN_BTN per command under this transform, reusing existing children and creating

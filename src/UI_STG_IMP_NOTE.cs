@@ -18,7 +18,7 @@ public class UI_STG_IMP_NOTE : MonoBehaviour
     bool busy;
     float timer;
 
-    public void Show (string title, string content, bool is_danger) {
+    public void Show (string title, string content, bool is_danger = false) {
         list.Add(new Tuple<string, string, bool>(title, content, is_danger));
     }
 

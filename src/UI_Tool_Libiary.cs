@@ -141,7 +141,7 @@ internal static class UI_Tool_Libiary
         a = b;
         b = c;
     }
-    public static void DanceScale(this Transform target,float target_scale, float duration = 0.1f)
+    public static void DanceScale(this Transform target,float target_scale = 0.9f, float duration = 0.1f)
     {
         // Completing then killing snaps any running tween to its end state first, so repeated
         // calls do not stack scales or leave the target partway.
@@ -539,7 +539,7 @@ public class UI_CP_PROGRESS_STAGE : MonoBehaviour
         UI_Tool_Libiary.HideChildren(transform);
     }
 
-    public void Add(int type, bool is_on)
+    public void Add(int type, bool is_on = true)
     {
         // The current node count is the child index, so Clear followed by Add reuses the children
         // that already exist.
@@ -856,7 +856,7 @@ public class UI_CP_LEVEL_RESULT : UI_WINDOW
         float extra_exp = 0;
         foreach (var item in data.final_level_rewards)
         {
-            if (item.res_type == ResType.EXP)
+            if (item.res_type == Item.ResType.HERO_EXP)
             {
                 // Each EXP reward adds 10% bonus: two rewards give 0.2, so 500 base exp becomes
                 // 600.

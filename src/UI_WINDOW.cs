@@ -1,6 +1,3 @@
-using Chillyroom.Cp;
-using Chillyroom.Tool;
-using Chillyroom.UI;
 using DG.Tweening;
 using System.Collections;
 using System.Collections.Generic;
@@ -45,7 +42,8 @@ public class UI_WINDOW : LocalizedRendererBase
         BASE = 1,
         FLOATING = 2,
         POP = 3,
-        TOP = 4
+        TOP = 4,
+        DEFAULT = 5
     }
     [Header("Sorting layer")]
     public LAYER floating_layer;

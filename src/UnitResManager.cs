@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Security;
-using Unity.Mathematics;
 using UnityEngine;
 
 public class UnitResManager:SingletonCMN<UnitResManager>

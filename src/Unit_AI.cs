@@ -252,7 +252,7 @@ public class Unit_AI : MonoBehaviour
     /// </summary>
     /// <param name="target"></param>
     /// <param name="on_attack_end"></param>
-    public void SpeicalAttack(STG_Unit target, Action on_attack_end)
+    public void SpeicalAttack(STG_Unit target, Action on_attack_end = null)
     {
         if (unit.activating)
         {
@@ -273,7 +273,7 @@ public class Unit_AI : MonoBehaviour
         is_special_attack = true;
     }
 
-    public void SpeicalAttack(Vector3 target_pos, Action on_attack_end)
+    public void SpeicalAttack(Vector3 target_pos, Action on_attack_end = null)
     {
         if (unit.activating)
         {

@@ -1,4 +1,3 @@
-using MEC;
 using RTSTools;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BraroNia.BI;
 using UnityEngine.Video;
 
 /// <summary>

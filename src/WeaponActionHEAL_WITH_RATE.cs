@@ -1,5 +1,4 @@
 using UnityEngine;
-using BraroNia.BI;
 using UnityEngine.Video;
 
 /// <summary>

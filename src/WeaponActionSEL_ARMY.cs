@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using BraroNia.BI;
 using UnityEngine.Video;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 
-namespace HeroMenu
-{
     /// <summary>
     /// One purchasable entry of a hero menu, with a metal cost, an optional cooldown, and flags
     /// read from its data row.
@@ -352,4 +350,3 @@ namespace HeroMenu
             }
         }
     }
-}

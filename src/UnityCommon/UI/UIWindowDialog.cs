@@ -177,7 +177,7 @@ namespace UnityCommon.UI
         }
         
         public static UIWindowDialog ShowDialog(Transform parent, string title, string content, 
-            Action onConfirm, Action onCancel,
+            Action onConfirm, Action onCancel = null,
             CommonUiUtil.DialogOption hideConfirmOrCancel = CommonUiUtil.DialogOption.None)
         {
             // A null return when the prefab is missing makes the next line throw.

@@ -12,7 +12,6 @@ using BraroNia.RealName.PlayerData;
 using BraroNia.RealName.Sundry;
 using BraroNia.RealName.UI;
 using BraroNia.Utils;
-using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityRealName.UI;

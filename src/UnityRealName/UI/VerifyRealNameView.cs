@@ -274,7 +274,7 @@ namespace UnityRealName.UI
         {
             // Cancel closes the dialog only when the player may already play; the event is always
             // reported as handled.
-            if (navigationEvent == NavigationEvent.Cancel && EasyRealNameAgent.CanPlay().Item1)
+            if (navigationEvent == NavigationEvent.CANCEL && EasyRealNameAgent.CanPlay().Item1)
             {
                 HideView();
             }

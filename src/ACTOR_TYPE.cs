@@ -1,0 +1,6 @@
+public enum ACTOR_TYPE
+{
+    DECO,
+    BLOCK,
+    FRAGILE
+}

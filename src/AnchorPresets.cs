@@ -1,0 +1,19 @@
+public enum AnchorPresets
+{
+    TopLeft,
+    TopCenter,
+    TopRight,
+    MiddleLeft,
+    MiddleCenter,
+    MiddleRight,
+    BottomLeft,
+    BottonCenter,
+    BottomRight,
+    HorStretchTop,
+    HorStretchMiddle,
+    HorStretchBottom,
+    VertStretchLeft,
+    VertStretchCenter,
+    VertStretchRight,
+    StretchAll
+}

@@ -1,0 +1,7 @@
+public enum AutoFillType
+{
+    SMALL,
+    BIG,
+    LARGE,
+    HUGE
+}

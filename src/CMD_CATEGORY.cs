@@ -1,0 +1,8 @@
+public enum CMD_CATEGORY
+{
+    SKILL,
+    TROOP,
+    BD,
+    ITEM,
+    TECH_PS
+}

@@ -1,0 +1,10 @@
+public enum CmdBaseType
+{
+    NONE,
+    TROOP,
+    HERO,
+    BD,
+    SKILL,
+    PS,
+    SW
+}

@@ -1,0 +1,4 @@
+public enum CmdItemType
+{
+    NOT_ITEM
+}

@@ -1,0 +1,7 @@
+public enum EffectTimeType
+{
+    TIME_PASS,
+    FIXED,
+    LAYER_PASS,
+    LAYER
+}

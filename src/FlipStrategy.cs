@@ -1,0 +1,7 @@
+public enum FlipStrategy
+{
+    FULL,
+    H,
+    HV,
+    SIMPLE
+}

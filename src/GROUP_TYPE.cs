@@ -1,0 +1,7 @@
+public enum GROUP_TYPE
+{
+    ATK,
+    DEF,
+    BASE,
+    ANY
+}

@@ -1,0 +1,7 @@
+public enum GameState
+{
+    NONE,
+    PREPARE,
+    START,
+    ENDING
+}

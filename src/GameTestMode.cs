@@ -1,0 +1,6 @@
+public enum GameTestMode
+{
+    CP,
+    LEVEL,
+    MAIN
+}

@@ -1,0 +1,4 @@
+public interface IBuildingDelegate
+{
+    float GetBD_BW();
+}

@@ -1,0 +1,4 @@
+public interface IHotKeyText
+{
+    void SetHotkeyText(string text);
+}

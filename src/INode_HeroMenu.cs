@@ -1,0 +1,4 @@
+public interface INode_HeroMenu
+{
+    void CloseDetector();
+}

@@ -1,0 +1,4 @@
+public interface IOccupier
+{
+    void DoOccupy(STG_MapManager map);
+}

@@ -1,0 +1,5 @@
+public interface ISaveData
+{
+    DynOb SaveOb();
+    void LoadOb(DynOb ob);
+}

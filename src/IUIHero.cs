@@ -1,0 +1,4 @@
+public interface IUIHero
+{
+    void SetHero(SD_Hero hero);
+}

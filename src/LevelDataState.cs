@@ -1,0 +1,7 @@
+public enum LevelDataState
+{
+    NORMAL,
+    LOCKED,
+    COMPLETED,
+    COMPLETED_TUT
+}

@@ -1,0 +1,6 @@
+public enum LevelRelDiff
+{
+    EASY,
+    NORMAL,
+    HARD
+}

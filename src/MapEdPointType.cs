@@ -1,0 +1,36 @@
+// Map files store these by name. BOX is the default value: LevelData_Tutorial_Base takes the
+// points of default(MapEdPointType) as box sites.
+public enum MapEdPointType
+{
+    BOX,
+    ACTIONPOINT,
+    COMMENT,
+    DROP,
+    NODE_BATTLEFIELD,
+    NODE_END,
+    NODE_ENEMY,
+    NODE_HOME,
+    NODE_LAND_PAD,
+    NODE_NORESET,
+    NODE_OPEN,
+    NODE_POSITION_READY,
+    NODE_ROUTE,
+    NODE_SP,
+    NODE_SWITCH,
+    NODE_TARGET,
+    REGION,
+    SPAWN,
+    X_BOSS,
+    X_DEF,
+    X_EVENT,
+    X_HOME,
+    X_MONSTER,
+    X_MONSTER_M,
+    X_MONSTER_S,
+    X_RES,
+    X_REWARD,
+    X_ROAD,
+    X_SP,
+    X_STATION,
+    X_WAVE
+}

@@ -1,0 +1,7 @@
+public enum PJT_STATE
+{
+    NOT_FIRED,
+    FIRED,
+    FLYING,
+    INVALID
+}

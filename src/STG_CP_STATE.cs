@@ -1,0 +1,8 @@
+public enum STG_CP_STATE
+{
+    INIT,
+    NORMAL,
+    LEVEL_WIN,
+    CP_WIN,
+    CP_FAILED
+}

@@ -1,0 +1,7 @@
+public enum SoundChannel
+{
+    UI,
+    UI_HIGH,
+    UI_LOW,
+    VOICE
+}

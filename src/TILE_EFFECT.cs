@@ -1,0 +1,7 @@
+public enum TILE_EFFECT
+{
+    NONE,
+    DOUBLE_DAM,
+    FORTIFY,
+    INFECTED
+}

@@ -1,0 +1,7 @@
+using TMPro;
+
+[System.Serializable]
+public class TMP_Preset_Pair
+{
+    public TMP_ColorGradient color_gradient;
+}

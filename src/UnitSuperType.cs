@@ -1,0 +1,6 @@
+public enum UnitSuperType
+{
+    ALL,
+    NORMAL,
+    SUPER
+}

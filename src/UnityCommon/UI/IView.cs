@@ -1,0 +1,7 @@
+namespace UnityCommon.UI
+{
+    public interface IView
+    {
+        bool OnEvent(NavigationEvent navigationEvent);
+    }
+}

@@ -1,0 +1,7 @@
+namespace UnityCommon.UI
+{
+    public enum NavigationEvent
+    {
+        CANCEL
+    }
+}

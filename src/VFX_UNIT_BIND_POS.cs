@@ -1,0 +1,6 @@
+public enum VFX_UNIT_BIND_POS
+{
+    FOOT,
+    CENTER,
+    HEAD
+}

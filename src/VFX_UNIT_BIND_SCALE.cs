@@ -1,0 +1,6 @@
+public enum VFX_UNIT_BIND_SCALE
+{
+    SCALE_WITH_BOX_X,
+    SCALE_WITH_BOX_Y,
+    SCALE_TO_FIT_BOX
+}

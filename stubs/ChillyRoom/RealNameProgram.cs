@@ -1,0 +1,31 @@
+// Stand-in for the studio's ChillyRoom real-name SDK start-up (RealNameProgram): marks the agent ready and, with no
+// verified record, opens the game's real-name window; a verified minor outside play hours gets the game's tip window.
+using BraroNia.RealName;
+using BraroNia.RealName.Config;
+using BraroNia.RealName.PlayerData;
+using BraroNia.RealName.UI;
+
+namespace ChillyRoom.Common
+{
+    public class RealNameProgram
+    {
+        static RealNameProgram instance;
+        public static RealNameProgram Instance => instance ??= new RealNameProgram();
+        public static bool IsInit { get; private set; }
+
+        public void Init()
+        {
+            if (IsInit) return;
+            IsInit = true;
+            BraroNia.RealName.EasyRealNameAgent.IsInit = true;
+            if (RealNameConfig.Config.OpenDebugWindow)
+                RealNameUiUtil.CallGameView("UnityRealName.Example.RealNameDebug", "get_Inst");
+            if (!RealNameConfig.Config.IsOpenRealNameTotalFunction) return;
+            if (!PlayerBirthNameData.IsVerified)
+                RealNameUiUtil.ShowRealNameWindow("Init");
+            else if (!BraroNia.RealName.EasyRealNameAgent.CanPlay().canOperate)
+                RealNameUiUtil.CallGameView("UnityRealName.UI.CommonAdditionTips", "ShowTips",
+                    "根据国家新闻出版署规定，未成年人只能在周五、周六、周日和法定节假日的20时至21时进行游戏。", true);
+        }
+    }
+}

@@ -1,0 +1,198 @@
+// Stand-in for the studio's ChillyRoom services SDK (accounts and payment), local with no server: sign-in is a guest
+// login reported through SdkEvents; payment lists one SKU and no orders, every purchase and confirmation fails.
+// Only a test's call to PaymentService.TestApprovePurchase lets the next purchase of that SKU succeed.
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using ChillyRoom.Payment.V1;
+using ChillyRoom.Services.Accounts;
+using ChillyRoom.Services.Accounts.Features.Payment;
+using ChillyRoom.Services.Accounts.Utils.UI;
+using ChillyRoom.Services.Core;
+using UnityEngine;
+
+namespace ChillyRoom.Services.Core
+{
+    public interface IResult<out T, out E>
+    {
+        bool IsOk();
+        T Unwrap();
+    }
+
+    public class Failure<T>
+    {
+        public T Reason { get; }
+        public Failure(T reason) { Reason = reason; }
+        public override string ToString() => Reason?.ToString() ?? "";
+    }
+
+    public class Result<T, E> : IResult<T, E> where E : class
+    {
+        public T Data { get; }
+        public E Error { get; }
+        Result(T data, E error) { Data = data; Error = error; }
+        public static Result<T, E> Ok(T data) => new Result<T, E>(data, null);
+        public static Result<T, E> Fail(E error) => new Result<T, E>(default, error);
+        public bool IsOk() => Error == null;
+        public T Unwrap() => Error == null ? Data : throw new InvalidOperationException(Error.ToString());
+    }
+}
+
+namespace ChillyRoom.Payment.V1
+{
+    public enum OrderStatus { ORDERSTATUS_UNSPECIFIED, ORDERSTATUS_CREATED, ORDERSTATUS_CONFIRMED, ORDERSTATUS_CONSUMED, ORDERSTATUS_CANCELED }
+
+    public class SKU
+    {
+        public string Id = "";
+        public string Name = "";
+        public float Price;
+        public string Loc_price = "";
+    }
+
+    public class Order
+    {
+        public string Id = "";
+        public string Sku_id = "";
+        public string Sku_name = "";
+        public OrderStatus Status;
+    }
+}
+
+namespace ChillyRoom.Services.Accounts.Sdk
+{
+    public class AccountSuccessResult
+    {
+        public string AccountId;
+        public bool IsGuest;
+    }
+
+    public class AccountFailResult
+    {
+        public string Message;
+    }
+
+    public static class SdkEvents
+    {
+        public static event Action<IResult<AccountSuccessResult, Failure<AccountFailResult>>> LoginResultAction;
+        public static event Action<bool> LogoutAction;
+
+        internal static void RaiseLogin(IResult<AccountSuccessResult, Failure<AccountFailResult>> result) => LoginResultAction?.Invoke(result);
+    }
+
+    public static class ChillyRoomSdkClient
+    {
+        public class ChillyRoomService
+        {
+            public AccountsService Accounts { get; private set; }
+            public PaymentService Payment { get; private set; }
+
+            public static Task<ChillyRoomService> Bootstrap(SystemLanguage language) => Task.FromResult(new ChillyRoomService());
+
+            internal ChillyRoomService AddAccounts() { Accounts ??= new AccountsService(); return this; }
+            internal ChillyRoomService AddPayment() { Payment ??= new PaymentService(); return this; }
+        }
+    }
+}
+
+namespace ChillyRoom.Services.Accounts.Features
+{
+    public static class IntegrationExtensions
+    {
+        public static Sdk.ChillyRoomSdkClient.ChillyRoomService AddAccountsIntegration(this Sdk.ChillyRoomSdkClient.ChillyRoomService sdk) => sdk.AddAccounts();
+        public static Sdk.ChillyRoomSdkClient.ChillyRoomService AddPaymentIntegration(this Sdk.ChillyRoomSdkClient.ChillyRoomService sdk) => sdk.AddPayment();
+    }
+}
+
+namespace ChillyRoom.Services.Accounts
+{
+    public class AccountsService
+    {
+        public Task Login()
+        {
+            var account = new Sdk.AccountSuccessResult { AccountId = "guest_" + SystemInfo.deviceUniqueIdentifier, IsGuest = true };
+            Debug.Log("[ChillyRoom] guest login " + account.AccountId);
+            Sdk.SdkEvents.RaiseLogin(Result<Sdk.AccountSuccessResult, Failure<Sdk.AccountFailResult>>.Ok(account));
+            return Task.CompletedTask;
+        }
+
+        public void ShowUiView() => AccountSdkUIFacade.GetAccountSdkUIFacade().SetShown(true);
+        public void HideUiView() => AccountSdkUIFacade.GetAccountSdkUIFacade().SetShown(false);
+        public void ShowUIRightBottom() => AccountSdkUIFacade.GetAccountSdkUIFacade().CloudSaveInfoBtn.gameObject.SetActive(true);
+        public void HideUIRightBottom() => AccountSdkUIFacade.GetAccountSdkUIFacade().CloudSaveInfoBtn.gameObject.SetActive(false);
+    }
+}
+
+namespace ChillyRoom.Services.Accounts.Features.Payment
+{
+    public class OrderItem
+    {
+        public Order Order;
+        public bool Received;
+    }
+
+    public class PaymentService
+    {
+        public const string FullGameSkuId = "full_game";
+        static readonly HashSet<string> approved = new HashSet<string>();
+        static readonly List<OrderItem> orders = new List<OrderItem>();
+
+        // Test hook (tests only): the next Purchase of skuId succeeds with a confirmed order.
+        public static void TestApprovePurchase(string skuId) { approved.Add(skuId); }
+
+        public Task<Result<List<SKU>, string>> ListSku() =>
+            Task.FromResult(Result<List<SKU>, string>.Ok(new List<SKU> { new SKU { Id = FullGameSkuId, Name = "full game" } }));
+
+        public Task<Result<List<OrderItem>, string>> ListOrder() =>
+            Task.FromResult(Result<List<OrderItem>, string>.Ok(new List<OrderItem>(orders)));
+
+        public Task<Result<Order, string>> Purchase(string skuId, int count)
+        {
+            if (!approved.Remove(skuId ?? ""))
+                return Task.FromResult(Result<Order, string>.Fail("payment unavailable: no payment service here"));
+            var order = new Order { Id = Guid.NewGuid().ToString("N"), Sku_id = skuId, Sku_name = skuId, Status = OrderStatus.ORDERSTATUS_CONFIRMED };
+            orders.Add(new OrderItem { Order = order, Received = true });
+            return Task.FromResult(Result<Order, string>.Ok(order));
+        }
+
+        public Task<Result<Order, string>> ConfirmOrder(Order order)
+        {
+            if (order == null || !orders.Exists(o => o.Order == order))
+                return Task.FromResult(Result<Order, string>.Fail("order unknown: no payment service here"));
+            order.Status = OrderStatus.ORDERSTATUS_CONSUMED;
+            return Task.FromResult(Result<Order, string>.Ok(order));
+        }
+    }
+}
+
+namespace ChillyRoom.Services.Accounts.Utils.UI
+{
+    // The account SDK's own canvas: a cloud-save info button the game wires.
+    public class AccountSdkUIFacade
+    {
+        static AccountSdkUIFacade facade;
+        static GameObject canvas;
+        public UnityEngine.UI.Button CloudSaveInfoBtn { get; }
+
+        AccountSdkUIFacade()
+        {
+            var go = new GameObject("CloudSaveInfoBtn");
+            go.transform.SetParent(GetCloudSaveCanvas(), false);
+            CloudSaveInfoBtn = go.AddComponent<UnityEngine.UI.Button>();
+        }
+
+        public static AccountSdkUIFacade GetAccountSdkUIFacade() => facade ??= new AccountSdkUIFacade();
+
+        public static Transform GetCloudSaveCanvas()
+        {
+            if (canvas == null)
+            {
+                canvas = new GameObject("CloudSaveCanvas");
+                UnityEngine.Object.DontDestroyOnLoad(canvas);
+            }
+            return canvas.transform;
+        }
+
+        internal void SetShown(bool shown) => GetCloudSaveCanvas().gameObject.SetActive(shown);
+    }
+}

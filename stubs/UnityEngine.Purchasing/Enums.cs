@@ -1,0 +1,12 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing) enums.
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
+        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
+    }
+}

@@ -1,0 +1,63 @@
+// Stand-in for UnityEngine.Bounds (Unity engine): axis-aligned boxes.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds : IEquatable<Bounds>
+    {
+        Vector3 m_Center, m_Extents;
+        public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+        public Vector3 center { get => m_Center; set => m_Center = value; }
+        public Vector3 extents { get => m_Extents; set => m_Extents = value; }
+        public Vector3 size { get => m_Extents * 2f; set => m_Extents = value * 0.5f; }
+        public Vector3 min { get => m_Center - m_Extents; set => SetMinMax(value, max); }
+        public Vector3 max { get => m_Center + m_Extents; set => SetMinMax(min, value); }
+
+        public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
+        public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        public void Encapsulate(Bounds b) { Encapsulate(b.center - b.extents); Encapsulate(b.center + b.extents); }
+        public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
+        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
+        public bool Contains(Vector3 p)
+        {
+            Vector3 a = min, b = max;
+            return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+        }
+        public bool Intersects(Bounds o)
+        {
+            Vector3 a = min, b = max, c = o.min, d = o.max;
+            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
+        }
+        public Vector3 ClosestPoint(Vector3 p)
+        {
+            Vector3 a = min, b = max;
+            return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
+        }
+        public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
+        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
+        public bool IntersectRay(Ray ray, out float distance)
+        {
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            Vector3 a = min, b = max, o = ray.origin, d = ray.direction;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1E-09f) { if (o[i] < a[i] || o[i] > b[i]) { distance = 0f; return false; } continue; }
+                float t1 = (a[i] - o[i]) / d[i], t2 = (b[i] - o[i]) / d[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
+            }
+            distance = Math.Max(tmin, 0f);
+            return tmax >= Math.Max(tmin, 0f);
+        }
+
+        public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
+        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
+        public bool Equals(Bounds o) => m_Center.Equals(o.m_Center) && m_Extents.Equals(o.m_Extents);
+        public override bool Equals(object o) => o is Bounds b && Equals(b);
+        public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Base of the tests: each test gets a fresh engine, fresh game singletons (the static tables of
+/// GlobalSD load once) and its own dataPath.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string data_dir;
+
+    protected GameTest()
+    {
+        Engine.Reset();
+        foreach (var t in typeof(SDManager).Assembly.GetTypes())
+        {
+            for (var b = t.BaseType; b != null; b = b.BaseType)
+            {
+                if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(SingletonCMN<>) && b.GetGenericArguments()[0] == t && t != typeof(GlobalSD))
+                    b.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
+        }
+        data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data_dir);
+        Application.dataPath = data_dir;
+        Engine.BuildScene = Program.BuildScene;
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(data_dir, true); } catch (IOException) { }
+    }
+}
