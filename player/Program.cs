@@ -29,6 +29,13 @@ public static class Program
         ["TEMP_BD_SEL"] = new[] { new[] { "TEMP_BD_SEL" } },
     };
 
+    // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
+    // Engine.Wire).
+    public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
+    {
+        ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
+    };
+
     // What the CONFIG_SEL scene's inspector holds.
     public static string Channel = "Steam";
     public static bool Silent;
@@ -50,6 +57,7 @@ public static class Program
         Directory.CreateDirectory(data);
         Application.dataPath = Path.GetFullPath(data);
         Engine.BuildScene = BuildScene;
+        Engine.Inspector = Inspect;
         SceneManager.LoadScene(scene);
         Engine.Step();
         string line;
@@ -88,6 +96,12 @@ public static class Program
             made.Add(go);
         }
         foreach (var go in made) go.SetActive(true);
+    }
+
+    public static void Inspect(Component c)
+    {
+        if (!Inspector.TryGetValue(c.GetType().Name, out var values)) return;
+        foreach (var v in values) Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
     }
 
     public static void Command(string line)

@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(data_dir);
         Application.dataPath = data_dir;
         Engine.BuildScene = Program.BuildScene;
+        Engine.Inspector = Program.Inspect;
     }
 
     public void Dispose()

@@ -61,6 +61,7 @@ namespace UnityEngine
         {
             mb.core_awoken = true;
             Placeholders.Fill(mb);
+            if (Engine.Inspector != null) try { Engine.Inspector(mb); } catch (Exception e) { Debug.LogException(e); }
             Call(HooksOf(mb.GetType()).Awake, mb);
         }
         static void DoEnable(MonoBehaviour mb) { mb.core_enabled = true; Call(HooksOf(mb.GetType()).OnEnable, mb); }

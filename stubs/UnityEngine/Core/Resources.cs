@@ -96,7 +96,8 @@ namespace UnityEngine
             return null;
         }
 
-        // <path>.prefab: one component class name a line; "child/path/Class" puts it on a child object.
+        // <path>.prefab: one component class name a line; "child/path/Class" puts it on a child object;
+        // "[child/path/]field=a,b" wires a field (Engine.Wire).
         static GameObject LoadPrefab(string path)
         {
             string key = path + "|prefab";
@@ -110,6 +111,9 @@ namespace UnityEngine
                     string line = raw.Trim();
                     if (line.Length == 0 || line.StartsWith("#")) continue;
                     var target = go;
+                    int eq = line.IndexOf('=');
+                    string values = eq >= 0 ? line.Substring(eq + 1) : null;
+                    if (eq >= 0) line = line.Substring(0, eq);
                     int slash = line.LastIndexOf('/');
                     if (slash >= 0)
                     {
@@ -127,6 +131,14 @@ namespace UnityEngine
                         line = line.Substring(slash + 1);
                     }
                     if (line.Length == 0) continue;
+                    if (values != null)
+                    {
+                        // "[child/path/]field=a,b": the field of the object's component that has it.
+                        var owner = System.Array.Find(target.GetComponents<Component>(), c => c.GetType().GetField(line, All) != null);
+                        if (owner == null) Debug.LogError("Resources: prefab " + path + ": no field " + line);
+                        else Engine.Wire(owner, line, values);
+                        continue;
+                    }
                     var t = ObjectOps.FindType(line);
                     if (t == null) Debug.LogError("Resources: prefab " + path + ": no class " + line);
                     else target.AddComponent(t);
