@@ -11,15 +11,17 @@ using UnityEngine.UI;
 
 public static class Program
 {
-    // Scene name -> root objects, each a list of the controller classes on it (read off the code).
+    // Scene name -> root objects, each a list of the controller classes on it (read off the code);
+    // "-" before the first class: the object starts inactive (a window the code shows);
+    // "RectTransform": a UI object.
     public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
     {
         ["CONFIG_SEL"] = new[] { new[] { "CONFIG_SEL" } },
-        ["MAIN"] = new[] { new[] { "MAINMENU" } },
-        ["CPMENU"] = new[] { new[] { "CPMENU" } },
+        ["MAIN"] = new[] { new[] { "MAINMENU" }, new[] { "-UI_WINDOW", "UI_MAIN_COVER" }, new[] { "-UI_MAIN_Menu" }, new[] { "-UI_MAIN_NEW_CP" }, new[] { "BenchTest_Button" } },
+        ["CPMENU"] = new[] { new[] { "CPMENU" }, new[] { "-UI_CP_LevelInfo" }, new[] { "-UI_CP_LEVEL_RESULT" }, new[] { "-UI_CP_Complete" } },
         ["LOADING"] = new[] { new[] { "SCENE_Loading" } },
         ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" } },
-        ["MAPED"] = new[] { new[] { "MapEd" }, new[] { "IslandEdUI" }, new[] { "UI_MapGen" } },
+        ["MAPED"] = new[] { new[] { "-ISLED_FILE_POP" }, new[] { "ISLED_ToolList" }, new[] { "TerrainRender_NEW" }, new[] { "MapEd" }, new[] { "IslandEdUI" }, new[] { "UI_MapGen", "RectTransform" } },
         ["EXT_SOUND"] = new[] { new[] { "SCENE_LoadExtSound" } },
         ["TIME_CHECK"] = new[] { new[] { "SceneTimeCheck" } },
         ["UNIT_PHOTO"] = new[] { new[] { "UNIT_PHOTO" } },
@@ -30,10 +32,29 @@ public static class Program
     };
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
-    // Engine.Wire).
+    // Engine.Wire, or "child/path/Class").
     public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
     {
         ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
+        ["NetTime"] = new[] { "year=2021", "month=1", "day=1" }, // the demo's deadline (the value is lost: a past date)
+        ["UI_POP_HERO"] = new[] { "page_cmd/UI_HERO_INFO_CMD", "page_intro/UI_HERO_INFO_INTRO", "page_tech/UI_HERO_INFO_TECH",
+            "pages=page_cmd,page_intro,page_tech", "tab_btns=tab_cmd,tab_intro,tab_tech" },
+        // MapEd's own children are the map's objects (ClearData destroys them): its scene parts lie elsewhere.
+        ["MapEd"] = new[] { "tp_obj_sel_box=/MapEd_parts/tp_obj_sel_box", "sel_box=/MapEd_parts/sel_box", "FUI_GRID=/MapEd_parts/FUI_GRID",
+            "cate_drop_down=/MapEd_parts/cate_drop_down", "amplify=/Main Camera" },
+        ["UI_CP_LevelInfo"] = new[] { "btn_levels=btn_level_0,btn_level_1,btn_level_2,btn_level_3" },
+        ["UI_MAIN_ChapterSelect"] = new[] { "btns_diff=part_diff_sel/diff_0,part_diff_sel/diff_1,part_diff_sel/diff_2",
+            "img_diff_lock=part_diff_sel/diff_0/lock,part_diff_sel/diff_1/lock,part_diff_sel/diff_2/lock",
+            "txt_diff_lock=part_diff_sel/diff_0/txt,part_diff_sel/diff_1/txt,part_diff_sel/diff_2/txt", "mc_diff_lock=part_diff_sel/diff_0,part_diff_sel/diff_1,part_diff_sel/diff_2" },
+        ["UI_MAIN_CHAPTER_OPTION"] = new[] { "txt_chapter=btn_select/txt_chapter" },
+        ["Localized_MulSp"] = new[] { "sps=sprite_0,sprite_1" },
+        ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2" },
+        ["UI_STG_BOTTOM"] = new[] { "ui_preset_skill=skill", "ui_preset_troop=troop", "ui_preset_bd=bd", "ui_item=item" },
+        ["UI_STG_BTM_GENERAL"] = new[] { "btn_list=list" },
+        ["UI_STG_BTM_GENERAL@skill"] = new[] { "mode=SKILL" },
+        ["UI_STG_BTM_GENERAL@troop"] = new[] { "mode=TROOP" },
+        ["UI_STG_BTM_GENERAL@bd"] = new[] { "mode=BD" },
+        ["UI_STG_BTM_GENERAL@item"] = new[] { "mode=ITEM" },
     };
 
     // What the CONFIG_SEL scene's inspector holds.
@@ -42,7 +63,7 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        string scene = "CONFIG_SEL", data = Path.Combine(Directory.GetCurrentDirectory(), "player-data");
+        string scene = "CONFIG_SEL", data = null;
         for (int i = 0; i < args.Length; i++)
         {
             switch (args[i])
@@ -54,6 +75,8 @@ public static class Program
                 default: Console.Error.WriteLine("usage: player [--scene NAME] [--channel NAME] [--silent] [--data DIR]"); return 2;
             }
         }
+        // Each channel is its own install, so by default each keeps its own saves.
+        data ??= Path.Combine(Directory.GetCurrentDirectory(), "player-data", Channel);
         Directory.CreateDirectory(data);
         Application.dataPath = Path.GetFullPath(data);
         Engine.BuildScene = BuildScene;
@@ -64,7 +87,7 @@ public static class Program
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
             try { Command(line.Trim()); }
-            catch (Exception e) { Console.WriteLine("! " + e.Message); }
+            catch (Exception e) { Console.WriteLine("! " + ((e as TargetInvocationException)?.InnerException ?? e)); }
         }
         Console.WriteLine(Engine.QuitRequested ? "[player] quit" : "[player] end of input");
         return 0;
@@ -80,11 +103,11 @@ public static class Program
         var made = new List<GameObject>();
         foreach (var root in roots)
         {
-            var go = new GameObject(root[0]);
+            var go = new GameObject(root[0].TrimStart('-'));
             go.SetActive(false);
-            foreach (var cls in root)
+            foreach (var cls in root.Select(x => x.TrimStart('-')))
             {
-                var t = Type.GetType(cls + ", Game");
+                var t = cls == "RectTransform" ? typeof(RectTransform) : Type.GetType(cls + ", Game");
                 if (t == null) { Debug.LogError("[player] class not in the build: " + cls); continue; }
                 var c = go.AddComponent(t);
                 if (cls == "CONFIG_SEL")
@@ -93,15 +116,19 @@ public static class Program
                     t.GetField("silent_select").SetValue(c, Silent);
                 }
             }
-            made.Add(go);
+            if (!root[0].StartsWith("-")) made.Add(go);
         }
         foreach (var go in made) go.SetActive(true);
     }
 
     public static void Inspect(Component c)
     {
-        if (!Inspector.TryGetValue(c.GetType().Name, out var values)) return;
-        foreach (var v in values) Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
+        // "Class" holds for every instance, "Class@object" for the one on that object.
+        foreach (var key in new[] { c.GetType().Name, c.GetType().Name + "@" + c.gameObject.name })
+            if (Inspector.TryGetValue(key, out var values))
+                foreach (var v in values)
+                    if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
+                    else Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
     }
 
     public static void Command(string line)
@@ -113,47 +140,102 @@ public static class Program
         {
             case "click": Click(arg); Engine.Step(); break;
             case "call": Call(arg); Engine.Step(); break;
-            case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); Engine.Step(); break;
+            case "type": Type_(arg); Engine.Step(); break;
+            case "key": foreach (var k in arg.Split('+')) Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), k, true)); Engine.Step(); break;
+            case "mouse": Engine.MoveMouse(new Vector2(float.Parse(arg.Split(' ')[0]), float.Parse(arg.Split(' ')[1]))); Engine.Step(); break;
             case "frames": Engine.Run(int.Parse(arg)); break;
+            case "wait": // S seconds of real time, a frame each 1/60 s (for what waits on the network or disk)
+                for (var end = DateTime.Now.AddSeconds(double.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); DateTime.Now < end && !Engine.QuitRequested; System.Threading.Thread.Sleep(16)) Engine.Step();
+                break;
+            case "set": Set(arg.Substring(0, arg.IndexOf(' ')), arg.Substring(arg.IndexOf(' ') + 1)); Engine.Step(); break;
             case "screen": Console.Write(Screen_()); break;
             case "quit": Application.Quit(); break;
-            default: Console.WriteLine("! commands: click NAME | call Class.Method [arg] | key KEY | frames N | screen | quit"); break;
+            default: Console.WriteLine("! commands: click NAME | call Class[N]|Class@TEXT.Method [arg] | type FIELD TEXT | set SLIDER VALUE | key KEY[+KEY] | mouse X Y | frames N | wait SECONDS | screen | quit"); break;
         }
     }
 
     static string ShownText(GameObject go)
     {
         var t = go.GetComponentsInChildren<TMPro.TMP_Text>().Select(x => x.text)
-            .Concat(go.GetComponentsInChildren<Text>().Select(x => x.text)).FirstOrDefault(s => !string.IsNullOrEmpty(s));
+            .Concat(go.GetComponentsInChildren<Text>().Select(x => x.text)).Concat(go.GetComponents<TMPro.TMP_InputField>().Select(x => x.text)).FirstOrDefault(s => !string.IsNullOrEmpty(s));
         return t ?? "";
     }
 
+    // An object the mouse clicks through its collider (Unity sends it OnMouseDown/OnMouseUp).
+    static bool Mouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+
     public static void Click(string name)
     {
+        // "NAME#N": the N-th (from 1) of several alike.
+        int nth = 1, h = name.LastIndexOf('#');
+        if (h > 0 && int.TryParse(name.Substring(h + 1), out nth)) name = name.Substring(0, h); else nth = 1;
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
         {
             if (go.name != name && ShownText(go) != name) continue;
             var b = go.GetComponents<Button>().FirstOrDefault();
-            if (b != null && b.enabled) { b.onClick.Invoke(); return; }
             var t = go.GetComponents<Toggle>().FirstOrDefault();
-            if (t != null && t.enabled) { t.isOn = !t.isOn; return; }
+            var inp = go.GetComponents<TMPro.TMP_InputField>().FirstOrDefault(x => x.enabled);
+            if (!(b != null && b.enabled) && !(t != null && t.enabled) && inp == null && !Mouse(go) || --nth > 0) continue;
+            if (b != null && b.enabled) { if (!b.IsInteractable()) throw new Exception(name + " is not interactable"); b.onClick.Invoke(); return; }
+            if (t != null && t.enabled) { if (!t.IsInteractable()) throw new Exception(name + " is not interactable"); t.isOn = !t.isOn; return; }
+            if (inp != null) { inp.ActivateInputField(); return; }
+            go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+            go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+            return;
         }
         throw new Exception("no active button or toggle " + name);
+    }
+
+    // The active InputField (or TMP one) whose object name or path end (parent/name) is FIELD gets TEXT, as typed.
+    public static void Type_(string spec)
+    {
+        var parts = spec.Split(' ', 2);
+        foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+        {
+            if (go.name != parts[0] && !(go.transform.parent != null && go.transform.parent.name + "/" + go.name == parts[0])) continue;
+            var f = go.GetComponents<InputField>().FirstOrDefault();
+            if (f != null && f.enabled) { f.text = parts.Length > 1 ? parts[1] : ""; f.onEndEdit.Invoke(f.text); return; }
+            var tf = go.GetComponents<TMPro.TMP_InputField>().FirstOrDefault();
+            if (tf != null && tf.enabled) { tf.text = parts.Length > 1 ? parts[1] : ""; tf.onEndEdit.Invoke(tf.text); return; }
+        }
+        throw new Exception("no active input field " + parts[0]);
     }
 
     public static void Call(string spec)
     {
         var parts = spec.Split(' ', 2);
         int dot = parts[0].LastIndexOf('.');
-        var t = Type.GetType(parts[0].Substring(0, dot) + ", Game") ?? throw new Exception("no class " + parts[0].Substring(0, dot));
-        var target = UnityEngine.Object.FindObjectsOfType(t).OfType<Behaviour>().FirstOrDefault(b => b.isActiveAndEnabled)
-            ?? throw new Exception("no active " + t.Name);
+        // "Class[N].Method": the N-th active instance (from 0); "Class@TEXT.Method": the one whose
+        // object name is TEXT or a shown text begins with it (an item of a list the code builds).
+        string cls = parts[0].Substring(0, dot), shown = null;
+        int nth = cls.EndsWith("]") ? int.Parse(cls.Substring(cls.IndexOf('[') + 1).TrimEnd(']')) : 0;
+        if (cls.EndsWith("]")) cls = cls.Substring(0, cls.IndexOf('['));
+        if (cls.Contains('@')) { shown = cls.Substring(cls.IndexOf('@') + 1); cls = cls.Substring(0, cls.IndexOf('@')); }
+        var t = Type.GetType(cls + ", Game") ?? throw new Exception("no class " + cls);
+        var target = UnityEngine.Object.FindObjectsOfType(t).OfType<Behaviour>()
+            .Where(b => b.isActiveAndEnabled && (shown == null || b.gameObject.name == shown || b.GetComponentsInChildren<TMPro.TMP_Text>().Select(x => x.text).Concat(b.GetComponentsInChildren<Text>().Select(x => x.text)).Any(x => x != null && x.StartsWith(shown)))).ElementAtOrDefault(nth)
+            ?? throw new Exception("no active " + t.Name + (shown != null ? " " + shown : ""));
         var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(x => x.Name == parts[0].Substring(dot + 1) && x.GetParameters().Length <= (parts.Length > 1 ? 1 : 0) + x.GetParameters().Count(p => p.IsOptional));
         var ps = m.GetParameters().Select((p, i) => i == 0 && parts.Length > 1
-            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, parts[1]) : Convert.ChangeType(parts[1], p.ParameterType))
+            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, parts[1]) : p.ParameterType == typeof(Vector2) ? Vec(parts[1])
+                : Convert.ChangeType(parts[1], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
             : p.DefaultValue).ToArray();
         m.Invoke(target, ps);
+    }
+
+    // "x,y": a world point (a tap on the map, as STG.OnTap takes it).
+    static Vector2 Vec(string s) => new Vector2(float.Parse(s.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(s.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture));
+
+    // "set NAME VALUE": the active slider NAME moves to VALUE.
+    public static void Set(string name, string value)
+    {
+        foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy && g.name == name))
+        {
+            var sl = go.GetComponents<Slider>().FirstOrDefault();
+            if (sl != null) { sl.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); return; }
+        }
+        throw new Exception("no active slider " + name);
     }
 
     public static string Screen_()
@@ -161,7 +243,9 @@ public static class Program
         var w = new StringWriter();
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
         {
-            string kind = go.GetComponents<Button>().Length > 0 ? "button" : go.GetComponents<Toggle>().Length > 0 ? "toggle" : null;
+            string kind = go.GetComponents<Button>().Length > 0 ? "button" : go.GetComponents<Toggle>().Length > 0 ? (go.GetComponents<Toggle>()[0].isOn ? "toggle(on)" : "toggle")
+                : go.GetComponents<Slider>().Length > 0 ? "slider " + go.GetComponents<Slider>()[0].value : go.GetComponents<TMPro.TMP_InputField>().Length > 0 ? "input " + go.GetComponents<TMPro.TMP_InputField>()[0].text
+                : go.GetComponents<InputField>().Length > 0 ? "input " + go.GetComponents<InputField>()[0].text : Mouse(go) ? "icon" : null;
             string text = string.Join(" | ", go.GetComponents<TMPro.TMP_Text>().Select(x => x.text).Concat(go.GetComponents<Text>().Select(x => x.text)).Where(s => !string.IsNullOrEmpty(s)));
             if (kind != null || text.Length > 0) w.WriteLine($"{kind ?? "text"} {go.name}{(text.Length > 0 ? ": " + text : "")}");
         }

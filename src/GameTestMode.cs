@@ -1,6 +1,6 @@
 public enum GameTestMode
 {
-    CP,
     LEVEL,
+    CP,
     MAIN
 }

@@ -579,9 +579,23 @@ public class MapEd : MonoBehaviour
         SwitchColorLayer(TexType.GROUND);
     }
 
+    /// <summary>
+    /// The maps saved in the map folder, as their paths below it without ".asset" ("sub/name" for
+    /// a sub folder), the names Load opens.
+    /// </summary>
     public string[] GetFileList()
     {
         var ret = new List<string>();
+
+        string dir = Application.dataPath + FILE_PATH_LONG.Substring("Assets".Length);
+        if (Directory.Exists(dir))
+        {
+            foreach (var file in Directory.GetFiles(dir, "*.asset", SearchOption.AllDirectories))
+            {
+                ret.Add(file.Substring(dir.Length, file.Length - dir.Length - ".asset".Length).Replace('\\', '/'));
+            }
+        }
+        ret.Sort();
 
         return ret.ToArray();
     }
@@ -593,7 +607,7 @@ public class MapEd : MonoBehaviour
              string file_to_open = pop_file.file_name;
              Debug.Log("file_to_open: " + file_to_open);
 
-             MapDesignObject mdo = null;
+             MapDesignObject mdo = Resources.Load<MapDesignObject>(FILE_PATH_SHORT + file_to_open);
              if (mdo == null)
              {
                  Debug.Log("File can not be opened");
@@ -711,6 +725,30 @@ public class MapEd : MonoBehaviour
             SaveAs();
             return;
         }
+
+        // The map of this name (a new one if none) takes the design as version 2 data and is
+        // written to the map folder, where Load and the game's MapManager find it.
+        cur_fileObject = Resources.Load<MapDesignObject>(FILE_PATH_SHORT + cur_file_name);
+        if (cur_fileObject == null)
+        {
+            cur_fileObject = ScriptableObject.CreateInstance<MapDesignObject>();
+            cur_fileObject.name = Path.GetFileName(cur_file_name);
+        }
+
+        cur_fileObject.data_version = 2.0f;
+        cur_fileObject.data = cur_mapDesign.Save_V2();
+        cur_fileObject.map_size_x = cur_mapDesign.map_size_x;
+        cur_fileObject.map_size_y = cur_mapDesign.map_size_y;
+        cur_fileObject.cam_size_x = cur_mapDesign.cam_size_x;
+        cur_fileObject.cam_size_y = cur_mapDesign.cam_size_y;
+        cur_fileObject.map_type = cur_mapDesign.map_type;
+        cur_fileObject.stage = cur_mapDesign.map_stage;
+        cur_fileObject.empty_tile_name = cur_mapDesign.empty_tile_name;
+        cur_fileObject.default_visual = cur_mapDesign.default_visual;
+
+        string path = Application.dataPath + FILE_PATH_LONG.Substring("Assets".Length) + cur_file_name + ".asset";
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, JsonUtility.ToJson(cur_fileObject, true));
     }
 
     public void SaveAs()
@@ -719,6 +757,7 @@ public class MapEd : MonoBehaviour
         {
             cur_file_name = pop_file.file_name;
             file_state = FILE_STATUS.LOADED;
+            Save();
         },
         null);
     }

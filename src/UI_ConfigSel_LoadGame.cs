@@ -43,7 +43,10 @@ public class UI_ConfigSel_LoadGame : MonoBehaviour
 
     public void OnBtn_ClearSaveGame()
     {
-
+        SingletonCMN<GlobalObject>.self.RemoveFile("SAVE_MAIN");
+        SingletonCMN<GlobalObject>.self.RemoveCPFile();
+        SingletonCMN<GlobalObject>.self.main_save_file_found = false;
+        SceneManager.LoadScene("CONFIG_SEL");
     }
 
     public void CopyID()

@@ -76,7 +76,6 @@ namespace BraroNia.RealName.PlayerData
         public static void Save()
         {
             var d = Data;
-            d.MaxCacheAge = Math.Max(d.MaxCacheAge, Age);
             FileDir.Ensure(AllDataPath);
             File.WriteAllLines(AllDataPath, new[] { d.Name ?? "", d.BirthUnix.ToString(), d.PendingData.Item1 ? "1" : "0",
                 d.PendingData.Item2.ToString(), d.PendingData.Item3 ?? "", d.MaxCacheAge.ToString(), d.ChangedCount.ToString() });

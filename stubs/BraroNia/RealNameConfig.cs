@@ -1,5 +1,5 @@
 // Stand-in for the studio's BraroNia real-name SDK settings (BraroNia.RealName.Config): real-name checks on, minors'
-// play-time rules on, verification through the in-game form (坤易), mainland ID cards only.
+// play-time rules on, minors may not pay, verification through the in-game form (坤易), mainland ID cards only.
 namespace BraroNia.RealName.Config
 {
     public class RealNameInfoFrom
@@ -21,7 +21,7 @@ namespace BraroNia.RealName.Config
         public bool IsOpenRealNameTotalFunction { get; set; } = true;
         public bool IsOpenPlayTimeAddition { get; set; } = true;
         public bool IsShowCountDown { get; set; } = true;
-        public bool CanChildrenPay { get; set; } = true;
+        public bool CanChildrenPay { get; set; }
         public bool IsAdditionForceQuit { get; set; } = true;
         public string AdditionGotoSceneName { get; set; } = "";
         public bool CanChannelPullRealNameWindow { get; set; }

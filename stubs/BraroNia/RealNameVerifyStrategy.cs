@@ -1,5 +1,5 @@
 // Stand-in for the studio's BraroNia real-name SDK ID check (BraroNia.RealName.RealNameVerifyStrategy): a local check of
-// the form of a mainland ID number (18 chars, ISO 7064 mod 11-2 check digit, real birth date) or a birth date.
+// the form of a mainland ID number (18 chars, ISO 7064 mod 11-2 check digit, real birth date).
 using System;
 using System.Globalization;
 
@@ -10,7 +10,7 @@ namespace BraroNia.RealName
         [Flags]
         public enum IdentifyType { None = 0, CN_IdentityCard = 1, GAT_IdentityCard = 2, Oversea = 4 }
 
-        public static bool TryParseCNId(string id, DateTime today, out DateTime birth)
+        internal static bool TryParseCNId(string id, DateTime today, out DateTime birth)
         {
             birth = default;
             if (id == null || id.Length != 18) return false;
@@ -23,11 +23,8 @@ namespace BraroNia.RealName
             }
             int check = (12 - sum % 11) % 11;
             if (id[17] != (check == 10 ? 'X' : (char)('0' + check))) return false;
-            return TryParseBirth(id.Substring(6, 8), "yyyyMMdd", today, out birth);
+            return DateTime.TryParseExact(id.Substring(6, 8), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out birth)
+                && birth.Year >= 1900 && birth.Date <= today.Date;
         }
-
-        public static bool TryParseBirth(string text, string format, DateTime today, out DateTime birth) =>
-            DateTime.TryParseExact(text, format, CultureInfo.InvariantCulture, DateTimeStyles.None, out birth)
-            && birth.Year >= 1900 && birth.Date <= today.Date;
     }
 }

@@ -1,5 +1,6 @@
-// Stand-in for the studio's ChillyRoom real-name SDK start-up (RealNameProgram): marks the agent ready and, with no
-// verified record, opens the game's real-name window; a verified minor outside play hours gets the game's tip window.
+// Stand-in for the studio's ChillyRoom real-name SDK start-up (RealNameProgram): sets up the game's common UI agent,
+// marks the agent ready and, with no verified record, opens the game's real-name guide and window; a verified minor
+// who may not play gets the game's tip window.
 using BraroNia.RealName;
 using BraroNia.RealName.Config;
 using BraroNia.RealName.PlayerData;
@@ -17,12 +18,16 @@ namespace ChillyRoom.Common
         {
             if (IsInit) return;
             IsInit = true;
+            RealNameUiUtil.CallGameView("UnityCommon.Util.CommonAgent", "Init");
             BraroNia.RealName.EasyRealNameAgent.IsInit = true;
             if (RealNameConfig.Config.OpenDebugWindow)
                 RealNameUiUtil.CallGameView("UnityRealName.Example.RealNameDebug", "get_Inst");
             if (!RealNameConfig.Config.IsOpenRealNameTotalFunction) return;
             if (!PlayerBirthNameData.IsVerified)
+            {
+                RealNameUiUtil.CallGameView("RealNameGuideView", "ShowGuideView");
                 RealNameUiUtil.ShowRealNameWindow("Init");
+            }
             else if (!BraroNia.RealName.EasyRealNameAgent.CanPlay().canOperate)
                 RealNameUiUtil.CallGameView("UnityRealName.UI.CommonAdditionTips", "ShowTips",
                     "根据国家新闻出版署规定，未成年人只能在周五、周六、周日和法定节假日的20时至21时进行游戏。", true);

@@ -1,5 +1,5 @@
 // Stand-in for the studio's ChillyRoom services SDK (accounts and payment), local with no server: sign-in is a guest
-// login reported through SdkEvents; payment lists one SKU and no orders, every purchase and confirmation fails.
+// login reported through SdkEvents on the next frame; payment lists one SKU and no orders, every purchase and confirmation fails.
 // Only a test's call to PaymentService.TestApprovePurchase lets the next purchase of that SKU succeed.
 using System;
 using System.Collections.Generic;
@@ -108,12 +108,21 @@ namespace ChillyRoom.Services.Accounts
 {
     public class AccountsService
     {
+        // The answer comes on the next frame, as a server's would.
         public Task Login()
         {
-            var account = new Sdk.AccountSuccessResult { AccountId = "guest_" + SystemInfo.deviceUniqueIdentifier, IsGuest = true };
-            Debug.Log("[ChillyRoom] guest login " + account.AccountId);
-            Sdk.SdkEvents.RaiseLogin(Result<Sdk.AccountSuccessResult, Failure<Sdk.AccountFailResult>>.Ok(account));
-            return Task.CompletedTask;
+            var done = new TaskCompletionSource<bool>();
+            Action answer = null;
+            answer = () =>
+            {
+                Engine.FrameUpdate -= answer;
+                var account = new Sdk.AccountSuccessResult { AccountId = "guest_" + SystemInfo.deviceUniqueIdentifier, IsGuest = true };
+                Debug.Log("[ChillyRoom] guest login " + account.AccountId);
+                Sdk.SdkEvents.RaiseLogin(Result<Sdk.AccountSuccessResult, Failure<Sdk.AccountFailResult>>.Ok(account));
+                done.SetResult(true);
+            };
+            Engine.FrameUpdate += answer;
+            return done.Task;
         }
 
         public void ShowUiView() => AccountSdkUIFacade.GetAccountSdkUIFacade().SetShown(true);

@@ -50,8 +50,6 @@ namespace ThinkingAnalytics
         }
 
         public static readonly List<TARecord> Records = new List<TARecord>();
-        public static readonly Dictionary<string, object> SuperProperties = new Dictionary<string, object>();
-        public static string DistinctId { get; private set; }
 
         static void Record(string kind, string name, Dictionary<string, object> properties = null)
         {
@@ -63,12 +61,8 @@ namespace ThinkingAnalytics
         public static void StartThinkingAnalytics(Token token) => Record("start", token.appid);
         public static void SetTrackStatus(TA_TRACK_STATUS status) => Record("track_status", status.ToString());
         public static string GetDeviceId() => SystemInfo.deviceUniqueIdentifier;
-        public static void Identify(string distinctId) { DistinctId = distinctId; Record("identify", distinctId); }
-        public static void SetSuperProperties(Dictionary<string, object> properties)
-        {
-            foreach (var kv in properties) SuperProperties[kv.Key] = kv.Value;
-            Record("super_properties", null, properties);
-        }
+        public static void Identify(string distinctId) => Record("identify", distinctId);
+        public static void SetSuperProperties(Dictionary<string, object> properties) => Record("super_properties", null, properties);
         public static void EnableAutoTrack(AUTO_TRACK_EVENTS events) => Record("auto_track", events.ToString());
         public static void Track(string eventName, Dictionary<string, object> properties = null) => Record("track", eventName, properties);
         public static void Track(ThinkingAnalyticsEvent analyticsEvent) => Record("track", analyticsEvent.EventName, analyticsEvent.Properties);

@@ -43,7 +43,8 @@ namespace UnityEngine.Networking
         {
             if (operation != null) return operation;
             operation = new UnityWebRequestAsyncOperation(this);
-            Task.Run(Run);
+            // A file is read at once (it does not wait on the frame loop's speed); HTTP runs on a Task.
+            if (LocalPath(url) != null) _ = Run(); else Task.Run(Run);
             return operation;
         }
 

@@ -14,14 +14,12 @@ namespace UnityEngine.Purchasing
     {
         public string localizedPriceString { get; internal set; } = "";
         public decimal localizedPrice { get; internal set; }
-        public string isoCurrencyCode { get; internal set; } = "";
     }
 
     public class Product
     {
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
-        public bool availableToPurchase => true;
         public bool hasReceipt => receipt != null;
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }

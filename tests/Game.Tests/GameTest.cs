@@ -16,6 +16,14 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data_dir);
+        Restart();
+    }
+
+    // A fresh engine and fresh game singletons on the same dataPath: the program started again.
+    protected void Restart()
+    {
         Engine.Reset();
         foreach (var t in typeof(SDManager).Assembly.GetTypes())
         {
@@ -25,8 +33,10 @@ public abstract class GameTest : IDisposable
                     b.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
-        data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data_dir);
+        // Static state a run of the program starts with (the last run's objects were destroyed).
+        typeof(InputEventManager).GetField("game_running", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        MAINMENU.visit_main_for_first_time = true;
+        MAINMENU.direct_start_cp_one = false;
         Application.dataPath = data_dir;
         Engine.BuildScene = Program.BuildScene;
         Engine.Inspector = Program.Inspect;

@@ -13,6 +13,8 @@ namespace UnityEngine
         internal bool active_self = true;
         internal bool placeholder;
         internal bool is_asset;
+        // Made by the game's code while playing (not by a scene load): its components' references start null.
+        internal bool code_made;
         internal Scene scene_of;
         Transform _transform;
 
@@ -21,6 +23,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
+            code_made = SceneManager.building == null;
             ObjectOps.Register(this, typeof(Transform));
             if (components != null) foreach (var t in components) AddComponent(t);
         }

@@ -24,7 +24,7 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> next = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
         internal static void BeginFrame() { held.Clear(); held.UnionWith(next); next.Clear(); }
-        internal static void Reset() { held.Clear(); next.Clear(); }
+        internal static void Reset() { held.Clear(); next.Clear(); mouse = null; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key);
@@ -39,8 +39,9 @@ namespace UnityEngine
         public static bool anyKey => held.Count > 0;
         public static bool anyKeyDown => held.Count > 0;
         public static string inputString => "";
-        // No mouse moves here: the pointer rests at the screen centre (away from edge-pan borders).
-        public static Vector3 mousePosition => new Vector3(Screen.width / 2, Screen.height / 2, 0f);
+        // The pointer rests at the screen centre (away from edge-pan borders) unless Engine.MoveMouse moves it.
+        internal static Vector2? mouse;
+        public static Vector3 mousePosition => mouse.HasValue ? (Vector3)mouse.Value : new Vector3(Screen.width / 2, Screen.height / 2, 0f);
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static bool mousePresent => true;
         public static bool touchSupported => false;

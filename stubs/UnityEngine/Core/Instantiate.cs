@@ -50,6 +50,8 @@ namespace UnityEngine
             }
             if (pos != null) { tr.position = pos.Value; tr.rotation = rot.Value; }
             if (ActiveInHierarchy(g)) Activate(g);
+            // A clone's inactive parts still hold the prefab's references before any Awake.
+            foreach (var (_, b) in pairs) if (b is MonoBehaviour mb && !mb.core_awoken && !mb.destroyed) Placeholders.Fill(mb, !mb.go.code_made);
             return original is GameObject ? g : map[original];
         }
         static void Attach(Transform tr, Transform parent)
@@ -61,7 +63,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
             var g = new GameObject(src.name, false, src.transform.GetType());
-            g.tag = src.tag; g.layer = src.layer; g.active_self = src.active_self; g.placeholder = src.placeholder; g.isStatic = src.isStatic;
+            g.tag = src.tag; g.layer = src.layer; g.active_self = src.active_self; g.placeholder = src.placeholder; g.code_made = src.code_made; g.isStatic = src.isStatic;
             map[src] = g;
             Transform s = src.transform, d = g.transform;
             map[s] = d;

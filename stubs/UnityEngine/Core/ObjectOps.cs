@@ -60,7 +60,7 @@ namespace UnityEngine
         static void DoAwake(MonoBehaviour mb)
         {
             mb.core_awoken = true;
-            Placeholders.Fill(mb);
+            Placeholders.Fill(mb, !mb.go.code_made);
             if (Engine.Inspector != null) try { Engine.Inspector(mb); } catch (Exception e) { Debug.LogException(e); }
             Call(HooksOf(mb.GetType()).Awake, mb);
         }
@@ -114,6 +114,13 @@ namespace UnityEngine
             if (go.is_asset || go.destroyed) return false;
             for (var t = go.transform; t != null; t = t.parent_tr) if (!t.go.active_self) return false;
             return true;
+        }
+        // A prefab asset's children are searched by their own active flags, as in Unity.
+        static bool Searchable(GameObject go)
+        {
+            if (!go.is_asset) return ActiveInHierarchy(go);
+            for (var t = go.transform; t != null; t = t.parent_tr) if (!t.go.active_self) return false;
+            return !go.destroyed;
         }
         internal static void SetActive(GameObject go, bool v)
         {
@@ -246,7 +253,7 @@ namespace UnityEngine
         }
         static Component InChildren(GameObject go, Type t, bool inactive)
         {
-            if (!inactive && !ActiveInHierarchy(go)) return null;
+            if (!inactive && !Searchable(go)) return null;
             var c = FindOn(go, t);
             if (c != null) return c;
             foreach (var ch in go.transform.children.ToArray())
@@ -281,7 +288,7 @@ namespace UnityEngine
         }
         static void Collect(GameObject go, Type t, bool inactive, List<Component> l)
         {
-            if (!inactive && !ActiveInHierarchy(go)) return;
+            if (!inactive && !Searchable(go)) return;
             foreach (var c in go.components) if (!c.destroyed && t.IsInstanceOfType(c)) l.Add(c);
             foreach (var ch in go.transform.children) Collect(ch.go, t, inactive, l);
         }

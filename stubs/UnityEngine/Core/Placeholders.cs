@@ -88,12 +88,12 @@ namespace UnityEngine
                 if (IsGame(ft))
                 {
                     var og = OwnerGO(owner);
-                    if (og != null) foreach (var c in og.components) if (!c.destroyed && ft.IsInstanceOfType(c)) return c;
+                    if (og != null) foreach (var c in og.components) if (!c.destroyed && ft.IsInstanceOfType(c)) return Loaded(c);
                     var found = ObjectOps.FindObjectOfType(ft, true);
-                    if (found != null) return found;
+                    if (found != null) return Loaded(found);
                 }
                 if (typeof(Transform).IsAssignableFrom(ft)) return NewPlaceholder(name, owner, ft == typeof(RectTransform)).transform;
-                return NewPlaceholder(name, owner, false).AddComponent(ft);
+                return Loaded(NewPlaceholder(name, owner, false).AddComponent(ft));
             }
             if (typeof(ScriptableObject).IsAssignableFrom(ft))
             {
@@ -107,6 +107,9 @@ namespace UnityEngine
             }
             return Blank(ft, name);
         }
+
+        // Unity loads a whole scene before any Awake: a controller handed to another is filled first.
+        static Object Loaded(Object c) { if (c is MonoBehaviour m && !m.core_awoken) Fill(m); return c; }
 
         // A blank art asset (Sprite, Texture2D, AudioClip, Material...) named after its field or path.
         internal static Object Blank(Type t, string name)

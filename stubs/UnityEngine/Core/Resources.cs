@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources (Unity engine): text, .asset JSON, .prefab component lists and blank art under Resources.Root.
+// Stand-in for UnityEngine.Resources (Unity engine): text, .asset JSON, .prefab component lists and blank art under Resources.Root; .asset files also in the Resources folders under Application.dataPath (the editor's Assets).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,21 +48,41 @@ namespace UnityEngine
             path = (path ?? "").Replace('\\', '/').Trim().Trim('/');
             string dir = Path.Combine(Root, path);
             var l = new List<Object>();
-            if (!Directory.Exists(dir)) { var one = File.Exists(dir) || Exists(path) ? Load(path, systemTypeInstance) : null; if (one != null) l.Add(one); return l.ToArray(); }
-            var files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
-            Array.Sort(files, StringComparer.Ordinal);
-            foreach (var f in files)
+            if (!Directory.Exists(dir) && AssetRoots().TrueForAll(r => !Directory.Exists(Path.Combine(r, path)))) { var one = File.Exists(dir) || Exists(path) ? Load(path, systemTypeInstance) : null; if (one != null) l.Add(one); return l.ToArray(); }
+            var seen = new HashSet<string>();
+            foreach (var root in AssetRoots())
             {
-                string ext = Path.GetExtension(f).ToLowerInvariant();
-                if (ext != ".asset" && ext != ".prefab" && Array.IndexOf(text_exts, ext) < 0) continue;
-                string rel = Path.GetRelativePath(Root, f).Replace('\\', '/');
-                rel = rel.Substring(0, rel.Length - ext.Length);
-                Object o = ext == ".asset" ? LoadAsset(rel, systemTypeInstance) : ext == ".prefab" ? (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) ? LoadPrefab(rel) : null) : (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadText(rel) : null);
-                if (o != null && systemTypeInstance.IsInstanceOfType(o)) l.Add(o);
+                if (!Directory.Exists(Path.Combine(root, path))) continue;
+                var files = Directory.GetFiles(Path.Combine(root, path), "*", SearchOption.AllDirectories);
+                Array.Sort(files, StringComparer.Ordinal);
+                foreach (var f in files)
+                {
+                    string ext = Path.GetExtension(f).ToLowerInvariant();
+                    if (ext != ".asset" && ext != ".prefab" && Array.IndexOf(text_exts, ext) < 0) continue;
+                    string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
+                    rel = rel.Substring(0, rel.Length - ext.Length);
+                    if (!seen.Add(rel + ext) || root != (ext == ".asset" ? AssetFile(rel + ext).root : Root)) continue;
+                    Object o = ext == ".asset" ? LoadAsset(rel, systemTypeInstance) : ext == ".prefab" ? (systemTypeInstance.IsAssignableFrom(typeof(GameObject)) ? LoadPrefab(rel) : null) : (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) ? LoadText(rel) : null);
+                    if (o != null && systemTypeInstance.IsInstanceOfType(o)) l.Add(o);
+                }
             }
             return l.ToArray();
         }
-        static bool Exists(string path) => File.Exists(Path.Combine(Root, path + ".asset")) || File.Exists(Path.Combine(Root, path + ".prefab"));
+        // The editor's Resources folders under Assets (here Application.dataPath; the map editor saves
+        // there) come before the build's Root for .asset files.
+        static List<string> AssetRoots()
+        {
+            var l = new List<string>();
+            if (Directory.Exists(Application.dataPath)) l.AddRange(Directory.GetDirectories(Application.dataPath, "Resources", SearchOption.AllDirectories));
+            l.Add(Root);
+            return l;
+        }
+        static (string root, string file) AssetFile(string rel)
+        {
+            foreach (var r in AssetRoots()) if (File.Exists(Path.Combine(r, rel))) return (r, Path.Combine(r, rel));
+            return (Root, Path.Combine(Root, rel));
+        }
+        static bool Exists(string path) => File.Exists(AssetFile(path + ".asset").file) || File.Exists(Path.Combine(Root, path + ".prefab"));
 
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
@@ -97,7 +117,7 @@ namespace UnityEngine
         }
 
         // <path>.prefab: one component class name a line; "child/path/Class" puts it on a child object;
-        // "[child/path/]field=a,b" wires a field (Engine.Wire).
+        // "[child/path/]field=a,b" wires a field (Engine.Wire); "child/path/-": that child starts inactive.
         static GameObject LoadPrefab(string path)
         {
             string key = path + "|prefab";
@@ -130,6 +150,7 @@ namespace UnityEngine
                         }
                         line = line.Substring(slash + 1);
                     }
+                    if (line == "-" && values == null) { target.SetActive(false); continue; }
                     if (line.Length == 0) continue;
                     if (values != null)
                     {
@@ -154,7 +175,7 @@ namespace UnityEngine
         {
             string key = path + "|asset";
             if (cache.TryGetValue(key, out var o) && o) return t.IsInstanceOfType(o) ? (ScriptableObject)o : null;
-            string f = Path.Combine(Root, path + ".asset");
+            string f = AssetFile(path + ".asset").file;
             if (!File.Exists(f)) return null;
             using var doc = JsonDocument.Parse(File.ReadAllText(f));
             var root = doc.RootElement;

@@ -1,0 +1,165 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job: play a stage (STG).
+public class StageTests : GameTest
+{
+    public StageTests()
+    {
+        STG.level_data = null;
+        STG.game_time_scale = 1f;
+        STG_Debug.skip_intro = STG_Debug.mode_god = STG_Debug.use_quick_build = false;
+        STG_Debug.use_fow = true;
+    }
+
+    // STG with no level data: the test config and level BUG_ASSAULT, as its Awake says; run to START.
+    static void StartTestStage()
+    {
+        SceneManager.LoadScene("STG");
+        Engine.Step();
+        for (int i = 0; i < 900 && STG.self.game_state != GameState.START; i++) Engine.Step();
+        Assert.Equal(GameState.START, STG.self.game_state);
+    }
+
+    [Fact]
+    public void Stage_played_to_a_win_shows_victory_and_Continue_goes_to_CPMENU()
+    {
+        StartTestStage();
+        Engine.Run(150);
+        var ld = STG.level_data;
+        foreach (var node in ld.target_nodes.ToArray())
+            node.core_unit.OnDam(100000, false, null, ld.player_base);
+        Engine.Run(600);
+        Assert.Equal(STG_CP_STATE.LEVEL_WIN, ld.cpscript.state);
+        Assert.Equal(GameState.ENDING, STG.self.game_state);
+        Assert.True(STG.self.ui.game_end.gameObject.activeInHierarchy);
+        Assert.Contains("GAME_END", STG.self.pause_elements);
+
+        STG.self.ui.game_end.Btn_Continue();
+        Engine.Step();
+        Assert.Equal("CPMENU", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void Stage_lost_when_the_base_falls_and_Restart_plays_STG_again()
+    {
+        StartTestStage();
+        var ld = STG.level_data;
+        STG.self.OnCoreUnitDam(ld.player_base, STG.self.ghp);
+        Engine.Run(300);
+        Assert.Equal(STG_CP_STATE.CP_FAILED, ld.cpscript.state);
+        Assert.True(ld.player_base.dead);
+        Assert.True(STG.self.ui.game_end.gameObject.activeInHierarchy);
+
+        STG.self.ui.game_end.Btn_Restart();
+        Engine.Step();
+        Assert.Equal("STG", SceneManager.GetActiveScene().name);
+        Assert.Same(ld, STG.level_data);
+        Engine.Run(120);
+        Assert.Equal(GameState.PREPARE, STG.self.game_state);
+        Assert.False(STG.level_data.player_base.dead);
+    }
+
+    [Fact]
+    public void Damage_hurts_then_kills_and_a_shield_takes_a_whole_hit()
+    {
+        StartTestStage();
+        var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
+        var bug = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at, Fraction.MONSTER);
+        float hp = bug.cur_hp;
+        int killed = 0;
+        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_KILLED += (a, v) => { if (v == bug) killed++; };
+        Assert.False(bug.OnDam(hp / 4, false, null, STG.level_data.player_base));
+        Assert.Equal(hp * 3 / 4, bug.cur_hp, 3);
+        bug.unit_data.max_shd.SetDefaultValue(1);
+        Assert.False(bug.OnDam(hp, false, null, null));
+        Assert.Equal(hp * 3 / 4, bug.cur_hp, 3);
+        Assert.True(bug.OnDam(hp, false, null, STG.level_data.player_base));
+        Assert.True(bug.dead);
+        Assert.Equal(1, killed);
+        Engine.Run(60);
+        Assert.DoesNotContain(bug, STG.self.unit_manager.all.Keys);
+        Assert.Contains(STG.self.unit_manager.all.Keys, u => u is CORPSE && u.fraction == Fraction.CORPSE_M);
+    }
+
+    [Fact]
+    public void A_unit_targets_and_shoots_the_enemy_fraction_only()
+    {
+        StartTestStage();
+        var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
+        var bot = STG.self.CreateUnitFromSD("T_HARDCORE_MINIBOT", at, Fraction.PLAYER);
+        var mate = STG.self.CreateUnitFromSD("T_HARDCORE_MINIBOT", at + new Vector3(1, 0), Fraction.PLAYER);
+        var bug = STG.self.CreateUnitFromSD("T_BUG_SPIT_SMALL", at + new Vector3(0, -3), Fraction.MONSTER);
+        bug.unit_data.max_hp.SetDefaultValue(100000);
+        Engine.Run(180);
+        Assert.Same(bug, bot.unit_ai.battle_target);
+        Assert.Same(bug, mate.unit_ai.battle_target);
+        Assert.True(bug.reduced_hp > 0);
+        Assert.Contains(bug.unit_ai.battle_target, new[] { bot, mate });
+    }
+
+    [Fact]
+    public void Metal_from_a_held_deposit_and_energy_come_in_each_second()
+    {
+        StartTestStage();
+        var tile = ConstData.GetNearbyBuildableSlot(2, STG.toGrid(STG.self.player_base_pos)).Value;
+        var deposit = STG.self.BuildBD("RES_MACHINE_METAL", tile, Fraction.PLAYER);
+        Assert.Equal(5, STG.self.metal_income);
+        float max = STG.self.max_eng.value, metal = STG.self.metal;
+        STG.self.eng = 0;
+        Engine.Run(61);
+        Assert.Equal(metal + 5, STG.self.metal);
+        Assert.Equal(max * 0.02f, STG.self.eng, 3);
+        STG.self.eng = max;
+        Engine.Run(61);
+        Assert.Equal(max, STG.self.eng, 3);
+        Assert.Equal(metal + 10, STG.self.metal);
+
+        deposit.Die(false);
+        Engine.Run(61);
+        Assert.Equal(0, STG.self.metal_income);
+        Assert.Equal(metal + 10, STG.self.metal);
+    }
+
+    [Fact]
+    public void A_building_is_refused_without_metal_and_built_with_it()
+    {
+        StartTestStage();
+        var cmd = (EqCmd_BD)STG.self.eq_bd.First(e => e is EqCmd_BD);
+        var tile = ConstData.GetNearbyBuildableSlot(cmd.unit_main.sd.bd_size, STG.toGrid(STG.self.player_base_pos)).Value;
+        var wp = (Vector3)STG.toWP(tile);
+        float price = cmd.GetFinalPrice_Metal();
+        Assert.True(price > 0);
+        STG.self.metal = price - 1;
+        cmd.OnPosSelected(wp);
+        cmd.OnPosSelected(wp);
+        Assert.Null(STG.self.map_manager.dic_tiles[tile].bd);
+        Assert.Equal(price - 1, STG.self.metal);
+
+        STG.self.metal = price;
+        cmd.OnPosSelected(wp);
+        cmd.OnPosSelected(wp);
+        Engine.Run(2);
+        Assert.Equal(0, STG.self.metal);
+        Assert.NotNull(STG.self.map_manager.dic_tiles[tile].bd);
+    }
+
+    [Fact]
+    public void Fog_hides_a_monster_until_a_player_unit_comes_near()
+    {
+        StartTestStage();
+        var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
+        var bug = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at, Fraction.MONSTER);
+        Engine.Run(10);
+        Assert.False(STG.self.fow.QuerryPosVisible(at));
+        Assert.True(bug.in_shadow);
+        Assert.True(STG.self.fow.QuerryPosVisible(STG.self.player_base_pos));
+
+        STG.self.CreateUnitFromSD("T_HARDCORE_MINIBOT", at + new Vector3(1, 0), Fraction.PLAYER);
+        Engine.Run(10);
+        Assert.True(STG.self.fow.QuerryPosVisible(at));
+        Assert.False(bug.in_shadow);
+    }
+}

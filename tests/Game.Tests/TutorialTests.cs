@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Job: the tutorials, from the menu's first New into the tutorial levels, and their skips.
+public class TutorialTests : GameTest, IDisposable
+{
+    public TutorialTests() { STG.level_data = null; }
+
+    public new void Dispose()
+    {
+        Program.Channel = "Steam";
+        Time.timeScale = STG.game_time_scale = 1f;
+        base.Dispose();
+    }
+
+    static void Play(params string[] lines)
+    {
+        foreach (var line in lines) Program.Command(line);
+    }
+
+    // A new game (GooglePlay), the menu's New and a button of the tutorial prompt.
+    static void NewGameAndTutorialPrompt(string button)
+    {
+        Program.Channel = "GooglePlay";
+        SceneManager.LoadScene("CONFIG_SEL");
+        Engine.Step();
+        Play("click 新档：全新", "call UI_ConfigSel_NewGame.OnBtn_StartGame", "call UI_MAIN_COVER.OnClk_Start",
+            "call UI_MAIN_Menu.OnBtn_New", "call UIPOPUP_General." + button, "frames 150");
+    }
+
+    static void StartFirstLevel() =>
+        Play("click LEVEL_ICON(Clone)", "call UI_CP_LevelInfo.OnBtn_Start", "frames 200", "call SCENE_Loading.OnClk_Continue", "frames 100");
+
+    static bool Until(Func<bool> done, int seconds)
+    {
+        for (int i = 0; i < seconds * 4 && !done(); i++) Engine.Run(15);
+        return done();
+    }
+
+    static int Alive(string group) => STG.self.unit_groups.First(g => g.name == group).units.Count(u => u && !u.dead);
+
+    [Fact]
+    public void First_tutorial_level_played_to_its_end_is_saved_as_done()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn1");
+        var cp = GlobalObject.self.cur_compaign;
+        Assert.Equal(new object[] { "CPMENU", "TUT", "HARDCORE", 0 }, new object[] { SceneManager.GetActiveScene().name, cp.cp_logic.sd_chapter.name, cp.heroData.sd_hero.name, cp.diff_ind });
+        Assert.Equal(new[] { LevelDataState.NORMAL, LevelDataState.LOCKED, LevelDataState.LOCKED, LevelDataState.LOCKED }, cp.cp_logic.levels.Select(l => l.state));
+        StartFirstLevel();
+        var ld = Assert.IsType<LevelData_Tutorial_First>(STG.level_data);
+        Assert.Equal(GameState.START, STG.self.game_state);
+        // Faster, as the game's QuickTest_TIME_SCALE does.
+        Time.timeScale = STG.game_time_scale = 4f;
+        Vector2 P(string name) => ld.GetPosByName(name).Value;
+
+        // Each step as a player takes it: orders by tapping the map, skills cast on a spot.
+        STG.self.OnTap(P("BATTLE_1"));
+        Assert.True(Until(() => Alive("GROUP1") == 0, 30));
+        Assert.Contains("Text kill enemy", Program.Screen_());
+        STG.self.OnTap(P("RES_1"));
+        Assert.True(Until(() => ld.nodes[0].completed, 60));
+        Engine.Run(150);
+        var pod = STG.self.unit_manager.all.Keys.First(u => u.sd.name == "DROP_NO_RW");
+        STG.self.OnTap(P("DROP1"));
+        Assert.True(Until(() => pod.dead, 60));
+        STG.self.OnTap(P("DROP1"));
+        Assert.True(Until(() => STG.self.command.units.Count > 3, 30));
+        STG.self.OnTap(P("HERO"));
+        Assert.True(Until(() => STG.self.hero_unit, 60));
+        var grenade = STG.self.dic_cmd["S_HARDCORE_GRENADE_A"];
+        STG.self.OnTap(new Vector2(4, 0)); // the HERO_SKILL region
+        Assert.True(Until(() => grenade.is_show, 30));
+        grenade.OnPosSelected(Vector2.one);
+        STG.self.OnTap(Vector2.one);
+        Assert.True(Until(() => Alive("GROUP2") == 0, 60));
+        var heal = STG.self.dic_cmd["S_HARDCORE_HEAL"];
+        STG.self.OnTap(P("HEAL"));
+        Assert.True(Until(() => heal.is_show, 30));
+        Assert.Contains("Text heal", Program.Screen_());
+        heal.OnPosSelected(P("HEAL"));
+        Engine.Run(300);
+        STG.self.OnTap(P("BOSS"));
+        Assert.True(Until(() => cp.state == STG_CP_STATE.LEVEL_WIN, 120));
+
+        Play("frames 60", "call UI_STG_GAMEEND.Btn_Continue", "frames 300");
+        Assert.Equal("CPMENU", SceneManager.GetActiveScene().name);
+        Play("call UI_CP_LEVEL_RESULT.OnClk_Continue");
+        Assert.Equal(new[] { LevelDataState.COMPLETED_TUT, LevelDataState.NORMAL }, cp.cp_logic.levels.Take(2).Select(l => l.state));
+        Assert.Contains("\"tut_completed_levels\":1", File.ReadAllText(Path.Combine(data_dir, "SAVE_MAIN.txt")));
+    }
+
+    [Fact]
+    public void Skipping_a_tutorial_level_then_the_tutorial_leads_to_the_first_chapter()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn1");
+        StartFirstLevel();
+        Play("call STGUI.OnBtnClick_Pause", "call UI_CP_POP_PAUSE_MENU.OnCli_Skip_TUT", "call UIPOPUP_General.OnClk_Btn1", "frames 30");
+        Assert.Equal("CPMENU", SceneManager.GetActiveScene().name);
+        Assert.Equal(1, GlobalObject.self.main.tut_completed_levels);
+        Assert.Equal(LevelDataState.NORMAL, CPMENU.cpscript.cp_logic.levels[1].state);
+
+        Play("call CPMENU.OnBtn_Pause", "call UI_CP_POP_PAUSE_MENU.OnCli_Skip_Campaign", "call UIPOPUP_General.OnClk_Btn1", "frames 30");
+        Assert.Null(GlobalObject.self.cur_compaign);
+        Assert.Contains("Text tutorial complete", Program.Screen_());
+        Assert.Contains("\"tut_completed_levels\":2", File.ReadAllText(Path.Combine(data_dir, "SAVE_MAIN.txt")));
+        Play("call UIPOPUP_General.OnClk_Btn1", "frames 200");
+        Assert.Equal("CPMENU", SceneManager.GetActiveScene().name);
+        Assert.Equal("BARREN", CPMENU.cpscript.cp_logic.sd_chapter.name);
+    }
+
+    [Fact]
+    public void Giving_up_a_tutorial_level_returns_to_the_menu_without_the_tutorial()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn1");
+        StartFirstLevel();
+        Play("call STGUI.OnBtnClick_Pause", "call UI_CP_POP_PAUSE_MENU.OnClk_GiveUpCP", "call UIPOPUP_General.OnClk_Btn1", "frames 10");
+        Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
+        Assert.Null(GlobalObject.self.cur_compaign);
+        Play("call UI_MAIN_Menu.OnBtn_New");
+        Assert.Contains("Title start tutorial", Program.Screen_());
+    }
+
+    [Fact]
+    public void Skipping_at_the_first_prompt_starts_the_first_chapter()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn2");
+        Assert.Equal("CPMENU", SceneManager.GetActiveScene().name);
+        Assert.Equal("BARREN", CPMENU.cpscript.cp_logic.sd_chapter.name);
+        Assert.Equal(2, GlobalObject.self.main.tut_completed_levels);
+    }
+}
