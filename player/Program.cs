@@ -175,10 +175,19 @@ public static class Program
             var b = go.GetComponents<Button>().FirstOrDefault();
             var t = go.GetComponents<Toggle>().FirstOrDefault();
             var inp = go.GetComponents<TMPro.TMP_InputField>().FirstOrDefault(x => x.enabled);
-            if (!(b != null && b.enabled) && !(t != null && t.enabled) && inp == null && !Mouse(go) || --nth > 0) continue;
+            // A card that takes the pointer itself (IPointerDown/UpHandler): pressed and released.
+            var up = go.GetComponents<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerUpHandler>().FirstOrDefault();
+            if (!(b != null && b.enabled) && !(t != null && t.enabled) && inp == null && up == null && !Mouse(go) || --nth > 0) continue;
             if (b != null && b.enabled) { if (!b.IsInteractable()) throw new Exception(name + " is not interactable"); b.onClick.Invoke(); return; }
             if (t != null && t.enabled) { if (!t.IsInteractable()) throw new Exception(name + " is not interactable"); t.isOn = !t.isOn; return; }
             if (inp != null) { inp.ActivateInputField(); return; }
+            if (up != null)
+            {
+                var e = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
+                (up as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(e);
+                up.OnPointerUp(e);
+                return;
+            }
             go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
             go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             return;

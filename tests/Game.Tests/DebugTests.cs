@@ -5,19 +5,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job: quick tests, bench tests and the debug console (debugging allowed).
-public class DebugTests : GameTest, IDisposable
+public class DebugTests : GameTest
 {
-    public DebugTests() { ResetDebugFlags(); }
-
-    void IDisposable.Dispose() { ResetDebugFlags(); Dispose(); }
-
-    static void ResetDebugFlags()
-    {
-        STG.level_data = null;
-        STG_Debug.mode_god = STG_Debug.use_quick_build = STG_Debug.skip_intro = false;
-        STG.game_time_scale = 1;
-        TAManager.enable = false;                       // a start without the release path (another test may have set it)
-    }
 
     static void RunTo(Func<bool> done, int frames = 900)
     {

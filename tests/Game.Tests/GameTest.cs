@@ -37,6 +37,11 @@ public abstract class GameTest : IDisposable
         typeof(InputEventManager).GetField("game_running", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
         MAINMENU.visit_main_for_first_time = true;
         MAINMENU.direct_start_cp_one = false;
+        TAManager.enable = false;
+        STG.level_data = null;
+        STG_Debug.mode_god = STG_Debug.use_quick_build = STG_Debug.skip_intro = false;
+        STG_Debug.use_fow = true;
+        STG.game_time_scale = 1;
         Application.dataPath = data_dir;
         Engine.BuildScene = Program.BuildScene;
         Engine.Inspector = Program.Inspect;

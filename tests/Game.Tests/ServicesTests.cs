@@ -34,8 +34,6 @@ public class ServicesTests : GameTest, IDisposable
         typeof(ChillyRoom.Services.Accounts.Utils.UI.AccountSdkUIFacade).GetField("facade", S).SetValue(null, null);
         typeof(ChillyRoom.Common.RealNameProgram).GetField("<IsInit>k__BackingField", S).SetValue(null, false);
         typeof(BraroNia.RealName.EasyRealNameAgent).GetField("<IsInit>k__BackingField", S).SetValue(null, false);
-        TAManager.enable = false;
-        MAINMENU.visit_main_for_first_time = true;
         ThinkingAnalyticsAPI.Records.Clear();
         if (!keep_real_name) PlayerBirthNameData.Clear();
     }

@@ -6,14 +6,6 @@ using Xunit;
 // Job: play a stage (STG).
 public class StageTests : GameTest
 {
-    public StageTests()
-    {
-        STG.level_data = null;
-        STG.game_time_scale = 1f;
-        STG_Debug.skip_intro = STG_Debug.mode_god = STG_Debug.use_quick_build = false;
-        STG_Debug.use_fow = true;
-    }
-
     // STG with no level data: the test config and level BUG_ASSAULT, as its Awake says; run to START.
     static void StartTestStage()
     {
@@ -161,5 +153,21 @@ public class StageTests : GameTest
         Engine.Run(10);
         Assert.True(STG.self.fow.QuerryPosVisible(at));
         Assert.False(bug.in_shadow);
+    }
+
+    [Fact]
+    public void Attack_waves_march_on_the_base_and_come_again()
+    {
+        StartTestStage();
+        var logic = STG.level_data.logics.Single(l => l.sd_level_action.name == "WAVE_STANDARD");
+        STG.game_time_scale = 10f;
+        for (int i = 0; i < 600 && STG.self.bosses.waves.Count == 0; i++) Engine.Step();
+        var wave = Assert.Single(STG.self.bosses.waves);
+        Assert.Same(STG.level_data.player_base, wave.target);
+        Assert.NotEmpty(wave.unit_group.units);
+        Assert.All(wave.unit_group.units, u => Assert.Equal(Fraction.MONSTER, u.fraction));
+
+        Engine.Run(60);
+        Assert.Equal(0, logic.bb_ind);
     }
 }
