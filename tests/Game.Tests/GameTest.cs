@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// Base of the tests: each test gets a fresh engine, fresh game singletons (the static tables of
-/// GlobalSD load once) and its own dataPath.
+/// GlobalSD load once), its own dataPath and the same random draws.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -19,6 +19,8 @@ public abstract class GameTest : IDisposable
         data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data_dir);
         Restart();
+        UnityEngine.Random.InitState(1); // the same draws on every run
+
     }
 
     // A fresh engine and fresh game singletons on the same dataPath: the program started again.
