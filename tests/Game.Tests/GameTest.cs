@@ -18,6 +18,8 @@ public abstract class GameTest : IDisposable
     {
         data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data_dir);
+        Program.Channel = "Steam";
+        Program.Silent = false;
         Restart();
         UnityEngine.Random.InitState(1); // the same draws on every run
 

@@ -6,8 +6,6 @@ using Xunit;
 // Job: the map editor (MAPED) and the map generator.
 public class MapEditorTests : GameTest
 {
-    public MapEditorTests() { STG.level_data = null; }
-
     static MapEd OpenEditor()
     {
         SceneManager.LoadScene("MAPED");

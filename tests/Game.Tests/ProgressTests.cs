@@ -6,16 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job: achievements, hero levels, techs and command upgrades.
-public class ProgressTests : GameTest, IDisposable
+public class ProgressTests : GameTest
 {
-    public ProgressTests() { STG.level_data = null; }
-
-    public new void Dispose()
-    {
-        Program.Channel = "Steam";
-        base.Dispose();
-    }
-
     static void Play(params string[] lines)
     {
         foreach (var line in lines) Program.Command(line);

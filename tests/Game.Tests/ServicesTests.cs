@@ -16,8 +16,6 @@ public class ServicesTests : GameTest, IDisposable
 
     public new void Dispose()
     {
-        Program.Channel = "Steam";
-        Program.Silent = false;
         Fresh();
         base.Dispose();
     }

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job: new or loaded game from the start screen (CONFIG_SEL and its two panels).
-public class StartScreenTests : GameTest, IDisposable
+public class StartScreenTests : GameTest
 {
     string Save(string name) => Path.Combine(data_dir, name + ".txt");
 
@@ -19,12 +19,6 @@ public class StartScreenTests : GameTest, IDisposable
         Engine.Step();
     }
 
-    public new void Dispose()
-    {
-        Program.Channel = "Steam";
-        Program.Silent = false;
-        base.Dispose();
-    }
 
     [Fact]
     public void New_game_chosen_on_the_screen_is_saved_and_loaded_by_the_next_start()

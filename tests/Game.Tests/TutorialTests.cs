@@ -6,17 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job: the tutorials, from the menu's first New into the tutorial levels, and their skips.
-public class TutorialTests : GameTest, IDisposable
+public class TutorialTests : GameTest
 {
-    public TutorialTests() { STG.level_data = null; }
-
-    public new void Dispose()
-    {
-        Program.Channel = "Steam";
-        Time.timeScale = STG.game_time_scale = 1f;
-        base.Dispose();
-    }
-
     static void Play(params string[] lines)
     {
         foreach (var line in lines) Program.Command(line);
