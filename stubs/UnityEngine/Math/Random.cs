@@ -14,8 +14,8 @@ namespace UnityEngine
         public static int Range(int minInclusive, int maxExclusive)
         {
             if (minInclusive == maxExclusive) return minInclusive;
-            if (maxExclusive > minInclusive) return minInclusive + (int)(rng.NextDouble() * ((long)maxExclusive - minInclusive));
-            return maxExclusive + 1 + (int)(rng.NextDouble() * ((long)minInclusive - maxExclusive));
+            if (maxExclusive > minInclusive) return (int)(minInclusive + (long)(rng.NextDouble() * ((long)maxExclusive - minInclusive)));
+            return (int)(maxExclusive + 1L + (long)(rng.NextDouble() * ((long)minInclusive - maxExclusive)));
         }
         public static Vector2 insideUnitCircle
         {
