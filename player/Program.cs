@@ -96,7 +96,7 @@ public static class Program
     public static void BuildScene(string name)
     {
         if (!Scenes.TryGetValue(name, out var roots)) { Debug.LogError("[player] no scene " + name); return; }
-        var canvas = new GameObject("Canvas") { tag = "CANVAS" };
+        var canvas = new GameObject("Canvas", typeof(RectTransform)) { tag = "CANVAS" };
         canvas.AddComponent<Canvas>();
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.AddComponent<Camera>().orthographic = true;

@@ -45,6 +45,8 @@ namespace UnityEngine
             }
             if (parent != null)
             {
+                // A prefab put under a UI parent is a UI prefab, whose root is a RectTransform.
+                if (parent is RectTransform && !(tr is RectTransform) && src.is_asset) tr = SwapTransform(g, typeof(RectTransform));
                 if (world && pos == null) { var wp = tr.position; var wr = tr.rotation; Attach(tr, parent); tr.position = wp; tr.rotation = wr; }
                 else Attach(tr, parent);
             }
