@@ -121,4 +121,30 @@ public class ProgressTests : GameTest
         var unit = STG.self.command.units.Single(u => u.sd.name == "T_HARDCORE_MINIBOT");
         Assert.Equal(0.2f, unit.unit_data.atk.value, 3);
     }
+
+    [Fact]
+    public void A_command_to_research_is_unusable_until_its_paid_upgrade_is_done()
+    {
+        GlobalObject.self.StartWithConfig(GameStartConfig.GetTestConfig());
+        var d = new QuickTestData();
+        d.Init();
+        d.mode = GameTestMode.LEVEL;
+        d.hero_name = "PHALANX";
+        d.level_name = "BUG_ASSAULT";
+        d.map_name = "STANDARD_1";
+        d.DoTest();
+        for (int i = 0; i < 900 && (!STG.self || STG.self.game_state != GameState.START); i++) Engine.Step();
+        var cmd = STG.self.dic_cmd["T_PHALANX_LANCER"];
+        Assert.NotEqual(EqCmd.CMDUsableResult.OK, cmd.IsCMDUsable(true));
+
+        STG.self.metal = 50;
+        Assert.False(cmd.CheckAndStartUpgrade());
+        Assert.False(cmd.upgrader.IsStarted() || cmd.upgrader.state == Upgrader.State.UPGRADING);
+        STG.self.metal = 150;
+        Assert.False(cmd.CheckAndStartUpgrade());
+        Assert.Equal(50, STG.self.metal, 1);
+        Engine.Run(60 * 21);
+        Assert.True(cmd.upgrader.IsDone());
+        Assert.True(cmd.CheckAndStartUpgrade());
+    }
 }
