@@ -5,5 +5,4 @@ public class AmplifyColorEffect : MonoBehaviour
 {
     public float BlendAmount { get; set; }
     public Texture LutTexture { get; set; }
-    public Texture LutBlendTexture { get; set; }
 }

@@ -3,12 +3,10 @@ using UnityEngine;
 
 public class BezierCurve : MonoBehaviour
 {
-    public int resolution = 30;
     public bool close;
     public BezierPoint[] points = new BezierPoint[0];
 
     public int pointCount { get { return points.Length; } }
-    public BezierPoint this[int index] { get { return points[index]; } }
 
     // The point at t (0..1) between two points, through their handles when set.
     public static Vector3 GetPoint(BezierPoint p1, BezierPoint p2, float t)
@@ -49,8 +47,6 @@ public class BezierPoint : MonoBehaviour
     public HandleStyle handleStyle;
     [SerializeField] Vector3 _handle1;
     [SerializeField] Vector3 _handle2;
-
-    public BezierCurve curve { get; set; }
     public Vector3 position { get { return transform.position; } set { transform.position = value; } }
     public Vector3 localPosition { get { return transform.localPosition; } set { transform.localPosition = value; } }
 

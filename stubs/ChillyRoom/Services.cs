@@ -69,7 +69,6 @@ namespace ChillyRoom.Services.Accounts.Sdk
 
     public class AccountFailResult
     {
-        public string Message;
     }
 
     public static class SdkEvents
@@ -145,9 +144,6 @@ namespace ChillyRoom.Services.Accounts.Features.Payment
         public const string FullGameSkuId = "full_game";
         static readonly HashSet<string> approved = new HashSet<string>();
         static readonly List<OrderItem> orders = new List<OrderItem>();
-
-        // Test hook (tests only): the next Purchase of skuId succeeds with a confirmed order.
-        public static void TestApprovePurchase(string skuId) { approved.Add(skuId); }
 
         public Task<Result<List<SKU>, string>> ListSku() =>
             Task.FromResult(Result<List<SKU>, string>.Ok(new List<SKU> { new SKU { Id = FullGameSkuId, Name = "full game" } }));

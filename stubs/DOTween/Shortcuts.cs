@@ -16,10 +16,6 @@ namespace DG.Tweening
         {
             return Plugins.Target(Plugins.V3(() => target.position, x => target.position = x, endValue, duration), target);
         }
-        public static TweenerCore<float> DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Plugins.Target(Plugins.Float(() => target.position.x, x => { var p = target.position; p.x = x; target.position = p; }, endValue, duration), target);
-        }
         public static TweenerCore<float> DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Plugins.Target(Plugins.Float(() => target.position.y, x => { var p = target.position; p.y = x; target.position = p; }, endValue, duration), target);
@@ -35,10 +31,6 @@ namespace DG.Tweening
         public static TweenerCore<Vector3> DOScale(this Transform target, float endValue, float duration)
         {
             return DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        }
-        public static TweenerCore<float> DOScaleX(this Transform target, float endValue, float duration)
-        {
-            return Plugins.Target(Plugins.Float(() => target.localScale.x, x => { var s = target.localScale; s.x = x; target.localScale = s; }, endValue, duration), target);
         }
         public static TweenerCore<float> DOScaleY(this Transform target, float endValue, float duration)
         {
@@ -119,23 +111,11 @@ namespace DG.Tweening
         {
             return Shake(duration, new Vector3(strength, strength, strength), fadeOut, () => target.localPosition, v => target.localPosition = v, target);
         }
-        public static TweenerCore<float> DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-        {
-            return Shake(duration, strength, fadeOut, () => target.localPosition, v => target.localPosition = v, target);
-        }
 
         // ---- Camera / Material / SpriteRenderer ----
         public static TweenerCore<float> DOOrthoSize(this Camera target, float endValue, float duration)
         {
             return Plugins.Target(Plugins.Float(() => target.orthographicSize, x => target.orthographicSize = x, endValue, duration), target);
-        }
-        public static TweenerCore<Color> DOColor(this Material target, Color endValue, float duration)
-        {
-            return Plugins.Target(Plugins.Col(() => target.color, x => target.color = x, endValue, duration), target);
-        }
-        public static TweenerCore<float> DOFade(this Material target, float endValue, float duration)
-        {
-            return Plugins.Target(Plugins.Float(() => target.color.a, x => target.color = WithAlpha(target.color, x), endValue, duration), target);
         }
         public static TweenerCore<Color> DOColor(this SpriteRenderer target, Color endValue, float duration)
         {
@@ -148,13 +128,7 @@ namespace DG.Tweening
 
         // ---- Control by target ----
         public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
-        public static int DOKill(this Material target, bool complete = false) { return DOTween.Kill(target, complete); }
         public static int DOComplete(this Component target, bool withCallbacks = false) { return DOTween.Complete(target, withCallbacks); }
-        public static int DOComplete(this Material target, bool withCallbacks = false) { return DOTween.Complete(target, withCallbacks); }
-        public static int DOPause(this Component target) { return DOTween.Pause(target); }
-        public static int DOPlay(this Component target) { return DOTween.Play(target); }
-        public static int DORestart(this Component target, bool includeDelay = true) { return DOTween.Restart(target, includeDelay); }
-        public static int DORewind(this Component target, bool includeDelay = true) { return DOTween.Rewind(target, includeDelay); }
     }
 
     public static class DOTweenModuleUI
@@ -170,10 +144,6 @@ namespace DG.Tweening
         public static TweenerCore<Color> DOColor(this Graphic target, Color endValue, float duration)
         {
             return Plugins.Target(Plugins.Col(() => target.color, x => target.color = x, endValue, duration), target);
-        }
-        public static TweenerCore<float> DOFillAmount(this Image target, float endValue, float duration)
-        {
-            return Plugins.Target(Plugins.Float(() => target.fillAmount, x => target.fillAmount = x, Mathf.Clamp01(endValue), duration), target);
         }
         public static TweenerCore<Vector2> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
@@ -194,10 +164,6 @@ namespace DG.Tweening
         public static TweenerCore<Vector2> DOAnchorMax(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return Plugins.Target(Plugins.V2(() => target.anchorMax, x => target.anchorMax = x, endValue, duration), target);
-        }
-        public static TweenerCore<Vector2> DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
-        {
-            return Plugins.Target(Plugins.V2(() => target.sizeDelta, x => target.sizeDelta = x, endValue, duration), target);
         }
         public static TweenerCore<Vector2> DOPivot(this RectTransform target, Vector2 endValue, float duration)
         {

@@ -145,36 +145,7 @@ namespace DG.Tweening
             playing = false;
             Fire(onKill);
         }
-
-        internal void DoRestart(bool includeDelay)
-        {
-            if (!active) return;
-            if (started) { ResetToOriginalStart(); completedLoops = 0; position = 0f; ApplyPosition(); }
-            position = 0f;
-            completedLoops = 0;
-            completed = false;
-            if (includeDelay) elapsedDelay = 0f;
-            playing = true;
-            Fire(onPlay);
-        }
-
-        internal void DoRewind()
-        {
-            if (!active) return;
-            if (started) { ResetToOriginalStart(); completedLoops = 0; position = 0f; ApplyPosition(); }
-            position = 0f;
-            completedLoops = 0;
-            completed = false;
-            elapsedDelay = 0f;
-            playing = false;
-            Fire(onRewind);
-        }
-
-        internal void DoPause() { if (active && playing) { playing = false; Fire(onPause); } }
         internal void DoPlay() { if (active && !playing && !completed) { playing = true; Fire(onPlay); } }
-
-        internal float Duration(bool includeLoops) { return includeLoops ? (loops == -1 ? float.PositiveInfinity : duration * loops) : duration; }
-        internal float Elapsed(bool includeLoops) { return includeLoops ? completedLoops * duration + position : position; }
 
         internal bool MatchesTargetOrId(object targetOrId)
         {

@@ -10,7 +10,6 @@ namespace CreativeSpore.SuperTilemapEditor
 
     public static class Tileset
     {
-        public const int k_TileId_Empty = 0x0000FFFF;
         public const int k_BrushId_Default = 0;
         public const uint k_TileDataMask_TileId = 0x0000FFFF;
         public const uint k_TileDataMask_BrushId = 0x0FFF0000;
@@ -27,9 +26,6 @@ namespace CreativeSpore.SuperTilemapEditor
         public int MinGridY { get; private set; }
         public int MaxGridX { get; private set; }
         public int MaxGridY { get; private set; }
-        public int GridWidth { get { return m_Tiles.Count == 0 ? 0 : MaxGridX - MinGridX + 1; } }
-        public int GridHeight { get { return m_Tiles.Count == 0 ? 0 : MaxGridY - MinGridY + 1; } }
-        public int TileCount { get { return m_Tiles.Count; } }
 
         public void SetTile(int gridX, int gridY, int tileId, int brushId = Tileset.k_BrushId_Default, eTileFlags flags = eTileFlags.None)
         {
@@ -51,21 +47,7 @@ namespace CreativeSpore.SuperTilemapEditor
 
         public void Erase(int gridX, int gridY) { m_Tiles.Remove(new Vector2Int(gridX, gridY)); }
 
-        public uint GetTileData(int gridX, int gridY)
-        {
-            uint d;
-            return m_Tiles.TryGetValue(new Vector2Int(gridX, gridY), out d) ? d : Tileset.k_TileData_Empty;
-        }
-
-        public int GetTileId(int gridX, int gridY)
-        {
-            uint d = GetTileData(gridX, gridY);
-            return d == Tileset.k_TileData_Empty ? Tileset.k_TileId_Empty : (int)(d & Tileset.k_TileDataMask_TileId);
-        }
-
         public void ClearMap(bool clearChunks = true) { m_Tiles.Clear(); MinGridX = MinGridY = MaxGridX = MaxGridY = 0; }
         public void UpdateMesh() { }
-        public void UpdateMeshImmediate() { }
-        public void Refresh(bool refreshMesh = true, bool refreshMeshCollider = true, bool refreshTileObjects = false, bool invalidateBrushes = false) { }
     }
 }

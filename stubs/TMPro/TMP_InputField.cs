@@ -25,35 +25,18 @@ namespace TMPro
         string m_Text = "";
         bool m_Focused;
         SubmitEvent m_OnEndEdit = new SubmitEvent();
-        SubmitEvent m_OnSubmit = new SubmitEvent();
         SelectionEvent m_OnSelect = new SelectionEvent();
         SelectionEvent m_OnDeselect = new SelectionEvent();
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         public TMP_Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
-        public TMP_FontAsset fontAsset { get; set; }
-        public float pointSize { get; set; } = 36f;
         public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
-        public InputType inputType { get; set; }
         public LineType lineType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
         public bool readOnly { get; set; }
-        public bool richText { get; set; } = true;
         public bool onFocusSelectAll { get; set; } = true;
-        public bool resetOnDeActivation { get; set; } = true;
-        public bool restoreOriginalTextOnEscape { get; set; } = true;
-        public bool multiLine { get { return lineType != LineType.SingleLine; } }
-        public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public SubmitEvent onSubmit { get { return m_OnSubmit; } set { m_OnSubmit = value; } }
-        public SelectionEvent onSelect { get { return m_OnSelect; } set { m_OnSelect = value; } }
-        public SelectionEvent onDeselect { get { return m_OnDeselect; } set { m_OnDeselect = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public bool isFocused { get { return m_Focused; } }
         public string text { get { return m_Text; } set { SetText(value, true); } }
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         void SetText(string value, bool sendCallback)
         {
@@ -80,7 +63,5 @@ namespace TMPro
             m_OnEndEdit.Invoke(m_Text);
             m_OnDeselect.Invoke(m_Text);
         }
-
-        public void ForceLabelUpdate() { }
     }
 }

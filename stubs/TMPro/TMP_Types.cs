@@ -33,8 +33,6 @@ namespace TMPro
     [Serializable]
     public class TMP_ColorGradient : ScriptableObject
     {
-        public ColorMode colorMode = ColorMode.FourCornersGradient;
-        public Color topLeft = Color.white, topRight = Color.white, bottomLeft = Color.white, bottomRight = Color.white;
     }
 
     [Serializable]
@@ -42,12 +40,8 @@ namespace TMPro
     {
         // Set by the game through reflection (LocalizationSetting), as TMP's setter is internal.
         public Font sourceFontFile { get; internal set; }
-        public Material material { get; set; }
-        public System.Collections.Generic.List<TMP_FontAsset> fallbackFontAssetTable { get; set; } = new System.Collections.Generic.List<TMP_FontAsset>();
 
         public void ClearFontAssetData(bool setAtlasSizeToZero = false) { }
         public bool TryAddCharacters(string characters, bool includeFontFeatures = false) { return true; }
-        public bool TryAddCharacters(string characters, out string missingCharacters, bool includeFontFeatures = false) { missingCharacters = ""; return true; }
-        public bool HasCharacter(char character, bool searchFallbacks = false, bool tryAddCharacter = false) { return true; }
     }
 }

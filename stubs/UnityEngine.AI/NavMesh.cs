@@ -20,13 +20,6 @@ namespace UnityEngine.AI
         internal Vector3[] m_Corners = new Vector3[0];
         public Vector3[] corners => (Vector3[])m_Corners.Clone();
         public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int n = Math.Min(results.Length, m_Corners.Length);
-            Array.Copy(m_Corners, results, n);
-            return n;
-        }
-        public void ClearCorners() { m_Corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
         internal void SetLine(Vector3 a, Vector3 b) { m_Corners = new[] { a, b }; status = NavMeshPathStatus.PathComplete; }
     }
 
@@ -50,12 +43,5 @@ namespace UnityEngine.AI
             hit = new NavMeshHit { position = targetPosition, normal = Vector3.zero, distance = Vector3.Distance(sourcePosition, targetPosition), mask = 1, hit = false };
             return false;
         }
-        public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int areaMask)
-        {
-            hit = new NavMeshHit { position = sourcePosition, hit = false };
-            return false;
-        }
-        public static int GetAreaFromName(string areaName) => areaName switch { "Walkable" => 0, "Not Walkable" => 1, "Jump" => 2, _ => -1 };
-        public static void RemoveAllNavMeshData() { }
     }
 }

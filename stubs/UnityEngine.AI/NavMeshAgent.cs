@@ -19,31 +19,21 @@ namespace UnityEngine.AI
 
         public float speed { get; set; } = 3.5f;
         public float acceleration { get; set; } = 8f;
-        public float angularSpeed { get; set; } = 120f;
         public float stoppingDistance { get; set; }
         public bool autoBraking { get; set; } = true;
         public bool autoRepath { get; set; } = true;
-        public bool autoTraverseOffMeshLink { get; set; } = true;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public float baseOffset { get; set; }
         public int avoidancePriority { get; set; } = 50;
         public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public int areaMask { get; set; } = -1;
-        public int agentTypeID { get; set; }
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public bool updateUpAxis { get; set; } = true;
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
         public bool pathPending => false;
-        public bool hasPath => has_path;
-        public bool isPathStale => false;
         public bool isOnNavMesh => enabled && gameObject != null && gameObject.activeInHierarchy;
-        public bool isOnOffMeshLink => false;
-        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
-        public Vector3 desiredVelocity => has_path && !isStopped ? Flat(dest - nextPosition).normalized * speed : Vector3.zero;
-        public Vector3 steeringTarget => has_path ? dest : nextPosition;
 
         public Vector3 nextPosition
         {
@@ -51,7 +41,6 @@ namespace UnityEngine.AI
             set { sim_pos = value; pos_known = true; if (updatePosition) transform.position = value; }
         }
         public Vector3 destination { get => has_path ? dest : nextPosition; set => SetDestination(value); }
-        public float remainingDistance => has_path ? Flat(dest - nextPosition).magnitude : 0f;
 
         public NavMeshPath path
         {
@@ -73,14 +62,8 @@ namespace UnityEngine.AI
             if (p == null || p.m_Corners.Length == 0) { ResetPath(); return false; }
             return SetDestination(p.m_Corners[p.m_Corners.Length - 1]);
         }
-        public bool CalculatePath(Vector3 targetPosition, NavMeshPath p)
-        {
-            p.SetLine(nextPosition, targetPosition);
-            return true;
-        }
         public void ResetPath() { has_path = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
-        public void Resume() { isStopped = false; }
         public bool Warp(Vector3 newPosition)
         {
             sim_pos = newPosition; pos_known = true;
@@ -90,13 +73,6 @@ namespace UnityEngine.AI
             return true;
         }
         public void Move(Vector3 offset) { nextPosition = nextPosition + offset; }
-        public bool SamplePathPosition(int areaMask, float maxDistance, out NavMeshHit hit)
-        {
-            hit = new NavMeshHit { position = nextPosition, hit = false, mask = 1 };
-            return false;
-        }
-        public void CompleteOffMeshLink() { }
-        public void ActivateCurrentOffMeshLink(bool activated) { }
 
         void IFrameTick.FrameTick()
         {
@@ -131,14 +107,10 @@ namespace UnityEngine.AI
     public class NavMeshObstacle : Behaviour
     {
         public bool carving { get; set; }
-        public bool carveOnlyStationary { get; set; } = true;
-        public float carvingMoveThreshold { get; set; } = 0.1f;
-        public float carvingTimeToStationary { get; set; } = 0.5f;
         public NavMeshObstacleShape shape { get; set; } = NavMeshObstacleShape.Capsule;
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public Vector3 velocity { get; set; }
     }
 }

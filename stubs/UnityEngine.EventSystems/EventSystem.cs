@@ -17,9 +17,7 @@ namespace UnityEngine.EventSystems
         protected virtual void OnTransformParentChanged() { }
         protected virtual void OnDidApplyAnimationProperties() { }
         protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
-        public bool IsDestroyed() { return this == null; }
     }
 
     public class EventSystem : UIBehaviour
@@ -42,20 +40,12 @@ namespace UnityEngine.EventSystems
         }
 
         GameObject m_Selected;
-        public GameObject currentSelectedGameObject { get { return m_Selected; } }
-        public GameObject firstSelectedGameObject;
-        public bool sendNavigationEvents = true;
-        public int pixelDragThreshold = 10;
-        public bool alreadySelecting { get { return false; } }
 
         protected override void OnEnable() { s_current = this; }
         protected override void OnDisable() { if (s_current == this) s_current = null; }
 
         public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
         public void SetSelectedGameObject(GameObject selected) { m_Selected = selected; }
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) { m_Selected = selected; }
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
     }
 
     public abstract class BaseRaycaster : UIBehaviour

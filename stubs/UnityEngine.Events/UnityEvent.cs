@@ -17,7 +17,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate d) { if (d != null) calls.Add(d); }
         protected void Remove(Delegate d) { calls.RemoveAll(c => c.Equals(d)); }
         public void RemoveAllListeners() { calls.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
         // Listeners added or removed during Invoke do not change the current call.
         protected Delegate[] Snapshot() { return calls.ToArray(); }
     }
@@ -34,23 +33,18 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Snapshot()) a(arg0); }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Snapshot()) a(arg0, arg1); }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1, T2> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> a in Snapshot()) a(arg0, arg1, arg2); }
     }
 }

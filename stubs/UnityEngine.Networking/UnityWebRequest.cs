@@ -35,8 +35,6 @@ namespace UnityEngine.Networking
         public UnityWebRequest(string url, string method, DownloadHandler downloadHandler) : this(url, method) { this.downloadHandler = downloadHandler; }
 
         public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer());
-
-        public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
         public string GetResponseHeader(string name) => responseHeaders.TryGetValue(name, out var v) ? v : null;
 
         public UnityWebRequestAsyncOperation SendWebRequest()

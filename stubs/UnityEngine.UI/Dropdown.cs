@@ -28,12 +28,9 @@ namespace UnityEngine.UI
         public RectTransform template { get; set; }
         public Text captionText { get; set; }
         public Image captionImage { get; set; }
-        public Text itemText { get; set; }
-        public Image itemImage { get; set; }
         public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public int value { get { return m_Value; } set { Set(value); } }
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
 
         void Set(int v, bool sendCallback = true)
         {
@@ -49,12 +46,8 @@ namespace UnityEngine.UI
             if (captionText != null) captionText.text = data != null && data.text != null ? data.text : "";
             if (captionImage != null) { captionImage.sprite = data == null ? null : data.image; captionImage.enabled = captionImage.sprite != null; }
         }
-
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
-        public void Show() { }
         public void Hide() { }
     }
 }

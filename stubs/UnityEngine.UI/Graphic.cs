@@ -19,10 +19,8 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
         public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; SetMaterialDirty(); } }
-        public virtual Material materialForRendering { get { return material; } }
         public virtual Texture mainTexture { get { return null; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
         public CanvasRenderer canvasRenderer
         {
             get
@@ -42,29 +40,9 @@ namespace UnityEngine.UI
         public virtual void SetMaterialDirty() { }
         public virtual void SetNativeSize() { }
         public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return false; }
-        protected virtual void UpdateGeometry() { }
-        protected virtual void UpdateMaterial() { }
-
-        // The fade is not animated: the renderer takes the target at once.
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            var c = canvasRenderer.GetColor();
-            canvasRenderer.SetColor(useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, c.a));
-        }
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
-        {
-            var c = canvasRenderer.GetColor();
-            canvasRenderer.SetColor(new Color(useRGB ? targetColor.r : c.r, useRGB ? targetColor.g : c.g, useRGB ? targetColor.b : c.b, useAlpha ? targetColor.a : c.a));
-        }
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        bool m_Maskable = true;
-        public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
-        public bool isMaskingGraphic { get; set; }
-        public virtual void RecalculateMasking() { }
-        public virtual void RecalculateClipping() { }
     }
 }

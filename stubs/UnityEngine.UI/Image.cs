@@ -18,15 +18,7 @@ namespace UnityEngine.UI
         public Sprite sprite { get { return m_Sprite; } set { if (m_Sprite != value) { m_Sprite = value; SetAllDirty(); } } }
         public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; SetAllDirty(); } }
         public Type type { get; set; }
-        public bool preserveAspect { get; set; }
-        public bool fillCenter { get; set; } = true;
-        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool useSpriteMesh { get; set; }
-        public float pixelsPerUnitMultiplier { get; set; } = 1f;
-        public float alphaHitTestMinimumThreshold { get; set; }
         public override Texture mainTexture { get { var s = overrideSprite; return s == null ? null : s.texture; } }
 
         // Sizes the rect to the sprite's pixel size, as Unity does (pixelsPerUnit taken as 100).

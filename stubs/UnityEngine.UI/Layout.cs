@@ -86,23 +86,6 @@ namespace UnityEngine.UI
             m_TotalFlexibleSize[axis] = totalFlexible;
         }
 
-        protected void SetChildAlongAxis(RectTransform rect, int axis, float pos)
-        {
-            if (rect == null) return;
-            SetChildAlongAxisWithScale(rect, axis, pos, 1f);
-        }
-
-        protected void SetChildAlongAxisWithScale(RectTransform rect, int axis, float pos, float scaleFactor)
-        {
-            if (rect == null) return;
-            m_Tracker.Add(this, rect, DrivenTransformProperties.Anchors | (axis == 0 ? DrivenTransformProperties.AnchoredPositionX : DrivenTransformProperties.AnchoredPositionY));
-            rect.anchorMin = Vector2.up;
-            rect.anchorMax = Vector2.up;
-            Vector2 p = rect.anchoredPosition;
-            p[axis] = axis == 0 ? pos + rect.sizeDelta[axis] * rect.pivot[axis] * scaleFactor : -pos - rect.sizeDelta[axis] * (1f - rect.pivot[axis]) * scaleFactor;
-            rect.anchoredPosition = p;
-        }
-
         protected void SetChildAlongAxis(RectTransform rect, int axis, float pos, float size)
         {
             if (rect == null) return;
@@ -138,15 +121,7 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        float m_Spacing;
-        public float spacing { get { return m_Spacing; } set { SetProperty(ref m_Spacing, value); } }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
-        public bool childControlWidth { get; set; } = true;
         public bool childControlHeight { get; set; } = true;
-        public bool childScaleWidth { get; set; }
-        public bool childScaleHeight { get; set; }
-        public bool reverseArrangement { get; set; }
     }
 
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
@@ -174,6 +149,5 @@ namespace UnityEngine.UI
     public class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -10,25 +10,15 @@ namespace UnityEngine.UI
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
         public enum Unit { Centimeters, Millimeters, Inches, Points, Picas }
-
-        public ScaleMode uiScaleMode { get; set; }
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public float scaleFactor { get; set; } = 1f;
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public ScreenMatchMode screenMatchMode { get; set; }
         public float matchWidthOrHeight { get; set; }
-        public Unit physicalUnit { get; set; } = Unit.Points;
-        public float fallbackScreenDPI { get; set; } = 96;
-        public float defaultSpriteDPI { get; set; } = 96;
-        public float dynamicPixelsPerUnit { get; set; } = 1;
     }
 
     [RequireComponent(typeof(Canvas))]
     public class GraphicRaycaster : BaseRaycaster
     {
         public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
         public override Camera eventCamera
         {
             get

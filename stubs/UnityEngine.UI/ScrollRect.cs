@@ -18,21 +18,12 @@ namespace UnityEngine.UI
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1f;
         public Vector2 velocity { get; set; }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 normalizedPosition
         {
             get { return m_Normalized; }
             set { Set(value); }
         }
-        public float horizontalNormalizedPosition { get { return m_Normalized.x; } set { Set(new Vector2(value, m_Normalized.y)); } }
         public float verticalNormalizedPosition { get { return m_Normalized.y; } set { Set(new Vector2(m_Normalized.x, value)); } }
 
         void Set(Vector2 v)
@@ -41,8 +32,6 @@ namespace UnityEngine.UI
             m_Normalized = v;
             m_OnValueChanged.Invoke(v);
         }
-
-        public virtual void StopMovement() { velocity = Vector2.zero; }
         public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
         public virtual void OnBeginDrag(PointerEventData eventData) { }
         public virtual void OnDrag(PointerEventData eventData) { }

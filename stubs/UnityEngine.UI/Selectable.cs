@@ -8,26 +8,11 @@ namespace UnityEngine.UI
     [Serializable]
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
-        public float colorMultiplier, fadeDuration;
-        public static ColorBlock defaultColorBlock
-        {
-            get
-            {
-                return new ColorBlock
-                {
-                    normalColor = new Color32(255, 255, 255, 255), highlightedColor = new Color32(245, 245, 245, 255),
-                    pressedColor = new Color32(200, 200, 200, 255), selectedColor = new Color32(245, 245, 245, 255),
-                    disabledColor = new Color32(200, 200, 200, 128), colorMultiplier = 1f, fadeDuration = 0.1f
-                };
-            }
-        }
     }
 
     [Serializable]
     public struct SpriteState
     {
-        public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite;
     }
 
     [Serializable]
@@ -36,12 +21,6 @@ namespace UnityEngine.UI
         [Flags]
         public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
-        public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -52,11 +31,6 @@ namespace UnityEngine.UI
         bool m_Interactable = true;
         Graphic m_TargetGraphic;
         bool m_TargetGraphicSet;
-
-        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
-        public Transition transition { get; set; } = Transition.ColorTint;
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; }
         // Unset in the lost scene, so the graphic on the same object, as Unity's Reset picks it.
         public Graphic targetGraphic
         {

@@ -16,20 +16,10 @@ namespace UnityEngine.UI
         bool m_WholeNumbers;
         float m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
-
-        public RectTransform fillRect { get; set; }
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
 
         public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 

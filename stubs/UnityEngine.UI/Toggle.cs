@@ -17,8 +17,6 @@ namespace UnityEngine.UI
         bool m_IsOn;
         ToggleGroup m_Group;
         ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        public ToggleTransition toggleTransition { get; set; } = ToggleTransition.Fade;
         public Graphic graphic { get; set; }
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public ToggleGroup group { get { return m_Group; } set { SetToggleGroup(value, true); } }
@@ -109,17 +107,5 @@ namespace UnityEngine.UI
         public bool AnyTogglesOn() { return m_Toggles.Find(x => x.isOn) != null; }
         public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(x => x.isOn); }
         public Toggle GetFirstActiveToggle() { return ActiveToggles().FirstOrDefault(); }
-
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (sendCallback) t.isOn = false;
-                else t.SetIsOnWithoutNotify(false);
-            }
-            allowSwitchOff = old;
-        }
     }
 }

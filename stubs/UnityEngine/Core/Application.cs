@@ -35,17 +35,10 @@ namespace UnityEngine
             set => data_path = value;
         }
         public static string persistentDataPath => dataPath;
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
         public static string version => "1.0";
-        public static string productName => "Game";
-        public static string companyName => "Studio";
-        public static string identifier => "com.studio.game";
-        public static string unityVersion => "2020.3";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;

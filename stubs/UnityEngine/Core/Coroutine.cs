@@ -66,7 +66,6 @@ namespace UnityEngine
         bool done;
         Action<AsyncOperation> _completed;
         public float progress { get; protected internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public virtual bool isDone => done;
         public event Action<AsyncOperation> completed

@@ -51,40 +51,21 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)ObjectOps.GetComponent(this, typeof(T));
         public Component GetComponent(Type type) => ObjectOps.GetComponent(this, type);
-        public Component GetComponent(string type) => ObjectOps.GetComponent(this, ObjectOps.FindType(type));
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
-        public bool TryGetComponent(Type type, out Component component) { component = GetComponent(type); return component != null; }
         public T GetComponentInChildren<T>() => (T)(object)ObjectOps.GetComponentInChildren(this, typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)ObjectOps.GetComponentInChildren(this, typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => ObjectOps.GetComponentInChildren(this, type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => ObjectOps.GetComponentInChildren(this, type, includeInactive);
         public T GetComponentInParent<T>() => (T)(object)ObjectOps.GetComponentInParent(this, typeof(T), false);
-        public T GetComponentInParent<T>(bool includeInactive) => (T)(object)ObjectOps.GetComponentInParent(this, typeof(T), includeInactive);
-        public Component GetComponentInParent(Type type) => ObjectOps.GetComponentInParent(this, type, false);
         public T[] GetComponents<T>() => ObjectOps.Cast<T>(ObjectOps.GetComponents(this, typeof(T), false, false, false));
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) => ObjectOps.GetComponents(this, type, false, false, false).ToArray();
         public T[] GetComponentsInChildren<T>() => ObjectOps.Cast<T>(ObjectOps.GetComponents(this, typeof(T), true, false, false));
         public T[] GetComponentsInChildren<T>(bool includeInactive) => ObjectOps.Cast<T>(ObjectOps.GetComponents(this, typeof(T), true, false, includeInactive));
-        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>()); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type) => ObjectOps.GetComponents(this, type, true, false, false).ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive) => ObjectOps.GetComponents(this, type, true, false, includeInactive).ToArray();
-        public T[] GetComponentsInParent<T>() => ObjectOps.Cast<T>(ObjectOps.GetComponents(this, typeof(T), false, true, false));
-        public T[] GetComponentsInParent<T>(bool includeInactive) => ObjectOps.Cast<T>(ObjectOps.GetComponents(this, typeof(T), false, true, includeInactive));
-
-        public void SendMessage(string methodName) => ObjectOps.SendMessage(this, methodName, null, false, false);
-        public void SendMessage(string methodName, object value) => ObjectOps.SendMessage(this, methodName, value, true, false);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => ObjectOps.SendMessage(this, methodName, value, true, false);
         public void SendMessage(string methodName, SendMessageOptions options) => ObjectOps.SendMessage(this, methodName, null, false, false);
-        public void SendMessageUpwards(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) => ObjectOps.SendMessage(this, methodName, null, false, true);
-        public void BroadcastMessage(string methodName, SendMessageOptions options = SendMessageOptions.RequireReceiver) => ObjectOps.Broadcast(this, methodName, null, false);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options = SendMessageOptions.RequireReceiver) => ObjectOps.Broadcast(this, methodName, parameter, true);
 
         public static GameObject Find(string name) => ObjectOps.FindGameObject(name);
-        public static GameObject FindWithTag(string tag) => ObjectOps.FindWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => ObjectOps.FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => ObjectOps.FindAllWithTag(tag);
     }
 
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";

@@ -8,17 +8,12 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Scheduler.Start(this, routine, null);
         public Coroutine StartCoroutine(string methodName) => Scheduler.StartByName(this, methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value) => Scheduler.StartByName(this, methodName, value);
-        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, routine);
         public void StopCoroutine(string methodName) => Scheduler.StopByName(this, methodName);
         public void StopAllCoroutines() => Scheduler.StopAll(this);
         public void Invoke(string methodName, float time) => Scheduler.Invoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.Invoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
-        public static void print(object message) => Debug.Log(message);
     }
 }

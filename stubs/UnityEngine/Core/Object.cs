@@ -26,31 +26,17 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) => !(x == y);
-
-        public static Object Instantiate(Object original) => ObjectOps.Instantiate(original, null, null, null, false);
-        public static Object Instantiate(Object original, Transform parent) => ObjectOps.Instantiate(original, parent, null, null, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => ObjectOps.Instantiate(original, parent, null, null, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => ObjectOps.Instantiate(original, null, position, rotation, true);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => ObjectOps.Instantiate(original, parent, position, rotation, true);
         public static T Instantiate<T>(T original) where T : Object => (T)ObjectOps.Instantiate(original, null, null, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)ObjectOps.Instantiate(original, parent, null, null, false);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)ObjectOps.Instantiate(original, parent, null, null, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)ObjectOps.Instantiate(original, null, position, rotation, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)ObjectOps.Instantiate(original, parent, position, rotation, true);
 
         public static void Destroy(Object obj) => ObjectOps.Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) => ObjectOps.Destroy(obj, t);
         public static void DestroyImmediate(Object obj) => ObjectOps.DestroyImmediate(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => ObjectOps.DestroyImmediate(obj);
         public static void DontDestroyOnLoad(Object target) => ObjectOps.DontDestroyOnLoad(target);
 
         public static T FindObjectOfType<T>() where T : Object => (T)ObjectOps.FindObjectOfType(typeof(T), false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)ObjectOps.FindObjectOfType(typeof(T), includeInactive);
-        public static Object FindObjectOfType(Type type) => ObjectOps.FindObjectOfType(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => ObjectOps.FindObjectOfType(type, includeInactive);
         public static T[] FindObjectsOfType<T>() where T : Object => ObjectOps.FindObjectsOfType<T>(false);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => ObjectOps.FindObjectsOfType<T>(includeInactive);
         public static Object[] FindObjectsOfType(Type type) => ObjectOps.FindObjectsOfType(type, false);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) => ObjectOps.FindObjectsOfType(type, includeInactive);
     }
 }

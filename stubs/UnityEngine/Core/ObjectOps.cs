@@ -75,12 +75,6 @@ namespace UnityEngine
             if (!go.is_asset) { go.scene_of = SceneManager.Current; live.Add(go); }
         }
         internal static IEnumerable<GameObject> AllLive() => live.ToArray();
-        internal static int RootIndex(Transform t)
-        {
-            int i = 0;
-            foreach (var g in live) { if (g.transform == t) return i; if (g.transform.parent_tr == null && g.scene_of == t.go.scene_of) i++; }
-            return 0;
-        }
         static readonly Dictionary<string, Type> type_cache = new Dictionary<string, Type>();
         internal static Type FindType(string n)
         {
@@ -348,12 +342,6 @@ namespace UnityEngine
         {
             foreach (var g in live) if (g.tag == t && ActiveInHierarchy(g)) return g;
             return null;
-        }
-        internal static GameObject[] FindAllWithTag(string t)
-        {
-            var l = new List<GameObject>();
-            foreach (var g in live) if (g.tag == t && ActiveInHierarchy(g)) l.Add(g);
-            return l.ToArray();
         }
         static List<Object> FindAll(Type t, bool inactive, bool first)
         {

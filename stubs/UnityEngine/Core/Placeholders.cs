@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<(int, Type), ScriptableObject> assets = new Dictionary<(int, Type), ScriptableObject>();
         static int depth;
-        const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static void Reset() { assets.Clear(); depth = 0; }
 

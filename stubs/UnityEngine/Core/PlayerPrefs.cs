@@ -31,17 +31,13 @@ namespace UnityEngine
         static string Get(string key, string type) => Prefs.TryGetValue(key, out var v) && v.Length == 2 && v[0] == type ? v[1] : null;
 
         public static void SetInt(string key, int value) => Set(key, "i", value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, "f", value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s", value ?? "");
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, "i") is string s ? int.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, "f") is string s ? float.Parse(s, CultureInfo.InvariantCulture) : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, "s") ?? defaultValue;
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
         public static void Save()
         {
             var p = Prefs;

@@ -26,11 +26,6 @@ namespace UnityEngine
             get { var l = localPosition; return new Vector2(l.x, l.y) - AnchorRef(); }
             set { var a = AnchorRef() + value; localPosition = new Vector3(a.x, a.y, localPosition.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
-            set { anchoredPosition = new Vector2(value.x, value.y); localPosition = new Vector3(localPosition.x, localPosition.y, value.z); }
-        }
         public Rect rect
         {
             get
@@ -59,13 +54,6 @@ namespace UnityEngine
                 sizeDelta += d;
                 anchoredPosition += Vector2.Scale(d, pivot);
             }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var ps = ParentSize; var s = sizeDelta;
-            if (axis == Axis.Horizontal) s.x = size - ps.x * (anchorMax.x - anchorMin.x);
-            else s.y = size - ps.y * (anchorMax.y - anchorMin.y);
-            sizeDelta = s;
         }
         public void GetLocalCorners(Vector3[] fourCornersArray)
         {

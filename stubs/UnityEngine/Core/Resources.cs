@@ -42,7 +42,6 @@ namespace UnityEngine
             foreach (var o in LoadAll(path, typeof(T))) if (o is T x) l.Add(x);
             return l.ToArray();
         }
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             path = (path ?? "").Replace('\\', '/').Trim().Trim('/');
@@ -99,7 +98,6 @@ namespace UnityEngine
             }
             return l.ToArray();
         }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
 
         static TextAsset LoadText(string path)
         {

@@ -12,10 +12,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { this.handle = handle; }
         internal SceneManager.Data data => SceneManager.Get(handle);
         public string name => data?.name;
-        public int buildIndex => data?.build_index ?? -1;
-        public bool isLoaded => data != null && data.loaded;
-        public bool IsValid() => data != null;
-        public GameObject[] GetRootGameObjects() => SceneManager.Roots(handle);
         public override int GetHashCode() => handle;
         public override bool Equals(object other) => other is Scene s && s.handle == handle;
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;

@@ -55,12 +55,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => Current;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(build_names[sceneBuildIndex], LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(build_names[sceneBuildIndex], mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => pending.Add(new LoadOp { name = sceneName, mode = mode, frames = 99 });
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(build_names[sceneBuildIndex], LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => LoadSceneAsync(build_names[sceneBuildIndex], mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             var op = new LoadOp { name = sceneName, mode = mode };
@@ -73,8 +68,6 @@ namespace UnityEngine.SceneManagement
             pending.Add(op);
             return op;
         }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(build_names[sceneBuildIndex]);
 
         // Called by Engine.Step at the start of a frame: async loads report 0.9 first, then activate when allowed.
         internal static void ProcessPending()

@@ -18,20 +18,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
-        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static Rect safeArea => new Rect(0f, 0f, width, height);
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = Math.Max(1, width); Screen.height = Math.Max(1, height); fullScreen = fullscreen;
-        }
-        public static void SetResolution(int width, int height, FullScreenMode fullscreenMode)
-        {
-            SetResolution(width, height, fullscreenMode != FullScreenMode.Windowed); fullScreenMode = fullscreenMode;
         }
         internal static void Reset() { width = 1920; height = 1080; fullScreen = true; }
     }
@@ -46,10 +37,5 @@ namespace UnityEngine
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
-        public static string deviceModel => "PC";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static string processorType => "CPU";
-        public static int systemMemorySize => 8192;
-        public static string graphicsDeviceName => "Null Device";
     }
 }

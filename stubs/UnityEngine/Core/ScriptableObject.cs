@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type) => ObjectOps.CreateScriptable(type, null);
-        public static ScriptableObject CreateInstance(string className) => ObjectOps.CreateScriptable(ObjectOps.FindType(className), null);
         public static T CreateInstance<T>() where T : ScriptableObject => (T)ObjectOps.CreateScriptable(typeof(T), null);
     }
 }

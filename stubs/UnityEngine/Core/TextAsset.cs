@@ -18,7 +18,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes => data;
-        public long dataSize => data.Length;
         public override string ToString() => text;
     }
 }

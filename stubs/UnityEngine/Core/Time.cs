@@ -11,13 +11,10 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float deltaTime => in_fixed ? fixedDeltaTime : dt;
         public static float unscaledDeltaTime => udt;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float smoothDeltaTime => dt;
         public static float time => in_fixed ? fixed_t : t;
         public static float unscaledTime => ut;
         public static float fixedTime => fixed_t;
         public static float realtimeSinceStartup => real;
-        public static float timeSinceLevelLoad => t - level_t;
         public static int frameCount => frames;
         internal static void Reset() { dt = udt = t = ut = real = fixed_t = level_t = 0f; frames = 0; timeScale = 1f; fixedDeltaTime = 1f / 60f; in_fixed = false; }
     }

@@ -42,51 +42,18 @@ namespace UnityEngine
             var v = lpos + lrot * Vector3.Scale(lscale, p);
             return parent_tr == null ? v : parent_tr.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var q = parent_tr == null ? p : parent_tr.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(lrot) * (q - lpos), lscale);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static Vector3 Div(Vector3 a, Vector3 s) => new Vector3(s.x == 0f ? 0f : a.x / s.x, s.y == 0f ? 0f : a.y / s.y, s.z == 0f ? 0f : a.z / s.z);
-
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World) position += translation; else position += TransformDirection(translation);
-        }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo) position += relativeTo.TransformDirection(translation); else position += translation;
-        }
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             var q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) lrot = lrot * q;
             else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) lrot = lrot * q; else rotation = q * rotation;
-        }
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            var d = worldPosition - position;
-            if (d != Vector3.zero) rotation = Quaternion.LookRotation(d, worldUp);
         }
 
         public Transform parent { get => parent_tr; set => SetParent(value, true); }
@@ -110,7 +77,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parent_tr != null) t = t.parent_tr; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parent_tr == null ? ObjectOps.RootIndex(this) : parent_tr.children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (parent_tr == null) return;
@@ -118,9 +84,7 @@ namespace UnityEngine
             l.Remove(this);
             l.Insert(Math.Clamp(index, 0, l.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
         public bool IsChildOf(Transform p)
         {
             for (var t = this; t != null; t = t.parent_tr) if (t == p) return true;

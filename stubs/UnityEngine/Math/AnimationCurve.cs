@@ -19,7 +19,6 @@ namespace UnityEngine
     public class AnimationCurve
     {
         List<Keyframe> m_Keys = new List<Keyframe>();
-        public WrapMode preWrapMode, postWrapMode;
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
@@ -28,18 +27,6 @@ namespace UnityEngine
             get => m_Keys.ToArray();
             set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Count; i++) if (m_Keys[i].time == key.time) return -1;
-            m_Keys.Add(key);
-            m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
-            return m_Keys.IndexOf(key);
-        }
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-        public int MoveKey(int index, Keyframe key) { m_Keys.RemoveAt(index); return AddKey(key); }
 
         public float Evaluate(float time)
         {
@@ -57,16 +44,6 @@ namespace UnityEngine
             return (2f * t3 - 3f * t2 + 1f) * a.value + (t3 - 2f * t2 + t) * dt * a.outTangent
                  + (-2f * t3 + 3f * t2) * b.value + (t3 - t2) * dt * b.inTangent;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 
     [Serializable]

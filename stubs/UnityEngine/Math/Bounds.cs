@@ -18,9 +18,7 @@ namespace UnityEngine
 
         public void SetMinMax(Vector3 min, Vector3 max) { m_Extents = (max - min) * 0.5f; m_Center = min + m_Extents; }
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-        public void Encapsulate(Bounds b) { Encapsulate(b.center - b.extents); Encapsulate(b.center + b.extents); }
         public void Expand(float amount) { amount *= 0.5f; m_Extents += new Vector3(amount, amount, amount); }
-        public void Expand(Vector3 amount) { m_Extents += amount * 0.5f; }
         public bool Contains(Vector3 p)
         {
             Vector3 a = min, b = max;
@@ -30,27 +28,6 @@ namespace UnityEngine
         {
             Vector3 a = min, b = max, c = o.min, d = o.max;
             return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-        public Vector3 ClosestPoint(Vector3 p)
-        {
-            Vector3 a = min, b = max;
-            return new Vector3(Mathf.Clamp(p.x, a.x, b.x), Mathf.Clamp(p.y, a.y, b.y), Mathf.Clamp(p.z, a.z, b.z));
-        }
-        public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            Vector3 a = min, b = max, o = ray.origin, d = ray.direction;
-            for (int i = 0; i < 3; i++)
-            {
-                if (Math.Abs(d[i]) < 1E-09f) { if (o[i] < a[i] || o[i] > b[i]) { distance = 0f; return false; } continue; }
-                float t1 = (a[i] - o[i]) / d[i], t2 = (b[i] - o[i]) / d[i];
-                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                tmin = Math.Max(tmin, t1); tmax = Math.Min(tmax, t2);
-            }
-            distance = Math.Max(tmin, 0f);
-            return tmax >= Math.Max(tmin, 0f);
         }
 
         public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;

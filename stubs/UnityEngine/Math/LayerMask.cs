@@ -19,8 +19,6 @@ namespace UnityEngine
             t[0] = "Default"; t[1] = "TransparentFX"; t[2] = "Ignore Raycast"; t[4] = "Water"; t[5] = "UI";
             return t;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;

@@ -54,32 +54,10 @@ namespace UnityEngine
             m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
             m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
             m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
-
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-            float w = r.w == 0f ? 1f : 1f / r.w;
-            return new Vector3(r.x * w, r.y * w, r.z * w);
-        }
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
             m00 * p.x + m01 * p.y + m02 * p.z + m03,
             m10 * p.x + m11 * p.y + m12 * p.z + m13,
             m20 * p.x + m21 * p.y + m22 * p.z + m23);
-        public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-            m00 * v.x + m01 * v.y + m02 * v.z,
-            m10 * v.x + m11 * v.y + m12 * v.z,
-            m20 * v.x + m21 * v.y + m22 * v.z);
-
-        public Vector4 GetColumn(int i) => new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
-        public Vector4 GetRow(int i) => new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-        public void SetColumn(int i, Vector4 c) { this[0, i] = c.x; this[1, i] = c.y; this[2, i] = c.z; this[3, i] = c.w; }
-        public void SetRow(int i, Vector4 r) { this[i, 0] = r.x; this[i, 1] = r.y; this[i, 2] = r.z; this[i, 3] = r.w; }
-        public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-        public Quaternion rotation => Quaternion.LookRotation(GetColumn(2), GetColumn(1));
-        public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
-
-        public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
-        public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1f };
         public static Matrix4x4 Rotate(Quaternion q)
         {
             float x = q.x * 2f, y = q.y * 2f, z = q.z * 2f;
@@ -100,47 +78,6 @@ namespace UnityEngine
             m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
             return m;
         }
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            var m = identity;
-            m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(zFar + zNear) / (zFar - zNear);
-            return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get { var r = new Matrix4x4(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i]; return r; }
-        }
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                var a = new double[4, 8];
-                for (int i = 0; i < 4; i++) { for (int j = 0; j < 4; j++) a[i, j] = this[i, j]; a[i, i + 4] = 1; }
-                for (int c = 0; c < 4; c++)
-                {
-                    int p = c;
-                    for (int r = c + 1; r < 4; r++) if (Math.Abs(a[r, c]) > Math.Abs(a[p, c])) p = r;
-                    if (Math.Abs(a[p, c]) < 1e-12) return zero;
-                    for (int j = 0; j < 8; j++) { double t = a[c, j]; a[c, j] = a[p, j]; a[p, j] = t; }
-                    double d = a[c, c];
-                    for (int j = 0; j < 8; j++) a[c, j] /= d;
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r == c) continue;
-                        double f = a[r, c];
-                        if (f != 0) for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
-                    }
-                }
-                var m = new Matrix4x4();
-                for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) m[i, j] = (float)a[i, j + 4];
-                return m;
-            }
-        }
-        public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
-        public bool isIdentity => this == identity;
 
         public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
         public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);

@@ -19,11 +19,7 @@ namespace UnityEngine
         float m_Distance;
         public Plane(Vector3 inNormal, Vector3 inPoint) { m_Normal = inNormal.normalized; m_Distance = -Vector3.Dot(m_Normal, inPoint); }
         public Plane(Vector3 inNormal, float d) { m_Normal = inNormal.normalized; m_Distance = d; }
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
-        public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(m_Normal, p) + m_Distance;
-        public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
-        public Vector3 ClosestPointOnPlane(Vector3 p) => p - m_Normal * GetDistanceToPoint(p);
         public bool Raycast(Ray ray, out float enter)
         {
             float vdot = Vector3.Dot(ray.direction, m_Normal), ndot = -Vector3.Dot(ray.origin, m_Normal) - m_Distance;

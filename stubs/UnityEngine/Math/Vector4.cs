@@ -11,22 +11,10 @@ namespace UnityEngine
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
         public Vector4(float x, float y) : this(x, y, 0f, 0f) { }
-
-        public float this[int i]
-        {
-            get => i switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException("Invalid Vector4 index!") };
-            set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
-        }
         public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
         public static Vector4 zero => new Vector4(0, 0, 0, 0);
         public static Vector4 one => new Vector4(1, 1, 1, 1);
         public float sqrMagnitude => x * x + y * y + z * z + w * w;
-        public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-        public Vector4 normalized { get { float m = magnitude; return m > 1E-05f ? this / m : zero; } }
-        public static float Dot(Vector4 a, Vector4 b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static float Distance(Vector4 a, Vector4 b) => (a - b).magnitude;
-        public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector4 Scale(Vector4 a, Vector4 b) => new Vector4(a.x * b.x, a.y * b.y, a.z * b.z, a.w * b.w);
 
         public static Vector4 operator +(Vector4 a, Vector4 b) => new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w);
         public static Vector4 operator -(Vector4 a, Vector4 b) => new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w);

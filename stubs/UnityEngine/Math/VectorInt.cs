@@ -8,26 +8,11 @@ namespace UnityEngine
     {
         public int x, y;
         public Vector2Int(int x, int y) { this.x = x; this.y = y; }
-        public int this[int i]
-        {
-            get => i switch { 0 => x, 1 => y, _ => throw new IndexOutOfRangeException("Invalid Vector2Int index!") };
-            set { if (i == 0) x = value; else if (i == 1) y = value; else throw new IndexOutOfRangeException("Invalid Vector2Int index!"); }
-        }
         public void Set(int nx, int ny) { x = nx; y = ny; }
         public static Vector2Int zero => new Vector2Int(0, 0);
         public static Vector2Int one => new Vector2Int(1, 1);
         public static Vector2Int up => new Vector2Int(0, 1);
-        public static Vector2Int down => new Vector2Int(0, -1);
         public static Vector2Int left => new Vector2Int(-1, 0);
-        public static Vector2Int right => new Vector2Int(1, 0);
-        public int sqrMagnitude => x * x + y * y;
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public static float Distance(Vector2Int a, Vector2Int b) => (a - b).magnitude;
-        public static Vector2Int Min(Vector2Int a, Vector2Int b) => new Vector2Int(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
-        public static Vector2Int Max(Vector2Int a, Vector2Int b) => new Vector2Int(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
-        public static Vector2Int RoundToInt(Vector2 v) => new Vector2Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y));
-        public static Vector2Int FloorToInt(Vector2 v) => new Vector2Int(Mathf.FloorToInt(v.x), Mathf.FloorToInt(v.y));
-        public static Vector2Int CeilToInt(Vector2 v) => new Vector2Int(Mathf.CeilToInt(v.x), Mathf.CeilToInt(v.y));
         public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
         public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
         public static Vector2Int operator -(Vector2Int a) => new Vector2Int(-a.x, -a.y);
@@ -51,24 +36,11 @@ namespace UnityEngine
         public int x, y, z;
         public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
         public Vector3Int(int x, int y) : this(x, y, 0) { }
-        public int this[int i]
-        {
-            get => i switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException("Invalid Vector3Int index!") };
-            set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; default: throw new IndexOutOfRangeException("Invalid Vector3Int index!"); } }
-        }
         public void Set(int nx, int ny, int nz) { x = nx; y = ny; z = nz; }
         public static Vector3Int zero => new Vector3Int(0, 0, 0);
         public static Vector3Int one => new Vector3Int(1, 1, 1);
         public static Vector3Int up => new Vector3Int(0, 1, 0);
-        public static Vector3Int down => new Vector3Int(0, -1, 0);
         public static Vector3Int left => new Vector3Int(-1, 0, 0);
-        public static Vector3Int right => new Vector3Int(1, 0, 0);
-        public int sqrMagnitude => x * x + y * y + z * z;
-        public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-        public static float Distance(Vector3Int a, Vector3Int b) => (a - b).magnitude;
-        public static Vector3Int RoundToInt(Vector3 v) => new Vector3Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y), Mathf.RoundToInt(v.z));
-        public static Vector3Int FloorToInt(Vector3 v) => new Vector3Int(Mathf.FloorToInt(v.x), Mathf.FloorToInt(v.y), Mathf.FloorToInt(v.z));
-        public static Vector3Int CeilToInt(Vector3 v) => new Vector3Int(Mathf.CeilToInt(v.x), Mathf.CeilToInt(v.y), Mathf.CeilToInt(v.z));
         public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3Int operator -(Vector3Int a, Vector3Int b) => new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3Int operator -(Vector3Int a) => new Vector3Int(-a.x, -a.y, -a.z);

@@ -3,17 +3,12 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        bool enabled_ = true;
-        public bool enabled { get => enabled_; set => enabled_ = value; }
-        public bool isTrigger { get; set; }
-        public float contactOffset { get; set; } = 0.01f;
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         public override Bounds bounds
         {
             get

@@ -9,7 +9,6 @@ namespace UnityEngine
         public Vector2 centroid, point, normal;
         public float distance, fraction;
         public Collider2D collider { get; set; }
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public Transform transform => collider?.transform;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -19,12 +18,7 @@ namespace UnityEngine
         public bool useTriggers, useLayerMask, useDepth, useOutsideDepth, useNormalAngle, useOutsideNormalAngle;
         public LayerMask layerMask;
         public float minDepth, maxDepth, minNormalAngle, maxNormalAngle;
-        public bool isFiltering => !useTriggers || useLayerMask || useDepth;
-        public ContactFilter2D NoFilter() { this = new ContactFilter2D { useTriggers = true, layerMask = -1, minDepth = float.NegativeInfinity, maxDepth = float.PositiveInfinity }; return this; }
         public void SetLayerMask(LayerMask mask) { layerMask = mask; useLayerMask = true; }
-        public void ClearLayerMask() { useLayerMask = false; }
-        public void SetDepth(float min, float max) { minDepth = min; maxDepth = max; useDepth = true; }
-        public void ClearDepth() { useDepth = false; }
         public bool IsFilteringTrigger(Collider2D c) => !useTriggers && c.isTrigger;
         public bool IsFilteringLayerMask(GameObject o) => useLayerMask && (layerMask & (1 << o.layer)) == 0;
         internal bool Pass(Collider2D c)
@@ -37,14 +31,9 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static bool autoSyncTransforms { get; set; }
         public static bool queriesHitTriggers { get; set; } = true;
-        public static bool queriesStartInColliders { get; set; } = true;
-        public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
-        public static void SyncTransforms() { }
 
         internal static List<Collider2D> LiveColliders()
         {
@@ -88,16 +77,6 @@ namespace UnityEngine
         // --- geometry ---
         static Rect Box(Collider2D c) { Bounds b = c.bounds; return Rect.MinMaxRect(b.min.x, b.min.y, b.max.x, b.max.y); }
         static Vector2 Clamp(Rect r, Vector2 p) => new Vector2(Mathf.Clamp(p.x, r.xMin, r.xMax), Mathf.Clamp(p.y, r.yMin, r.yMax));
-        internal static Vector2 ClosestPoint(Collider2D c, Vector2 p)
-        {
-            if (c.IsCircle)
-            {
-                Vector2 ctr = c.WorldCenter, d = p - ctr;
-                float r = c.WorldRadius;
-                return d.sqrMagnitude <= r * r ? p : ctr + d.normalized * r;
-            }
-            return Clamp(Box(c), p);
-        }
         internal static bool ShapeOverlapsCircle(Collider2D c, Vector2 p, float r)
         {
             if (c.IsCircle) { float R = c.WorldRadius + r; return (c.WorldCenter - p).sqrMagnitude <= R * R; }
@@ -113,16 +92,6 @@ namespace UnityEngine
         {
             if (a.IsCircle) return ShapeOverlapsCircle(b, a.WorldCenter, a.WorldRadius);
             return ShapeOverlapsRect(b, Box(a));
-        }
-        static Rect BoxAt(Vector2 point, Vector2 size, float angle)
-        {
-            Vector2 h = size * 0.5f;
-            if (angle != 0f)
-            {
-                float rad = angle * Mathf.Deg2Rad, cs = Math.Abs(Mathf.Cos(rad)), sn = Math.Abs(Mathf.Sin(rad));
-                h = new Vector2(h.x * cs + h.y * sn, h.x * sn + h.y * cs);
-            }
-            return Rect.MinMaxRect(point.x - h.x, point.y - h.y, point.x + h.x, point.y + h.y);
         }
 
         // A ray (or a circle of radius r swept along it) against one collider.
@@ -195,49 +164,14 @@ namespace UnityEngine
             => Query(c => ShapeOverlapsCircle(c, point, radius), layerMask, minDepth, maxDepth).ToArray();
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Fill(Query(c => ShapeOverlapsCircle(c, point, radius), layerMask, minDepth, maxDepth), results);
-        public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, Collider2D[] results)
-            => Fill(Query(c => ShapeOverlapsCircle(c, point, radius), contactFilter), results);
         public static int OverlapCircle(Vector2 point, float radius, ContactFilter2D contactFilter, List<Collider2D> results)
             => Fill(Query(c => ShapeOverlapsCircle(c, point, radius), contactFilter), results);
-
-        // --- point ---
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { var l = Query(c => ShapeOverlapsCircle(c, point, 0f), layerMask, minDepth, maxDepth); return l.Count > 0 ? l[0] : null; }
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Query(c => ShapeOverlapsCircle(c, point, 0f), layerMask, minDepth, maxDepth).ToArray();
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Fill(Query(c => ShapeOverlapsCircle(c, point, 0f), layerMask, minDepth, maxDepth), results);
-
-        // --- box / area ---
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { Rect b = BoxAt(point, size, angle); var l = Query(c => ShapeOverlapsRect(c, b), layerMask, minDepth, maxDepth); return l.Count > 0 ? l[0] : null; }
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { Rect b = BoxAt(point, size, angle); return Query(c => ShapeOverlapsRect(c, b), layerMask, minDepth, maxDepth).ToArray(); }
-        public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { Rect b = BoxAt(point, size, angle); return Fill(Query(c => ShapeOverlapsRect(c, b), layerMask, minDepth, maxDepth), results); }
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { Rect b = Rect.MinMaxRect(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y), Math.Max(pointA.x, pointB.x), Math.Max(pointA.y, pointB.y)); var l = Query(c => ShapeOverlapsRect(c, b), layerMask, minDepth, maxDepth); return l.Count > 0 ? l[0] : null; }
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-        { Rect b = Rect.MinMaxRect(Math.Min(pointA.x, pointB.x), Math.Min(pointA.y, pointB.y), Math.Max(pointA.x, pointB.x), Math.Max(pointA.y, pointB.y)); return Query(c => ShapeOverlapsRect(c, b), layerMask, minDepth, maxDepth).ToArray(); }
-        public static int OverlapCollider(Collider2D collider, ContactFilter2D contactFilter, List<Collider2D> results)
-            => Fill(Query(c => c != collider && ShapesOverlap(collider, c), contactFilter), results);
-        public static bool IsTouching(Collider2D a, Collider2D b) => a.Live && b.Live && ShapesOverlap(a, b);
 
         // --- rays and circle casts ---
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => First(CastAll(origin, direction, distance, 0f, layerMask, minDepth, maxDepth));
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => CastAll(origin, direction, distance, 0f, layerMask, minDepth, maxDepth).ToArray();
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Fill(CastAll(origin, direction, distance, 0f, layerMask, minDepth, maxDepth), results);
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => First(CastAll(start, end - start, (end - start).magnitude, 0f, layerMask, minDepth, maxDepth));
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastAll(start, end - start, (end - start).magnitude, 0f, layerMask, minDepth, maxDepth).ToArray();
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => First(CastAll(origin, direction, distance, radius, layerMask, minDepth, maxDepth));
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => CastAll(origin, direction, distance, radius, layerMask, minDepth, maxDepth).ToArray();
         public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Fill(CastAll(origin, direction, distance, radius, layerMask, minDepth, maxDepth), results);
 

@@ -10,12 +10,6 @@ namespace UnityEngine
     {
         internal static readonly List<Camera> all = new List<Camera>();
         public Camera() { all.Add(this); }
-
-        static List<Camera> Live()
-        {
-            all.RemoveAll(c => !c);
-            return all.FindAll(c => c.isActiveAndEnabled);
-        }
         public static Camera main
         {
             get
@@ -31,31 +25,17 @@ namespace UnityEngine
                 return first;
             }
         }
-        public static Camera current => main;
-        public static Camera[] allCameras => Live().ToArray();
-        public static int allCamerasCount => Live().Count;
 
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; } = -1f;
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
-        public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public bool useOcclusionCulling { get; set; } = true;
-        public int targetDisplay { get; set; }
-        public DepthTextureMode depthTextureMode { get; set; }
 
         float? aspect_set;
         public float aspect { get => aspect_set ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => aspect_set = value; }
-        public void ResetAspect() => aspect_set = null;
 
         float TargetWidth => targetTexture != null ? targetTexture.width : Screen.width;
         float TargetHeight => targetTexture != null ? targetTexture.height : Screen.height;
@@ -66,17 +46,8 @@ namespace UnityEngine
         }
         public int pixelWidth => (int)Math.Round(pixelRect.width);
         public int pixelHeight => (int)Math.Round(pixelRect.height);
-        public int scaledPixelWidth => pixelWidth;
-        public int scaledPixelHeight => pixelHeight;
 
         public void Render() { }
-        public void ResetProjectionMatrix() { }
-        public void CopyFrom(Camera other)
-        {
-            orthographic = other.orthographic; orthographicSize = other.orthographicSize; fieldOfView = other.fieldOfView;
-            nearClipPlane = other.nearClipPlane; farClipPlane = other.farClipPlane; depth = other.depth; cullingMask = other.cullingMask;
-            backgroundColor = other.backgroundColor; clearFlags = other.clearFlags; rect = other.rect; targetTexture = other.targetTexture;
-        }
 
         // Camera space: x right, y up, z forward (the transform's position and rotation, no scale).
         Vector3 ToWorld(Vector3 local) => transform.position + transform.rotation * local;
@@ -110,20 +81,6 @@ namespace UnityEngine
             return new Ray(transform.position, far - transform.position);
         }
         public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
-
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                if (orthographic) return Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-                float f = 1f / (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f), n = nearClipPlane, fa = farClipPlane;
-                var m = new Matrix4x4 { m00 = f / aspect, m11 = f, m22 = (fa + n) / (n - fa), m23 = 2f * fa * n / (n - fa), m32 = -1f };
-                return m;
-            }
-            set { }
-        }
     }
 
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }

@@ -6,17 +6,13 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
     }
 
     public class GUIContent
     {
         public string text = "", tooltip = "";
-        public Texture image;
         public GUIContent() { }
         public GUIContent(string text) { this.text = text ?? ""; }
     }
@@ -44,7 +40,6 @@ namespace UnityEngine
         public bool wordWrap { get; set; }
         public bool richText { get; set; } = true;
         public GUIStyleState normal { get; set; } = new GUIStyleState();
-        public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
         public static implicit operator GUIStyle(string str) => new GUIStyle { name = str };
     }
@@ -55,7 +50,6 @@ namespace UnityEngine
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
         public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
         public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-        public GUIStyle textArea { get; set; } = new GUIStyle { name = "textarea" };
         public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
         public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
     }
@@ -74,16 +68,12 @@ namespace UnityEngine
         static GUISkin skin_;
         public static GUISkin skin { get => skin_ ??= ScriptableObject.CreateInstance<GUISkin>(); set => skin_ = value; }
         public static Color color { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
-        public static bool changed { get; set; }
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }
         public static bool Button(Rect position, string text) => false;
         public static bool Button(Rect position, string text, GUIStyle style) => false;
-        public static string TextField(Rect position, string text) => text;
         public static string TextField(Rect position, string text, GUIStyle style) => text;
         public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
     }
 
     public class GUILayout
@@ -96,14 +86,9 @@ namespace UnityEngine
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => false;
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => value;
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => value;
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static string TextArea(string text, params GUILayoutOption[] options) => text;
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => text;
-        public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndHorizontal() { }
         public static void BeginVertical(params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
@@ -114,7 +99,6 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        public static void CaptureScreenshot(string filename) { }
         public static void CaptureScreenshot(string filename, int superSize) { }
     }
 }

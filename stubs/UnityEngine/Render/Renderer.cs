@@ -14,26 +14,18 @@ namespace UnityEngine
     {
         bool enabled_ = true;
         public bool enabled { get => enabled_; set => enabled_ = value; }
-        public bool isVisible => enabled_ && gameObject != null && gameObject.activeInHierarchy;
-        public bool forceRenderingOff { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get => SortingLayer.IDToName(sortingLayerID); set => sortingLayerID = SortingLayer.NameToID(value); }
-        public int rendererPriority { get; set; }
-        public uint renderingLayerMask { get; set; } = 1;
-        public bool receiveShadows { get; set; }
-        public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode { get; set; }
 
         Material[] shared = new Material[0];
         bool instanced;
         public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; instanced = false; } }
-        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])(value ?? new Material[0]).Clone(); instanced = false; } }
         public Material material
         {
             get { Instance(); return sharedMaterial; }
             set => sharedMaterial = value;
         }
-        public Material[] materials { get { Instance(); return sharedMaterials; } set => sharedMaterials = value; }
         void Instance()
         {
             if (instanced) return;
@@ -43,13 +35,8 @@ namespace UnityEngine
         }
 
         MaterialPropertyBlock block;
-        public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties == null ? null : properties.Copy(); }
-        public void SetPropertyBlock(MaterialPropertyBlock properties, int materialIndex) => SetPropertyBlock(properties);
-        public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.Clear(); if (block != null) dest.CopyFrom(block); }
-        public bool HasPropertyBlock() => block != null;
 
         public virtual Bounds bounds { get => new Bounds(transform.position, Vector3.zero); set { } }
-        public Bounds localBounds { get; set; }
     }
 
     public static class SortingLayer
@@ -63,8 +50,6 @@ namespace UnityEngine
             return i;
         }
         public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "";
-        public static int GetLayerValueFromID(int id) => id;
-        public static int GetLayerValueFromName(string name) => NameToID(name);
     }
 
     public class SpriteRenderer : Renderer
@@ -74,11 +59,7 @@ namespace UnityEngine
         public Sprite sprite { get => sprite_; set => sprite_ = value; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
-        public SpriteTileMode tileMode { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
-        public float adaptiveModeThreshold { get; set; } = 0.5f;
         public Vector2 size { get => size_ ?? (sprite_ != null ? (Vector2)sprite_.bounds.size : Vector2.zero); set => size_ = value; }
         public override Bounds bounds
         {
@@ -111,13 +92,7 @@ namespace UnityEngine
             if (index < 0 || index >= positions.Length) throw new ArgumentOutOfRangeException(nameof(index));
             positions[index] = position;
         }
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetPositions(Vector3[] ps) { int n = Math.Min(ps.Length, positions.Length); Array.Copy(ps, positions, n); }
-        public int GetPositions(Vector3[] ps) { int n = Math.Min(ps.Length, positions.Length); Array.Copy(positions, ps, n); return n; }
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public AnimationCurve widthCurve { get; set; } = AnimationCurve.Constant(0f, 1f, 1f);
         public Color startColor { get => colorGradient.Evaluate(0f); set => SetEnds(value, endColor); }
         public Color endColor { get => colorGradient.Evaluate(1f); set => SetEnds(startColor, value); }
         void SetEnds(Color a, Color b)
@@ -127,41 +102,23 @@ namespace UnityEngine
             colorGradient = g;
         }
         public Gradient colorGradient { get; set; } = new Gradient();
-        public bool useWorldSpace { get; set; } = true;
         public bool loop { get; set; }
-        public int numCornerVertices { get; set; }
-        public int numCapVertices { get; set; }
-        public LineAlignment alignment { get; set; }
         public LineTextureMode textureMode { get; set; }
-        public void Simplify(float tolerance) { }
     }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
-        public bool emitting { get; set; } = true;
-        public bool autodestruct { get; set; }
-        public float minVertexDistance { get; set; } = 0.1f;
-        public float startWidth { get; set; } = 1f;
-        public float endWidth { get; set; } = 1f;
-        public float widthMultiplier { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
-        public Gradient colorGradient { get; set; } = new Gradient();
-        public int positionCount => 0;
         public void Clear() { }
-        public void AddPosition(Vector3 position) { }
     }
 
     public class MeshRenderer : Renderer
     {
-        public Mesh additionalVertexStreams { get; set; }
     }
 
     public class MeshFilter : Component
     {
         Mesh mesh_;
-        public Mesh sharedMesh { get => mesh_; set => mesh_ = value; }
         public Mesh mesh { get { if (mesh_ == null) mesh_ = new Mesh(); return mesh_; } set => mesh_ = value; }
     }
 }
@@ -173,9 +130,5 @@ namespace UnityEngine.Rendering
 
     public sealed class SortingGroup : Behaviour
     {
-        public int sortingOrder { get; set; }
-        public int sortingLayerID { get; set; }
-        public string sortingLayerName { get => SortingLayer.IDToName(sortingLayerID); set => sortingLayerID = SortingLayer.NameToID(value); }
-        public bool sortAtRoot { get; set; }
     }
 }
