@@ -26,7 +26,7 @@ public static class Program
         ["TIME_CHECK"] = new[] { new[] { "SceneTimeCheck" } },
         ["UNIT_PHOTO"] = new[] { new[] { "UNIT_PHOTO" } },
         ["TestBTree"] = new[] { new[] { "TestBTree" } },
-        ["TestSPM"] = new[] { new[] { "TestSPM" } },
+        ["TestSPM"] = new[] { new[] { "TestSPM", "SpriteMerge" } },
         ["TestCompression"] = new[] { new[] { "TestCompression" } },
         ["TEMP_BD_SEL"] = new[] { new[] { "TEMP_BD_SEL" } },
     };

@@ -679,16 +679,7 @@ public class MapEd : MonoBehaviour
         if(cur_fileObject==null)
             cur_fileObject = ScriptableObject.CreateInstance<MapDesignObject>();
 
-        cur_fileObject.data_version = 2.0f;
-        cur_fileObject.data = tmp;
-        cur_fileObject.map_size_x = cur_mapDesign.map_size_x;
-        cur_fileObject.map_size_y = cur_mapDesign.map_size_y;
-        cur_fileObject.cam_size_x = cur_mapDesign.cam_size_x;
-        cur_fileObject.cam_size_y = cur_mapDesign.cam_size_y;
-        cur_fileObject.map_type = cur_mapDesign.map_type;
-        cur_fileObject.stage = cur_mapDesign.map_stage;
-        cur_fileObject.empty_tile_name = cur_mapDesign.empty_tile_name;
-        cur_fileObject.default_visual = cur_mapDesign.default_visual;
+        FillFileObject(tmp);
 
         UpdateMapSize();
         ClearData();
@@ -735,8 +726,17 @@ public class MapEd : MonoBehaviour
             cur_fileObject.name = Path.GetFileName(cur_file_name);
         }
 
+        FillFileObject(cur_mapDesign.Save_V2());
+
+        string path = Application.dataPath + FILE_PATH_LONG.Substring("Assets".Length) + cur_file_name + ".asset";
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, JsonUtility.ToJson(cur_fileObject, true));
+    }
+
+    void FillFileObject(string data)
+    {
         cur_fileObject.data_version = 2.0f;
-        cur_fileObject.data = cur_mapDesign.Save_V2();
+        cur_fileObject.data = data;
         cur_fileObject.map_size_x = cur_mapDesign.map_size_x;
         cur_fileObject.map_size_y = cur_mapDesign.map_size_y;
         cur_fileObject.cam_size_x = cur_mapDesign.cam_size_x;
@@ -745,10 +745,6 @@ public class MapEd : MonoBehaviour
         cur_fileObject.stage = cur_mapDesign.map_stage;
         cur_fileObject.empty_tile_name = cur_mapDesign.empty_tile_name;
         cur_fileObject.default_visual = cur_mapDesign.default_visual;
-
-        string path = Application.dataPath + FILE_PATH_LONG.Substring("Assets".Length) + cur_file_name + ".asset";
-        Directory.CreateDirectory(Path.GetDirectoryName(path));
-        File.WriteAllText(path, JsonUtility.ToJson(cur_fileObject, true));
     }
 
     public void SaveAs()
