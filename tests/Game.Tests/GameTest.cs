@@ -51,6 +51,12 @@ public abstract class GameTest : IDisposable
         Engine.Inspector = Program.Inspect;
     }
 
+    // Typed lines, as a person plays them on the start.
+    protected static void Play(params string[] lines)
+    {
+        foreach (var line in lines) Program.Command(line);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

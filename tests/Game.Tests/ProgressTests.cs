@@ -8,11 +8,6 @@ using Xunit;
 // Job: achievements, hero levels, techs and command upgrades.
 public class ProgressTests : GameTest
 {
-    static void Play(params string[] lines)
-    {
-        foreach (var line in lines) Program.Command(line);
-    }
-
     // A new game (GooglePlay) and a first campaign: the menu's New, the tutorial skipped, BARREN.
     static CPScript NewGameInFirstChapter()
     {

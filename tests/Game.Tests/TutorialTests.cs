@@ -8,11 +8,6 @@ using Xunit;
 // Job: the tutorials, from the menu's first New into the tutorial levels, and their skips.
 public class TutorialTests : GameTest
 {
-    static void Play(params string[] lines)
-    {
-        foreach (var line in lines) Program.Command(line);
-    }
-
     // A new game (GooglePlay), the menu's New and a button of the tutorial prompt.
     static void NewGameAndTutorialPrompt(string button)
     {
