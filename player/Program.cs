@@ -32,7 +32,8 @@ public static class Program
     };
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
-    // Engine.Wire, or "child/path/Class").
+    // Engine.Wire, "child/path/Class", or "child/path/-": that child starts inactive, a window or
+    // panel the code shows).
     public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
     {
         ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
@@ -48,41 +49,55 @@ public static class Program
             "txt_diff_lock=part_diff_sel/diff_0/txt,part_diff_sel/diff_1/txt,part_diff_sel/diff_2/txt", "mc_diff_lock=part_diff_sel/diff_0,part_diff_sel/diff_1,part_diff_sel/diff_2" },
         ["UI_MAIN_CHAPTER_OPTION"] = new[] { "txt_chapter=btn_select/txt_chapter" },
         ["Localized_MulSp"] = new[] { "sps=sprite_0,sprite_1" },
-        ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2" },
+        ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2", "game_end/-", "new_cmd/-" },
         ["UI_STG_BOTTOM"] = new[] { "ui_preset_skill=skill", "ui_preset_troop=troop", "ui_preset_bd=bd", "ui_item=item" },
         ["UI_STG_BTM_GENERAL"] = new[] { "btn_list=list" },
         ["UI_STG_BTM_GENERAL@skill"] = new[] { "mode=SKILL" },
         ["UI_STG_BTM_GENERAL@troop"] = new[] { "mode=TROOP" },
         ["UI_STG_BTM_GENERAL@bd"] = new[] { "mode=BD" },
         ["UI_STG_BTM_GENERAL@item"] = new[] { "mode=ITEM" },
+        ["CONFIG_SEL"] = new[] { "pop_box_new_profile/-", "pop_box_load/-" },
+        ["STG_Debug"] = new[] { "super_debug/-" },
+        ["IslandEdUI"] = new[] { "pop_mapInfo/-" },
     };
 
-    // What the CONFIG_SEL scene's inspector holds.
+    // The buttons the scenes wire to a handler ("Class.Method" -> its button, a field of the class;
+    // "a,b": either of two), where the code sets the button's state: a `call` of the handler goes
+    // through the button, as a person's click does.
+    public static readonly Dictionary<string, string> Wired = new Dictionary<string, string>
+    {
+        ["UI_MAIN_COVER.OnClk_Start"] = "back_drop",
+        ["UIPOPUP_General.OnClk_Btn1"] = "btn1",
+        ["UIPOPUP_General.OnClk_Btn2"] = "btn2",
+        ["UI_MAIN_Menu.OnBtn_Continue"] = "btn_continue",
+        ["UI_MAIN_Menu.OnBtn_BuyFormalEdition"] = "btn_buy",
+        ["UI_HERO_COMPLEX.OnBtn_Confirm"] = "btn_confirm_wide,btn_confirm_tall",
+        ["UI_HERO_COMPLEX.OnBtn_Purchase"] = "btn_purchase_wide,btn_purchase_tall",
+        ["UI_CP_POP_PAUSE_MENU.OnClk_Restart"] = "btn_restart",
+        ["UI_CP_POP_PAUSE_MENU.OnClk_GiveUpCP"] = "btn_give_cp",
+        ["UI_CP_POP_PAUSE_MENU.OnCli_Skip_TUT"] = "btn_skip_tut_level",
+        ["UI_CP_POP_PAUSE_MENU.OnCli_Skip_Campaign"] = "btn_skip_tut_cp",
+        ["UI_CP_LEVEL_RESULT.OnClk_Continue"] = "btn_next",
+        ["SCENE_Loading.OnClk_Continue"] = "btn_continue",
+        ["UI_STG_GAMEEND.Btn_Restart"] = "btn_restart",
+    };
+
+    // What lies over the screen so that a person can't reach what is drawn under it ("Class" -> its
+    // fields holding a cover). Besides these, a window that UI_Manager opens on its canvas (a popup)
+    // has a back drop over all drawn before it; the achievement notice only slides in.
+    public static readonly Dictionary<string, string[]> Covers = new Dictionary<string, string[]>
+    {
+        ["CONFIG_SEL"] = new[] { "loading", "black" },
+    };
+
+    // What the CONFIG_SEL scene's inspector holds (silent_select: the release path).
     public static string Channel = "Steam";
-    public static bool Silent;
+    public static bool Silent = true;
 
     public static int Main(string[] args)
     {
-        string scene = "CONFIG_SEL", data = null;
-        for (int i = 0; i < args.Length; i++)
-        {
-            switch (args[i])
-            {
-                case "--scene": scene = args[++i]; break;
-                case "--channel": Channel = args[++i]; break;
-                case "--silent": Silent = true; break;
-                case "--data": data = args[++i]; break;
-                default: Console.Error.WriteLine("usage: player [--scene NAME] [--channel NAME] [--silent] [--data DIR]"); return 2;
-            }
-        }
-        // Each channel is its own install, so by default each keeps its own saves.
-        data ??= Path.Combine(Directory.GetCurrentDirectory(), "player-data", Channel);
-        Directory.CreateDirectory(data);
-        Application.dataPath = Path.GetFullPath(data);
-        Engine.BuildScene = BuildScene;
-        Engine.Inspector = Inspect;
-        SceneManager.LoadScene(scene);
-        Engine.Step();
+        int rc = Start(args);
+        if (rc != 0) return rc;
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -90,6 +105,35 @@ public static class Program
             catch (Exception e) { Console.WriteLine("! " + ((e as TargetInvocationException)?.InnerException ?? e)); }
         }
         Console.WriteLine(Engine.QuitRequested ? "[player] quit" : "[player] end of input");
+        return 0;
+    }
+
+    // The arguments, dataPath and the first scene. The release start (CONFIG_SEL as a build runs it)
+    // alone uses the channel's install folder <data>/<channel>; the developer screen (--dev) and every
+    // scene started with --scene are the editor's runs and use <data>/editor.
+    public static int Start(string[] args)
+    {
+        string scene = null, data = "player-data";
+        bool dev = false;
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--dev": dev = true; break;
+                case "--scene": scene = args[++i]; break;
+                case "--channel": Channel = args[++i]; break;
+                case "--data": data = args[++i]; break;
+                default: Console.Error.WriteLine("usage: player [--dev] [--scene NAME] [--channel NAME] [--data DIR]"); return 2;
+            }
+        }
+        Silent = !dev;
+        var dir = Path.GetFullPath(Path.Combine(data, dev || scene != null ? "editor" : Channel));
+        Directory.CreateDirectory(dir);
+        Application.dataPath = dir;
+        Engine.BuildScene = BuildScene;
+        Engine.Inspector = Inspect;
+        SceneManager.LoadScene(scene ?? "CONFIG_SEL");
+        Engine.Step();
         return 0;
     }
 
@@ -127,7 +171,8 @@ public static class Program
         foreach (var key in new[] { c.GetType().Name, c.GetType().Name + "@" + c.gameObject.name })
             if (Inspector.TryGetValue(key, out var values))
                 foreach (var v in values)
-                    if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
+                    if (v.EndsWith("/-")) Engine.Child(c, v.Substring(0, v.Length - 2)).SetActive(false);
+                    else if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
                     else Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
     }
 
@@ -164,11 +209,63 @@ public static class Program
     // An object the mouse clicks through its collider (Unity sends it OnMouseDown/OnMouseUp).
     static bool Mouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 
+    // The covers now over the screen: the objects the Covers table names, and each popup's back drop
+    // (the window's own object).
+    static List<GameObject> ActiveCovers()
+    {
+        roots = Engine.AllObjects().Where(g => g.transform.parent == null).ToList();
+        var covers = new List<GameObject>();
+        foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+            foreach (var c in go.GetComponents<MonoBehaviour>())
+            {
+                if (c is UI_WINDOW && !(c is UI_POP_ACH) && go.transform.parent != null && go.transform.parent.GetComponents<Canvas>().Length > 0) covers.Add(go);
+                if (!Covers.TryGetValue(c.GetType().Name, out var fields)) continue;
+                foreach (var f in fields)
+                {
+                    var v = c.GetType().GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(c);
+                    var cover = v as GameObject ?? (v as Component)?.gameObject;
+                    if (cover != null && cover.activeInHierarchy) covers.Add(cover);
+                }
+            }
+        return covers;
+    }
+
+    // Draw order: the scene's own objects first (in Unity they lie in the scene's canvas, before the
+    // windows UI_Manager adds to it), then that canvas (tagged CANVAS), then the SDKs' own canvases
+    // by sorting order; then down the tree.
+    static List<GameObject> roots = new List<GameObject>(); // the root objects in order, as ActiveCovers found them
+    static List<int> DrawKey(GameObject go)
+    {
+        var key = new List<int>();
+        var t = go.transform;
+        for (; t.parent != null; t = t.parent)
+        {
+            int i = 0;
+            while (t.parent.GetChild(i) != t) i++;
+            key.Insert(0, i);
+        }
+        var cv = t.GetComponents<Canvas>().FirstOrDefault();
+        key.InsertRange(0, new[] { cv == null ? 0 : t.CompareTag("CANVAS") ? 1 : 2, cv == null ? 0 : cv.sortingOrder, roots.IndexOf(t.gameObject) });
+        return key;
+    }
+
+    static bool Before(List<int> a, List<int> b)
+    {
+        for (int i = 0; i < Math.Min(a.Count, b.Count); i++) if (a[i] != b[i]) return a[i] < b[i];
+        return a.Count < b.Count;
+    }
+
+    // The active cover drawn over go (one that go neither holds nor lies in), or null.
+    static GameObject CoverOver(GameObject go, List<GameObject> covers) =>
+        covers.FirstOrDefault(c => !go.transform.IsChildOf(c.transform) && !c.transform.IsChildOf(go.transform) && Before(DrawKey(go), DrawKey(c)));
+
     public static void Click(string name)
     {
         // "NAME#N": the N-th (from 1) of several alike.
         int nth = 1, h = name.LastIndexOf('#');
         if (h > 0 && int.TryParse(name.Substring(h + 1), out nth)) name = name.Substring(0, h); else nth = 1;
+        var covers = ActiveCovers();
+        GameObject covered = null;
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
         {
             if (go.name != name && ShownText(go) != name) continue;
@@ -177,7 +274,10 @@ public static class Program
             var inp = go.GetComponents<TMPro.TMP_InputField>().FirstOrDefault(x => x.enabled);
             // A card that takes the pointer itself (IPointerDown/UpHandler): pressed and released.
             var up = go.GetComponents<MonoBehaviour>().OfType<UnityEngine.EventSystems.IPointerUpHandler>().FirstOrDefault();
-            if (!(b != null && b.enabled) && !(t != null && t.enabled) && inp == null && up == null && !Mouse(go) || --nth > 0) continue;
+            if (!(b != null && b.enabled) && !(t != null && t.enabled) && inp == null && up == null && !Mouse(go)) continue;
+            // What lies under a cover is out of a person's reach.
+            if (CoverOver(go, covers) is GameObject cover) { covered ??= cover; continue; }
+            if (--nth > 0) continue;
             if (b != null && b.enabled) { if (!b.IsInteractable()) throw new Exception(name + " is not interactable"); b.onClick.Invoke(); return; }
             if (t != null && t.enabled) { if (!t.IsInteractable()) throw new Exception(name + " is not interactable"); t.isOn = !t.isOn; return; }
             if (inp != null) { inp.ActivateInputField(); return; }
@@ -192,19 +292,21 @@ public static class Program
             go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
             return;
         }
-        throw new Exception("no active button or toggle " + name);
+        throw new Exception(covered != null ? name + " is covered by " + covered.name : "no active button or toggle " + name);
     }
 
     // The active InputField (or TMP one) whose object name or path end (parent/name) is FIELD gets TEXT, as typed.
     public static void Type_(string spec)
     {
         var parts = spec.Split(' ', 2);
+        var covers = ActiveCovers();
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
         {
             if (go.name != parts[0] && !(go.transform.parent != null && go.transform.parent.name + "/" + go.name == parts[0])) continue;
             var f = go.GetComponents<InputField>().FirstOrDefault();
-            if (f != null && f.enabled) { f.text = parts.Length > 1 ? parts[1] : ""; f.onEndEdit.Invoke(f.text); return; }
             var tf = go.GetComponents<TMPro.TMP_InputField>().FirstOrDefault();
+            if ((f != null && f.enabled || tf != null && tf.enabled) && CoverOver(go, covers) is GameObject cover) throw new Exception(parts[0] + " is covered by " + cover.name);
+            if (f != null && f.enabled) { f.text = parts.Length > 1 ? parts[1] : ""; f.onEndEdit.Invoke(f.text); return; }
             if (tf != null && tf.enabled) { tf.text = parts.Length > 1 ? parts[1] : ""; tf.onEndEdit.Invoke(tf.text); return; }
         }
         throw new Exception("no active input field " + parts[0]);
@@ -224,6 +326,12 @@ public static class Program
         var target = UnityEngine.Object.FindObjectsOfType(t).OfType<Behaviour>()
             .Where(b => b.isActiveAndEnabled && (shown == null || b.gameObject.name == shown || b.GetComponentsInChildren<TMPro.TMP_Text>().Select(x => x.text).Concat(b.GetComponentsInChildren<Text>().Select(x => x.text)).Any(x => x != null && x.StartsWith(shown)))).ElementAtOrDefault(nth)
             ?? throw new Exception("no active " + t.Name + (shown != null ? " " + shown : ""));
+        var covers = ActiveCovers();
+        if (CoverOver(target.gameObject, covers) is GameObject cover) throw new Exception(t.Name + " is covered by " + cover.name);
+        // A handler the scene wires to a button is reached through that button.
+        if (Wired.TryGetValue(t.Name + "." + parts[0].Substring(dot + 1), out var wired)
+            && !wired.Split(',').Any(f => Reachable(t.GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target), covers)))
+            throw new Exception(t.Name + "." + parts[0].Substring(dot + 1) + ": its button " + wired + " is inactive, covered or not interactable");
         var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(x => x.Name == parts[0].Substring(dot + 1) && x.GetParameters().Length <= (parts.Length > 1 ? 1 : 0) + x.GetParameters().Count(p => p.IsOptional));
         var ps = m.GetParameters().Select((p, i) => i == 0 && parts.Length > 1
@@ -233,15 +341,24 @@ public static class Program
         m.Invoke(target, ps);
     }
 
+    // A button a person can press: active, not covered, interactable.
+    static bool Reachable(object button, List<GameObject> covers)
+    {
+        var go = button as GameObject ?? (button as Component)?.gameObject;
+        return go != null && go.activeInHierarchy && CoverOver(go, covers) == null && go.GetComponents<Selectable>().All(x => x.IsInteractable());
+    }
+
     // "x,y": a world point (a tap on the map, as STG.OnTap takes it).
     static Vector2 Vec(string s) => new Vector2(float.Parse(s.Split(',')[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(s.Split(',')[1], System.Globalization.CultureInfo.InvariantCulture));
 
     // "set NAME VALUE": the active slider NAME moves to VALUE.
     public static void Set(string name, string value)
     {
+        var covers = ActiveCovers();
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy && g.name == name))
         {
             var sl = go.GetComponents<Slider>().FirstOrDefault();
+            if (sl != null && CoverOver(go, covers) is GameObject cover) throw new Exception(name + " is covered by " + cover.name);
             if (sl != null) { sl.value = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture); return; }
         }
         throw new Exception("no active slider " + name);
@@ -250,7 +367,8 @@ public static class Program
     public static string Screen_()
     {
         var w = new StringWriter();
-        foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
+        var covers = ActiveCovers();
+        foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy && CoverOver(g, covers) == null))
         {
             string kind = go.GetComponents<Button>().Length > 0 ? "button" : go.GetComponents<Toggle>().Length > 0 ? (go.GetComponents<Toggle>()[0].isOn ? "toggle(on)" : "toggle")
                 : go.GetComponents<Slider>().Length > 0 ? "slider " + go.GetComponents<Slider>()[0].value : go.GetComponents<TMPro.TMP_InputField>().Length > 0 ? "input " + go.GetComponents<TMPro.TMP_InputField>()[0].text

@@ -30,7 +30,7 @@ public class DebugTests : GameTest
         GlobalObject.self.StartWithConfig(GameStartConfig.GetTestConfig());
         SceneManager.LoadScene("MAIN");
         Engine.Run(2);
-        Program.Command("call BenchTest_Button.OnBtn_StartTest");
+        Play("call UIPOPUP_General.Hide", "call BenchTest_Button.OnBtn_StartTest");
         RunTo(() => STG.self != null && STG.self.game_state == GameState.START);
 
         Assert.IsType<LevelData_Empty>(STG.level_data);
@@ -149,7 +149,8 @@ public class DebugTests : GameTest
             GlobalObject.self.StartWithConfig(cfg);
             SceneManager.LoadScene("MAIN");
             Engine.Step();
-            Program.Command("call UI_MAIN_COVER.OnClk_Start");
+            if (!debug) Play("call UIPOPUP_General.Hide"); // the first start's cloud save notice
+            Play("call UI_MAIN_COVER.OnClk_Start");
             Engine.Run(30);
             Program.Command("call UI_MAIN_Menu.OnBtn_Pause");
             Engine.Step();

@@ -19,7 +19,7 @@ public abstract class GameTest : IDisposable
         data_dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(data_dir);
         Program.Channel = "Steam";
-        Program.Silent = false;
+        Program.Silent = false; // a scene a test loads is an editor run: CONFIG_SEL is the developer screen
         Restart();
         UnityEngine.Random.InitState(1); // the same draws on every run
 

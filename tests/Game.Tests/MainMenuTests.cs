@@ -17,7 +17,8 @@ public class MainMenuTests : GameTest
         GlobalObject.self.StartWithConfig(cfg);
         SceneManager.LoadScene("MAIN");
         Engine.Step();
-        Program.Command("call UI_MAIN_COVER.OnClk_Start");
+        if (Program.Screen_().Contains("Hint save and purchase 1")) Play("call UIPOPUP_General.Hide"); // the first start's cloud save notice
+        Play("call UI_MAIN_COVER.OnClk_Start");
     }
 
     // The menu's fade, then the campaign scene.
@@ -70,18 +71,19 @@ public class MainMenuTests : GameTest
     public void Unpaid_game_refuses_chapters_past_the_first_and_heroes_but_HARDCORE()
     {
         StartMain(GameStartConfig.StartMode.NEW3); // every chapter and hero opened, not purchased
+        Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf); // BARREN done: the buy prompt
         var new_cp = MAINMENU.self.p_new_cp;
-        Program.Command("call UI_MAIN_Menu.OnBtn_New");
-        Program.Command("click Barren (Phalanx)");
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Barren (Phalanx)");
         Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
         Assert.Equal("BARREN", new_cp.panel_chapter_sel.selected_chapter.name);
+        Play("call UIPOPUP_General.Hide");
 
         new_cp.OnChapterSelected(SDBase<SD_Chapter>.dic["BARREN_PHALANX"], 0);
         Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf);
         Assert.Null(new_cp.chapter_selected);
         Assert.False(new_cp.panel_hero_sel.gameObject.activeSelf);
 
-        Program.Command("click btn_confirm");
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "click btn_confirm");
         var heroes = UnityEngine.Object.FindObjectsOfType<UI_Hero_Btn_BIG>();
         heroes.First(h => h.sdf.name == "PHALANX").Btn_Click();
         Assert.True(UI_Manager.self.GetWindow<UI_POP_HERO_LOCKED>("POP_HERO_LOCKED_PHALANX").gameObject.activeSelf);

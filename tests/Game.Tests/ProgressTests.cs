@@ -14,7 +14,7 @@ public class ProgressTests : GameTest
         Program.Channel = "GooglePlay";
         SceneManager.LoadScene("CONFIG_SEL");
         Engine.Step();
-        Play("click 新档：全新", "call UI_ConfigSel_NewGame.OnBtn_StartGame", "call UI_MAIN_COVER.OnClk_Start",
+        Play("click 新档：全新", "call UI_ConfigSel_NewGame.OnBtn_StartGame", "call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start",
             "call UI_MAIN_Menu.OnBtn_New", "call UIPOPUP_General.OnClk_Btn2", "frames 150");
         Assert.Equal("BARREN", CPMENU.cpscript.cp_logic.sd_chapter.name);
         return CPMENU.cpscript;

@@ -33,7 +33,7 @@ public class ScreensTests : GameTest
         MAINMENU.visit_main_for_first_time = true; // a new session: the cover first
         SceneManager.LoadScene("MAIN");
         Engine.Step();
-        Program.Command("call UI_MAIN_COVER.OnClk_Start");
+        Play("call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start");
         Program.Command("call UI_MAIN_Menu.OnBtn_New");
         Program.Command("click Barren");
         Program.Command("click btn_confirm");

@@ -21,7 +21,7 @@ public class ServicesTests : GameTest, IDisposable
     }
 
     // The statics a new run of the program starts with (the game's and the SDKs').
-    static void Fresh(bool keep_real_name = false)
+    internal static void Fresh(bool keep_real_name = false)
     {
         const BindingFlags S = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
         foreach (var t in new[] { typeof(BraroNia.UI.CommonUiUtil), typeof(ChillyRoom.Services.Accounts.Sdk.SdkEvents), typeof(PrivacyPolicyView) })

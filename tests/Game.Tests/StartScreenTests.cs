@@ -25,6 +25,7 @@ public class StartScreenTests : GameTest
     {
         Launch("GooglePlay");
         Assert.DoesNotContain("读档", Program.Screen_());
+        Assert.Contains("no active", Assert.ThrowsAny<Exception>(() => Program.Command("call UI_ConfigSel_NewGame.OnBtn_StartGame")).Message); // no mode chosen yet
         Program.Command("click 新档：通关");
         Program.Command("call UI_ConfigSel_NewGame.OnBtn_StartGame");
         Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
@@ -54,6 +55,7 @@ public class StartScreenTests : GameTest
         Assert.Equal(1f, GlobalObject.self.settings.music_volume);
         Assert.False(GlobalObject.self.main.game_purchased);
 
+        Program.Command("call UIPOPUP_General.Hide");
         Program.Command("click 读档");
         Program.Command("call UI_ConfigSel_LoadGame.OnBtn_LoadGame");
         Assert.Equal("MAIN", SceneManager.GetActiveScene().name);

@@ -14,7 +14,7 @@ public class TutorialTests : GameTest
         Program.Channel = "GooglePlay";
         SceneManager.LoadScene("CONFIG_SEL");
         Engine.Step();
-        Play("click 新档：全新", "call UI_ConfigSel_NewGame.OnBtn_StartGame", "call UI_MAIN_COVER.OnClk_Start",
+        Play("click 新档：全新", "call UI_ConfigSel_NewGame.OnBtn_StartGame", "call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start",
             "call UI_MAIN_Menu.OnBtn_New", "call UIPOPUP_General." + button, "frames 150");
     }
 
@@ -99,13 +99,14 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void Giving_up_a_tutorial_level_returns_to_the_menu_without_the_tutorial()
+    public void A_tutorial_level_is_left_by_quitting_to_the_menu_as_giving_up_is_hidden()
     {
         NewGameAndTutorialPrompt("OnClk_Btn1");
         StartFirstLevel();
-        Play("call STGUI.OnBtnClick_Pause", "call UI_CP_POP_PAUSE_MENU.OnClk_GiveUpCP", "call UIPOPUP_General.OnClk_Btn1", "frames 10");
+        Play("call STGUI.OnBtnClick_Pause");
+        Assert.Contains("btn_give_cp is inactive", Assert.ThrowsAny<Exception>(() => Play("call UI_CP_POP_PAUSE_MENU.OnClk_GiveUpCP")).Message);
+        Play("call UI_CP_POP_PAUSE_MENU.OnBtn_QuitToMain", "call UIPOPUP_General.OnClk_Btn1", "frames 10");
         Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
-        Assert.Null(GlobalObject.self.cur_compaign);
         Play("call UI_MAIN_Menu.OnBtn_New");
         Assert.Contains("Title start tutorial", Program.Screen_());
     }
