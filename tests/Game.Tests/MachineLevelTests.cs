@@ -31,7 +31,7 @@ public class MachineLevelTests : GameTest
         GlobalObject.self.StartWithConfig(cfg);
         SceneManager.LoadScene("MAIN");
         Engine.Step();
-        Play("call UI_MAIN_COVER.OnClk_Start", "call UI_MAIN_Menu.OnBtn_New", "click Machine");
+        Play("call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start", "call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Machine"); // the first start's cloud save notice, the buy prompt
         Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
         Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
     }
@@ -76,8 +76,7 @@ public class MachineLevelTests : GameTest
     // The win's dialogue, the end screen's Continue, back on CPMENU with the level won.
     static void WinsAndReturnsToTheMap(LevelData ld)
     {
-        RunUntil(() => STG.self.game_state == GameState.ENDING, 900);
-        Assert.True(STG.self.ui.game_end.gameObject.activeInHierarchy);
+        RunUntil(() => STG.self.game_state == GameState.ENDING && STG.self.ui.game_end.gameObject.activeInHierarchy, 900);
         Play("call UI_STG_GAMEEND.Btn_Continue");
         RunUntil(() => CPMENU.self != null, 10);
         Assert.Equal(STG_CP_STATE.LEVEL_WIN, Cp.state);
