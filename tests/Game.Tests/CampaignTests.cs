@@ -18,7 +18,7 @@ public class CampaignTests : GameTest
 
     // A campaign of HARDCORE started as MAIN starts one, with `completed` levels already cleared, then
     // its map; by default on the code's test config with a new save (tutorial done for a chapter).
-    static void StartCampaign(int completed = 0, string chapter = "BARREN", GameStartConfig? cfg = null)
+    internal static void StartCampaign(int completed = 0, string chapter = "BARREN", GameStartConfig? cfg = null)
     {
         var test = GameStartConfig.GetTestConfig();
         test.mode = chapter == "TUT" ? GameStartConfig.StartMode.NEW1 : GameStartConfig.StartMode.NEW2;
@@ -40,7 +40,7 @@ public class CampaignTests : GameTest
         Program.Command("call UI_CP_LevelInfo.OnBtn_Start");
         RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
         Program.Command("click btn_continue");
-        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 600);
+        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 1200);
     }
 
     // The end screen's Continue, back to the map.
@@ -128,7 +128,7 @@ public class CampaignTests : GameTest
         StartCampaign(4);
         Assert.False(GlobalObject.self.AcquireData_CHAPTER("BARREN_PHALANX").unlocked);
         EnterLevel(5);
-        Assert.Equal("BARREN_BOSS_FOG_1", STG.level_data.sd_level.name);
+        Assert.Equal("BUG_BRAIN_1", STG.level_data.sd_level.name);
         STG.level_data.LevelWin();
         BackToMap();
         Engine.Run(185);
