@@ -44,6 +44,7 @@ public class BarrenLevelTests : GameTest
         StandardPurchasingModule.TestApprovePurchase(IAPManager.FORMAL_EDITION);
         BuyAtIcon(n);
         Assert.True(GlobalObject.self.main.game_purchased);
+        Program.Command("call UIPOPUP_General.Hide");
         Program.Command("click LEVEL_ICON(Clone)#" + n);
         Program.Command("call UI_CP_LevelInfo.OnBtn_Start");
         RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);

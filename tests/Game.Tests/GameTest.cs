@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -55,6 +56,20 @@ public abstract class GameTest : IDisposable
     protected static void Play(params string[] lines)
     {
         foreach (var line in lines) Program.Command(line);
+    }
+
+    // A game on the GooglePlay release config (unpaid) in this mode, then MAIN past the first start's
+    // cloud save notice and its cover, as a person goes.
+    protected static void StartMain(GameStartConfig.StartMode mode)
+    {
+        MAINMENU.visit_main_for_first_time = true; // a new session
+        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
+        cfg.mode = mode;
+        GlobalObject.self.StartWithConfig(cfg);
+        SceneManager.LoadScene("MAIN");
+        Engine.Step();
+        if (Program.Screen_().Contains("Hint save and purchase 1")) Play("call UIPOPUP_General.Hide");
+        Play("call UI_MAIN_COVER.OnClk_Start");
     }
 
     public void Dispose()

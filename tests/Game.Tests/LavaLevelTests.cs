@@ -21,12 +21,8 @@ public class LavaLevelTests : GameTest
     // cover, a new campaign, Lava clicked in its chapter select.
     static void ClickLava()
     {
-        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
-        cfg.mode = GameStartConfig.StartMode.NEW3;
-        GlobalObject.self.StartWithConfig(cfg);
-        SceneManager.LoadScene("MAIN");
-        Engine.Step();
-        Play("call UI_MAIN_COVER.OnClk_Start", "call UI_MAIN_Menu.OnBtn_New", "click Lava");
+        StartMain(GameStartConfig.StartMode.NEW3);
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Lava");
     }
 
     // Level n of a Lava campaign bought through the game's buy flow (the store's test approval), the

@@ -26,12 +26,8 @@ public class MachineLevelTests : GameTest
     // the chapter select: its buy prompt, then buy, as a person does; the store answers.
     static void ChooseMachineAndBuy()
     {
-        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
-        cfg.mode = GameStartConfig.StartMode.NEW3;
-        GlobalObject.self.StartWithConfig(cfg);
-        SceneManager.LoadScene("MAIN");
-        Engine.Step();
-        Play("call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start", "call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Machine"); // the first start's cloud save notice, the buy prompt
+        StartMain(GameStartConfig.StartMode.NEW3);
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Machine");
         Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
         Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
     }

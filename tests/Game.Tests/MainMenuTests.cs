@@ -8,19 +8,6 @@ using Xunit;
 // Job: the main menu and a new campaign (MAIN: cover, menu, chapter, difficulty, hero -> CPMENU).
 public class MainMenuTests : GameTest
 {
-    // A game started on the GooglePlay release config (unpaid) in this mode, then MAIN past its cover.
-    void StartMain(GameStartConfig.StartMode mode)
-    {
-        MAINMENU.visit_main_for_first_time = true; // a new session
-        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
-        cfg.mode = mode;
-        GlobalObject.self.StartWithConfig(cfg);
-        SceneManager.LoadScene("MAIN");
-        Engine.Step();
-        if (Program.Screen_().Contains("Hint save and purchase 1")) Play("call UIPOPUP_General.Hide"); // the first start's cloud save notice
-        Play("call UI_MAIN_COVER.OnClk_Start");
-    }
-
     // The menu's fade, then the campaign scene.
     static void WaitForCampaign()
     {

@@ -23,12 +23,8 @@ public class RandomChapterTests : GameTest
     // chapter's option.
     static void ClickRandomChapter()
     {
-        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
-        cfg.mode = GameStartConfig.StartMode.NEW3;
-        GlobalObject.self.StartWithConfig(cfg);
-        SceneManager.LoadScene("MAIN");
-        Engine.Step();
-        Play("call UI_MAIN_COVER.OnClk_Start", "call UI_MAIN_Menu.OnBtn_New", "click All random");
+        StartMain(GameStartConfig.StartMode.NEW3);
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click All random");
     }
 
     // The gate's buy button, the buy window's buy and its confirm: the store answers in a notice.
@@ -106,7 +102,7 @@ public class RandomChapterTests : GameTest
         Assert.Equal(2, ld.nodes.Count(n => n is Node_Reward)); // the random chapter's two reward nodes
         foreach (var node in ld.target_nodes.ToArray())
             node.core_unit.OnDam(100000, false, null, ld.player_base);
-        RunUntil(() => Cp.state == STG_CP_STATE.LEVEL_WIN, 600);
+        RunUntil(() => Cp.state == STG_CP_STATE.LEVEL_WIN && STG.self.ui.game_end.gameObject.activeInHierarchy, 600);
 
         Play("call UI_STG_GAMEEND.Btn_Continue");
         RunUntil(() => CPMENU.self != null, 10);
