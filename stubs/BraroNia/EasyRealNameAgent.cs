@@ -1,11 +1,13 @@
 // Stand-in for the studio's BraroNia real-name SDK agent (BraroNia.RealName.EasyRealNameAgent), local and without a
 // server: verification checks the ID's form and saves the birth date; unverified players may neither play nor pay;
-// with no play-hour calendar here, verified minors may neither play (while play-time rules are on) nor pay.
+// with no play-hour calendar here, verified minors may neither play (while play-time rules are on) nor pay, and a
+// verification that leaves the player unable to play shows the game's tip window with its forced quit.
 using System;
 using System.Threading.Tasks;
 using BraroNia.RealName.Config;
 using BraroNia.RealName.PlayerData;
 using BraroNia.RealName.Sundry;
+using BraroNia.RealName.UI;
 using BraroNia.UI;
 using BraroNia.Utils;
 using UnityEngine;
@@ -59,8 +61,19 @@ namespace BraroNia.RealName
         {
             var result = Verify(name, id, type);
             if (!result.Item1) CommonUiUtil.ShowMsg(ShowLoadingTransformParent, result.Item2);
+            else if (!CanPlay().canOperate)
+            {
+                // The form closes when the answer comes back: the tips show on the next frame.
+                Action tips = null;
+                tips = () => { Engine.FrameUpdate -= tips; ShowPlayTimeTips(); };
+                Engine.FrameUpdate += tips;
+            }
             return Task.FromResult(result);
         }
+
+        internal static void ShowPlayTimeTips() =>
+            RealNameUiUtil.CallGameView("UnityRealName.UI.CommonAdditionTips", "ShowTips",
+                "根据国家新闻出版署规定，未成年人只能在周五、周六、周日和法定节假日的20时至21时进行游戏。", true);
 
         static (bool, string) Verify(string name, string id, RealNameVerifyStrategy.IdentifyType type)
         {

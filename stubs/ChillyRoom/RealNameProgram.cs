@@ -29,8 +29,7 @@ namespace ChillyRoom.Common
                 RealNameUiUtil.ShowRealNameWindow("Init");
             }
             else if (!BraroNia.RealName.EasyRealNameAgent.CanPlay().canOperate)
-                RealNameUiUtil.CallGameView("UnityRealName.UI.CommonAdditionTips", "ShowTips",
-                    "根据国家新闻出版署规定，未成年人只能在周五、周六、周日和法定节假日的20时至21时进行游戏。", true);
+                BraroNia.RealName.EasyRealNameAgent.ShowPlayTimeTips();
         }
     }
 }

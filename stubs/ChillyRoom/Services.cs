@@ -1,6 +1,6 @@
 // Stand-in for the studio's ChillyRoom services SDK (accounts and payment), local with no server: sign-in is a guest
 // login reported through SdkEvents on the next frame; payment lists one SKU and no orders, every purchase and confirmation fails.
-// Only a test's call to PaymentService.TestApprovePurchase lets the next purchase of that SKU succeed.
+// Nothing here approves a purchase (a test approves one at the store stand-in, StandardPurchasingModule.TestApprovePurchase).
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -1,5 +1,8 @@
-// Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): each frame (from Engine.FrameUpdate) the agent moves straight toward its destination at its speed (in the x/y plane of this 2D game, as its agents use updateUpAxis false).
+// Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): a destination gets a path over the surface (NavMesh), from the agent's
+// nearest point on it to the one nearest the destination (partial when that can't be reached); each frame (from Engine.FrameUpdate)
+// the agent follows the path's corners at its speed (in the x/y plane of this 2D game, as its agents use updateUpAxis false).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
@@ -16,6 +19,9 @@ namespace UnityEngine.AI
         bool pos_known;
         Vector3 dest;
         bool has_path;
+        Vector3[] corners = new Vector3[0];
+        int corner;
+        NavMeshPathStatus status;
 
         public float speed { get; set; } = 3.5f;
         public float acceleration { get; set; } = 8f;
@@ -44,7 +50,12 @@ namespace UnityEngine.AI
 
         public NavMeshPath path
         {
-            get { var p = new NavMeshPath(); if (has_path) p.SetLine(nextPosition, dest); return p; }
+            get
+            {
+                var p = new NavMeshPath();
+                if (has_path) { var left = new List<Vector3> { nextPosition }; for (int i = corner; i < corners.Length; i++) left.Add(corners[i]); p.Set(left.ToArray(), status); }
+                return p;
+            }
             set => SetPath(value);
         }
 
@@ -52,15 +63,19 @@ namespace UnityEngine.AI
 
         public bool SetDestination(Vector3 target)
         {
-            if (!isOnNavMesh) return false;
-            dest = target;
-            has_path = true;
-            return true;
+            var p = new NavMeshPath();
+            return isOnNavMesh && NavMesh.Plan(nextPosition, float.MaxValue, target, float.MaxValue, areaMask, p) && SetPath(p);
         }
         public bool SetPath(NavMeshPath p)
         {
             if (p == null || p.m_Corners.Length == 0) { ResetPath(); return false; }
-            return SetDestination(p.m_Corners[p.m_Corners.Length - 1]);
+            if (!isOnNavMesh) return false;
+            corners = p.corners;
+            corner = 0;
+            status = p.status;
+            dest = corners[corners.Length - 1];
+            has_path = true;
+            return true;
         }
         public void ResetPath() { has_path = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; }
@@ -83,22 +98,24 @@ namespace UnityEngine.AI
             }
             else
             {
-                Vector3 d = Flat(dest - pos);
-                float dist = d.magnitude, step = speed * Time.deltaTime;
-                if (dist <= stoppingDistance || dist < 1E-04f)
+                Vector3 from = pos;
+                float step = speed * Time.deltaTime;
+                while (corner < corners.Length)
                 {
-                    velocity = Vector3.zero;
+                    bool last = corner == corners.Length - 1;
+                    Vector3 d = Flat(corners[corner] - pos);
+                    float dist = d.magnitude, left = last ? dist - stoppingDistance : dist;
+                    if (left < 1E-04f) { if (last) break; corner++; continue; }
+                    if (step <= 0f) break;
+                    float move = Math.Min(step, left);
+                    pos += d / dist * move;
+                    step -= move;
                 }
-                else
-                {
-                    float move = Math.Min(step, dist - stoppingDistance);
-                    Vector3 dir = d / dist;
-                    pos += dir * move;
-                    velocity = Time.deltaTime > 0f ? dir * (move / Time.deltaTime) : Vector3.zero;
-                    sim_pos = pos;
-                    if (updateRotation && dir.sqrMagnitude > 0f)
-                        transform.rotation = updateUpAxis ? Quaternion.LookRotation(new Vector3(dir.x, 0f, dir.y)) : Quaternion.LookRotation(Vector3.forward, dir);
-                }
+                Vector3 moved = Flat(pos - from);
+                velocity = Time.deltaTime > 0f ? moved / Time.deltaTime : Vector3.zero;
+                sim_pos = pos;
+                if (updateRotation && moved.sqrMagnitude > 0f)
+                    transform.rotation = updateUpAxis ? Quaternion.LookRotation(new Vector3(moved.x, 0f, moved.y)) : Quaternion.LookRotation(Vector3.forward, moved);
             }
             if (updatePosition) transform.position = sim_pos;
         }

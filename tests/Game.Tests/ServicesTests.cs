@@ -106,7 +106,7 @@ public class ServicesTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void A_verified_minor_may_not_start_and_the_next_start_offers_only_to_quit()
+    public void A_verified_minor_is_offered_only_to_quit_then_and_at_the_next_start()
     {
         Launch("IOS_CN", true);
         Program.Command("click Toggle");
@@ -118,11 +118,37 @@ public class ServicesTests : GameTest, IDisposable
         Program.Command("click 提交认证");
         Assert.True(PlayerBirthNameData.IsVerified);
         Assert.False(UnityEngine.Object.FindObjectOfType<UI_MAIN_COVER>().back_drop.interactable);
+        Assert.Contains("未成年人只能在周五", Program.Screen_());
+        Program.Command("click 退出游戏");
+        Assert.True(Engine.QuitRequested);
 
         Restart();
         Fresh(keep_real_name: true);
         Launch("IOS_CN", true);
         Engine.Run(3);
+        Assert.Contains("未成年人只能在周五", Program.Screen_());
+        Program.Command("click 退出游戏");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void Changing_the_record_to_a_minor_from_the_menu_is_offered_only_to_quit()
+    {
+        Launch("IOS_CN", true);
+        Program.Command("click Toggle");
+        Program.Command("click AgreeButton");
+        Engine.Run(3);
+        Program.Command("click 我知道了");
+        Program.Command("type name/InputField 张三");
+        Program.Command("type id/InputField 110101199001011237");
+        Program.Command("click 提交认证");
+        Program.Command("call UI_MAIN_COVER.OnClk_Start");
+        Program.Command("click RealNameInfoBtn");
+        Program.Command("click 重新实名认证");
+        Program.Command("type name/InputField 李四");
+        Program.Command("type id/InputField 110101201501011233");
+        Program.Command("click 提交认证");
+        Assert.False(PlayerBirthNameData.IsAdult);
         Assert.Contains("未成年人只能在周五", Program.Screen_());
         Program.Command("click 退出游戏");
         Assert.True(Engine.QuitRequested);

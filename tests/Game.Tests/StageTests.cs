@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -169,5 +170,50 @@ public class StageTests : GameTest
 
         Engine.Run(60);
         Assert.Equal(0, logic.bb_ind);
+    }
+
+    // A typed press on the map goes up in the next frame: one tap; two in a row, a double tap. The
+    // settings' reversed taps (tap: forced move, double tap: move, long tap: attack move) tell them apart.
+    [Fact]
+    public void A_press_on_the_map_is_one_tap_and_two_in_a_row_a_double_tap()
+    {
+        StartTestStage();
+        GlobalObject.self.settings.stg_cmd_interaction_reverse = true;
+        var orders = new List<string>();
+        Application.LogCallback order = (c, s, t) => { if (c.StartsWith("CMDALT")) orders.Add(c); };
+        Application.logMessageReceived += order;
+        try
+        {
+            Play("key Mouse0", "frames 30");
+            Assert.Equal(new[] { "CMDALT MoveTo f:True" }, orders);
+            orders.Clear();
+            Play("key Mouse0", "key Mouse0", "frames 1");
+            Assert.Equal(new[] { "CMDALT MoveTo f:True", "CMDALT MoveTo f:False" }, orders);
+        }
+        finally { Application.logMessageReceived -= order; }
+    }
+
+    // Units forced across a block of wall walk around it, on ground tiles all the way, and arrive.
+    [Fact]
+    public void Units_ordered_across_a_wall_walk_around_it()
+    {
+        StartTestStage();
+        var tiles = STG.self.map_manager.dic_tiles;
+        bool Ground(Vector2 p) => tiles.TryGetValue(STG.toGrid(p), out var t) && t.terrain_eva == MapDesignTileEva.GROUND;
+        var wall = tiles.Values.First(t => t.terrain_eva == MapDesignTileEva.WALL && Ground(t.pos.toVector() + new Vector2(-4, 0))
+            && Ground(t.pos.toVector() + new Vector2(-4, -1)) && Ground(t.pos.toVector() + new Vector2(4, 0))).pos.toVector();
+        var army = new[] { wall + new Vector2(-4, 0), wall + new Vector2(-4, -1) }
+            .Select(p => STG.self.CreateUnitFromSD("T_HARDCORE_MINIBOT", p, Fraction.PLAYER)).ToList();
+        army.ForEach(STG.self.command.RegUnit);
+        var target = wall + new Vector2(4, 0);
+        Play($"call STG.OnDoubleTap {target.x},{target.y}");
+        var arrived = new HashSet<STG_Unit>();
+        for (int i = 0; i < 600; i++)
+        {
+            Engine.Step();
+            Assert.All(army, u => Assert.True(Ground(u.transform.position), u.name + " on " + u.transform.position));
+            arrived.UnionWith(army.Where(u => Vector2.Distance(u.transform.position, target) < 1.5f));
+        }
+        Assert.Equal(army.Count, arrived.Count);
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Input, Touch, TouchPhase (Unity engine): no device; only keys Engine.PressKey holds for a frame.
+// Stand-in for UnityEngine.Input, Touch, TouchPhase (Unity engine): no device; only keys Engine.PressKey holds for a frame,
+// each press going down in that frame and up in the next (a press again in that next frame goes down again).
 using System;
 using System.Collections.Generic;
 
@@ -18,16 +19,16 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static readonly HashSet<KeyCode> next = new HashSet<KeyCode>(), held = new HashSet<KeyCode>();
-        internal static void BeginFrame() { held.Clear(); held.UnionWith(next); next.Clear(); }
-        internal static void Reset() { held.Clear(); next.Clear(); mouse = null; }
+        internal static readonly HashSet<KeyCode> next = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), released = new HashSet<KeyCode>();
+        internal static void BeginFrame() { released.Clear(); released.UnionWith(held); held.Clear(); held.UnionWith(next); next.Clear(); }
+        internal static void Reset() { held.Clear(); next.Clear(); released.Clear(); mouse = null; }
 
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => held.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => held.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => released.Contains(key);
         public static bool GetMouseButton(int button) => held.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => held.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => held.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => released.Contains(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => 0f;
         public static bool anyKey => held.Count > 0;
         // The pointer rests at the screen centre (away from edge-pan borders) unless Engine.MoveMouse moves it.

@@ -1,5 +1,7 @@
-// Stand-in for UnityEngine.Screen, Display, Resolution, FullScreenMode, ScreenOrientation, SystemInfo (Unity engine): a fixed 1920x1080 display.
+// Stand-in for UnityEngine.Screen, Display, Resolution, FullScreenMode, ScreenOrientation, SystemInfo (Unity engine): a fixed 1920x1080 display;
+// the device id is this install's: made once and kept in <dataPath>/DeviceId.txt.
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -36,6 +38,25 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+        static string device_id, read_from;
+        internal static void Reset() { device_id = read_from = null; }
+
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                string path = Path.Combine(Application.dataPath, "DeviceId.txt");
+                if (device_id != null && read_from == path) return device_id;
+                read_from = path;
+                device_id = File.Exists(path) ? File.ReadAllText(path).Trim() : "";
+                if (device_id.Length == 0)
+                {
+                    device_id = Guid.NewGuid().ToString("N");
+                    Directory.CreateDirectory(Application.dataPath);
+                    File.WriteAllText(path, device_id);
+                }
+                return device_id;
+            }
+        }
     }
 }
