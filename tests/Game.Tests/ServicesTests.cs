@@ -142,6 +142,7 @@ public class ServicesTests : GameTest, IDisposable
         Program.Command("type name/InputField 张三");
         Program.Command("type id/InputField 110101199001011237");
         Program.Command("click 提交认证");
+        Program.Command("call UIPOPUP_General.Hide"); // the first start's cloud save notice
         Program.Command("call UI_MAIN_COVER.OnClk_Start");
         Program.Command("click RealNameInfoBtn");
         Program.Command("click 重新实名认证");
