@@ -299,9 +299,9 @@ public class WeaponActionAOE : WeaponAction
                 STG_Unit temp = cols[i].GetComponent<STG_Unit>();
                 if (temp != null)
                 {
-                    // An explicit unit type filter replaces the troop-only rule; ALL is not NONE,
-                    // so with the default this branch compares against ALL.
-                    if (target_type_override != UNIT_TYPE.NONE)
+                    // An explicit unit type filter replaces the troop-only rule; the default ALL
+                    // filters nothing.
+                    if (target_type_override != UNIT_TYPE.ALL)
                     {
                         if (temp.sd.unit_type != target_type_override)
                         {

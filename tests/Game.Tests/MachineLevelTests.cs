@@ -117,7 +117,7 @@ public class MachineLevelTests : GameTest
         RunUntil(() => laser.timer < 0, 3000, 10);
         Engine.Run(30);
         Assert.Equal(1f, bar.img_bar.fillAmount);
-        Assert.True(ghp - STG.self.ghp >= 400); // the laser's blow on the base
+        Assert.True(ghp - STG.self.ghp > 300); // the laser's blow (400, less the base's defense)
 
         RestFallAndTheLevelIsWon(ld);
     }

@@ -94,6 +94,20 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void A_grenade_hurts_the_enemies_on_its_spot_and_none_beyond()
+    {
+        StartTestStage();
+        var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
+        var bug = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at, Fraction.MONSTER);
+        var far = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at + new Vector3(6, 0), Fraction.MONSTER);
+        Engine.Step();
+        STG.self.dic_cmd["S_HARDCORE_GRENADE_A"].DoCastCMD(at);
+        Engine.Run(10);
+        Assert.True(bug.reduced_hp > 0);
+        Assert.Equal(0, far.reduced_hp);
+    }
+
+    [Fact]
     public void Metal_from_a_held_deposit_and_energy_come_in_each_second()
     {
         StartTestStage();
