@@ -104,6 +104,31 @@ public class CampaignTests : GameTest
     }
 
     [Fact]
+    public void Defense_level_holds_its_defense_point_and_its_win_is_saved_with_its_reward()
+    {
+        StartCampaign(1);
+        EnterLevel(2);
+        var level = (LevelData_StandardDefense)STG.level_data;
+        Assert.Equal("BARREN_DEFENSE_1", level.sd_level.name);
+        Engine.Run(60);
+        Assert.Equal(Fraction.PLAYER, Assert.Single(level.def_nodes).core_unit.fraction); // a held deposit
+        level.LevelWin();
+        BackToMap();
+        Assert.Contains("\"state\":\"LEVEL_WIN\"", File.ReadAllText(Path.Combine(data_dir, "SAVE_CP.txt")));
+        Engine.Run(185);
+        Assert.Equal(ConstData.ScoreToExp(level.total_score), GlobalObject.self.AcquireData_Hero("HARDCORE").hero_exp, 3);
+        Program.Command("click btn_next");
+        Engine.Run(65);
+        Program.Command("click btn_sel#1"); // POP_TECH_SEL: the level's reward
+        Program.Command("click btn_confirm");
+        Engine.Run(60);
+
+        Assert.Single(Cp.hero_techs);
+        Assert.Equal(2, Cp.cp_logic.level_completed);
+        Assert.Equal(STG_CP_STATE.NORMAL, Cp.state);
+    }
+
+    [Fact]
     public void Lost_level_fails_the_campaign_and_its_summary_returns_to_MAIN_without_the_campaign()
     {
         StartCampaign();

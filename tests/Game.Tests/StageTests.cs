@@ -156,6 +156,26 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void A_shop_sells_each_of_its_items_for_metal_into_the_item_bar()
+    {
+        StartTestStage();
+        var shop = STG.level_data.nodes.OfType<Node_SP_HeroMenu>().Single();
+        STG.self.metal = 1000;
+        shop.OpenMenu(); // as the hero's arrival opens it
+        Engine.Step();
+        float cost = 0;
+        foreach (var item in shop.menu.items)
+        {
+            var n = "CMD_BTN(Clone)#" + (shop.menu.items.IndexOf(item) + 1);
+            Program.Command("click " + n); // select, then buy
+            Program.Command("click " + n);
+            cost += item.metal_cost;
+        }
+        Assert.Equal(1000 - cost, STG.self.metal);
+        Assert.Equal(shop.menu.items.Select(i => i.sd.cmd), STG.self.eq_item.Select(e => e.sd.name));
+    }
+
+    [Fact]
     public void Attack_waves_march_on_the_base_and_come_again()
     {
         StartTestStage();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -29,6 +30,15 @@ public class TutorialTests : GameTest
 
     static int Alive(string group) => STG.self.unit_groups.First(g => g.name == group).units.Count(u => u && !u.dead);
 
+    // The navmesh area under a map actor's cells (a gate: 1 shut, 0 open) and whether it shows.
+    static int Area(string actor)
+    {
+        var cells = STG.self.map_deco.named_actors.Where(a => a.First == actor).Select(a => a.Second.transform.position).ToList();
+        Assert.NotEmpty(cells);
+        return STG.self.navmesh.surface.GetComponentsInChildren<NavMeshModifier>(true).Where(m => cells.Contains(m.transform.position)).Max(m => m.area);
+    }
+    static bool Shown(string actor) => STG.self.map_deco.named_actors.First(a => a.First == actor).Second.activeSelf;
+
     [Fact]
     public void First_tutorial_level_played_to_its_end_is_saved_as_done()
     {
@@ -43,32 +53,37 @@ public class TutorialTests : GameTest
         Time.timeScale = STG.game_time_scale = 4f;
         Vector2 P(string name) => ld.GetPosByName(name).Value;
 
-        // Each step as a player takes it: orders by tapping the map, skills cast on a spot.
+        // Each step as a player takes it: orders by tapping the map (past the gate the step opened),
+        // skills cast on a spot.
+        STG.self.OnTap(P("MOVE_TO"));
+        Assert.True(Until(() => Area("GATE1") == 0, 30));
         STG.self.OnTap(P("BATTLE_1"));
         Assert.True(Until(() => Alive("GROUP1") == 0, 30));
         Assert.Contains("Text kill enemy", Program.Screen_());
         STG.self.OnTap(P("RES_1"));
         Assert.True(Until(() => ld.nodes[0].completed, 60));
-        Engine.Run(150);
+        Assert.True(Until(() => Area("GATE2") == 0, 30));
         var pod = STG.self.unit_manager.all.Keys.First(u => u.sd.name == "DROP_NO_RW");
         STG.self.OnTap(P("DROP1"));
         Assert.True(Until(() => pod.dead, 60));
         STG.self.OnTap(P("DROP1"));
-        Assert.True(Until(() => STG.self.command.units.Count > 3, 30));
+        Assert.True(Until(() => STG.self.command.units.Count > 3 && Area("GATE3") == 0, 30));
         STG.self.OnTap(P("HERO"));
         Assert.True(Until(() => STG.self.hero_unit, 60));
         var grenade = STG.self.dic_cmd["S_HARDCORE_GRENADE_A"];
-        STG.self.OnTap(new Vector2(4, 0)); // the HERO_SKILL region
-        Assert.True(Until(() => grenade.is_show, 30));
-        grenade.OnPosSelected(Vector2.one);
-        STG.self.OnTap(Vector2.one);
+        STG.self.OnTap(P("HERO_SKILL"));
+        Assert.True(Until(() => grenade.is_show && Vector2.Distance(STG.self.hero_unit.transform.position, P("BATTLE_3")) < grenade.cast_range.value, 30));
+        grenade.OnPosSelected(P("BATTLE_3"));
+        Assert.True(Until(() => Area("GATE4") == 0, 30));
+        STG.self.OnTap(P("BATTLE_3"));
         Assert.True(Until(() => Alive("GROUP2") == 0, 60));
         var heal = STG.self.dic_cmd["S_HARDCORE_HEAL"];
+        Assert.True(Until(() => Area("GATE5") == 0, 30));
         STG.self.OnTap(P("HEAL"));
         Assert.True(Until(() => heal.is_show, 30));
         Assert.Contains("Text heal", Program.Screen_());
         heal.OnPosSelected(P("HEAL"));
-        Engine.Run(300);
+        Assert.True(Until(() => Area("GATE6") == 0, 30));
         STG.self.OnTap(P("BOSS"));
         Assert.True(Until(() => cp.state == STG_CP_STATE.LEVEL_WIN, 120));
 
@@ -77,6 +92,26 @@ public class TutorialTests : GameTest
         Play("call UI_CP_LEVEL_RESULT.OnClk_Continue");
         Assert.Equal(new[] { LevelDataState.COMPLETED_TUT, LevelDataState.NORMAL }, cp.cp_logic.levels.Take(2).Select(l => l.state));
         Assert.Contains("\"tut_completed_levels\":1", File.ReadAllText(Path.Combine(data_dir, "SAVE_MAIN.txt")));
+    }
+
+    [Fact]
+    public void First_tutorial_level_keeps_its_gates_shut_until_their_step_opens_them()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn1");
+        StartFirstLevel();
+        var ld = STG.level_data;
+        var gates = new[] { "GATE1", "GATE2", "GATE3", "GATE4", "GATE5", "GATE6" };
+        Assert.All(gates, g => Assert.Equal(1, Area(g)));
+        Assert.False(Shown("MARK_HERO_SKILL"));
+
+        Time.timeScale = STG.game_time_scale = 4f;
+        STG.self.OnTap(ld.GetPosByName("MOVE_TO").Value);
+        Assert.True(Until(() => Area("GATE1") == 0, 30));
+        Assert.All(gates.Skip(1), g => Assert.Equal(1, Area(g)));
+        // The hero's grenade step looks at BATTLE_3 and marks it: where GROUP2 stands.
+        var group2 = STG.self.unit_groups.First(g => g.name == "GROUP2").units;
+        Assert.All(group2, u => Assert.InRange(Vector2.Distance(u.transform.position, ld.GetPosByName("BATTLE_3").Value), 0, 2));
+        Assert.Equal(ld.GetPosByName("BATTLE_3").Value, (Vector2)STG.self.map_deco.named_actors.First(a => a.First == "MARK_HERO_SKILL").Second.transform.position);
     }
 
     [Fact]
