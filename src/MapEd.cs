@@ -581,7 +581,7 @@ public class MapEd : MonoBehaviour
 
     /// <summary>
     /// The maps saved in the map folder, as their paths below it without ".asset" ("sub/name" for
-    /// a sub folder), the names Load opens.
+    /// a sub folder), and the shipped maps: the names Load opens.
     /// </summary>
     public string[] GetFileList()
     {
@@ -594,6 +594,11 @@ public class MapEd : MonoBehaviour
             {
                 ret.Add(file.Substring(dir.Length, file.Length - dir.Length - ".asset".Length).Replace('\\', '/'));
             }
+        }
+        foreach (var mdo in Resources.LoadAll<MapDesignObject>(FILE_PATH_SHORT))
+        {
+            if (Resources.Load<MapDesignObject>(FILE_PATH_SHORT + mdo.name) == mdo && !ret.Contains(mdo.name))
+                ret.Add(mdo.name);
         }
         ret.Sort();
 

@@ -52,7 +52,10 @@ public class MapEditorTests : GameTest
 
         Restart();
         ed = OpenEditor();
-        Assert.Equal(new[] { "sub/my_map" }, ed.GetFileList());
+        var files = ed.GetFileList();
+        Assert.Contains("sub/my_map", files);
+        Assert.Contains("TUT_1", files);              // the shipped maps too
+        Assert.DoesNotContain("my_map", files);
         ed.Load();
         Program.Command("call MapEd_FileItem.OnClick");                // the folder
         Program.Command("call MapEd_FileItem[1].OnClick");             // the map (after "up")
