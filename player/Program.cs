@@ -17,7 +17,8 @@ public static class Program
     public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
     {
         ["CONFIG_SEL"] = new[] { new[] { "CONFIG_SEL" } },
-        ["MAIN"] = new[] { new[] { "MAINMENU" }, new[] { "-UI_WINDOW", "UI_MAIN_COVER" }, new[] { "-UI_MAIN_Menu" }, new[] { "-UI_MAIN_NEW_CP" }, new[] { "BenchTest_Button" } },
+        ["MAIN"] = new[] { new[] { "MAINMENU" }, new[] { "-UI_WINDOW", "UI_MAIN_COVER" }, new[] { "-UI_MAIN_Menu" }, new[] { "-UI_MAIN_NEW_CP" }, new[] { "BenchTest_Button" },
+            new[] { "-UI_MAIN_HeroList" }, new[] { "-UI_MAIN_CmdList" } },
         ["CPMENU"] = new[] { new[] { "CPMENU" }, new[] { "-UI_CP_LevelInfo" }, new[] { "-UI_CP_LEVEL_RESULT" }, new[] { "-UI_CP_Complete" } },
         ["LOADING"] = new[] { new[] { "SCENE_Loading" } },
         ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" } },
@@ -32,7 +33,8 @@ public static class Program
     };
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
-    // Engine.Wire, or "child/path/Class").
+    // Engine.Wire, "child/path/Class", or "child/path>Class.Method": a button there that the scene
+    // wired to that handler of the scene's Class, shown or hidden).
     public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
     {
         ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
@@ -55,6 +57,11 @@ public static class Program
         ["UI_STG_BTM_GENERAL@troop"] = new[] { "mode=TROOP" },
         ["UI_STG_BTM_GENERAL@bd"] = new[] { "mode=BD" },
         ["UI_STG_BTM_GENERAL@item"] = new[] { "mode=ITEM" },
+        ["UI_MAIN_Menu"] = new[] { "btn_heroes>UI_MAIN_HeroList.Show", "btn_cmds>UI_MAIN_CmdList.Show" },
+        ["UI_MAIN_HeroList"] = new[] { "hero_complex=hero_complex", "auto_stack=true", "btn_close>UI_MAIN_HeroList.TryHideAndPop" },
+        ["UI_HERO_COMPLEX@hero_complex"] = new[] { "hero_info=hero_info" },
+        ["UI_MAIN_CmdList"] = new[] { "cmd_display=cmd_display", "auto_stack=true", "btn_close>UI_MAIN_CmdList.TryHideAndPop" },
+        ["UI_CMD_DISPLAY@cmd_display"] = new[] { "btn_list_pool=list" },
     };
 
     // What the CONFIG_SEL scene's inspector holds.
@@ -127,8 +134,18 @@ public static class Program
         foreach (var key in new[] { c.GetType().Name, c.GetType().Name + "@" + c.gameObject.name })
             if (Inspector.TryGetValue(key, out var values))
                 foreach (var v in values)
-                    if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
+                    if (v.Contains('>')) Engine.Child(c, v.Substring(0, v.IndexOf('>'))).AddComponent<Button>().onClick.AddListener(() => Handler(v.Substring(v.IndexOf('>') + 1)));
+                    else if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
                     else Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
+    }
+
+    // "Class.Method": the handler on the scene's instance of Class, shown or hidden, with its defaults.
+    static void Handler(string spec)
+    {
+        var t = Type.GetType(spec.Substring(0, spec.LastIndexOf('.')) + ", Game");
+        var o = Engine.AllObjects().SelectMany(g => g.GetComponents(t)).First();
+        var m = t.GetMethods().First(x => x.Name == spec.Substring(spec.LastIndexOf('.') + 1));
+        m.Invoke(o, m.GetParameters().Select(p => p.DefaultValue).ToArray());
     }
 
     public static void Command(string line)

@@ -67,6 +67,26 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void Menu_buttons_open_the_hero_list_to_browse_and_the_command_list()
+    {
+        StartMain(GameStartConfig.StartMode.NEW2);
+        Program.Command("click btn_heroes");
+        var list = UnityEngine.Object.FindObjectOfType<UI_MAIN_HeroList>();
+        var heroes = list.GetComponentsInChildren<UI_Hero_Btn_BIG>();
+        Assert.Equal(SDBase<SD_Hero>.dic.Values.Count(h => !h.hide), heroes.Length);
+        heroes.First(h => h.sdf.name == "HARDCORE").Btn_Click();
+        Assert.True(list.hero_complex.hero_info.gameObject.activeInHierarchy);
+        Assert.False(list.hero_complex.btn_confirm_wide.activeSelf); // browsing: nothing to confirm
+        Program.Command("click btn_close");
+        Engine.Run(20);
+        Assert.False(list.gameObject.activeSelf);
+
+        Program.Command("click btn_cmds");
+        Program.Command("click Minibot");
+        Assert.Contains("txt_cmd_name: Minibot", Program.Screen_());
+    }
+
+    [Fact]
     public void Unpaid_game_refuses_chapters_past_the_first_and_heroes_but_HARDCORE()
     {
         StartMain(GameStartConfig.StartMode.NEW3); // every chapter and hero opened, not purchased
