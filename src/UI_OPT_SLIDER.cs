@@ -11,7 +11,7 @@ public class UI_OPT_SLIDER : MonoBehaviour
 	{
 		ValueGetter = _ValueGetter;
 		ValueSetter = _ValueSetter;
-		slider = GetComponentInChildren<UnityEngine.UI.Slider>();
+		slider = GetComponentInChildren<UnityEngine.UI.Slider>(true);
 		slider.minValue = min;
 		slider.maxValue = max;
 		slider.SetValueWithoutNotify(ValueGetter());

@@ -19,7 +19,7 @@ public class UI_OPT_TOGGLE : MonoBehaviour
         ValueGetter = _ValueGetter;
         ValueSetter = _ValueSetter;
 
-        slider = GetComponentInChildren<Toggle>();
+        slider = GetComponentInChildren<Toggle>(true);
         slider.isOn = ValueGetter();
 
         // Each SetUp call adds another listener, so calling it twice makes the setter run twice

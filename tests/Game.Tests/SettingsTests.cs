@@ -26,9 +26,13 @@ public class SettingsTests : GameTest
         Program.Command("set ui_scale 0.5");
         Program.Command("click fps_30");
         Program.Command("click resolution_60");
+        Program.Command("click tab_battle");
         Program.Command("click layout_2");
         Program.Command("click hide_hp_bar_when_full");
         Assert.Equal(30, Application.targetFrameRate);
+        Assert.Contains("toggle(on) layout_2", Program.Screen_());
+        Assert.DoesNotContain("resolution_60", Program.Screen_()); // the general tab is hidden
+        Program.Command("click tab_general");
         Assert.Contains("toggle(on) resolution_60", Program.Screen_());
         Assert.DoesNotContain("toggle(on) resolution_100", Program.Screen_());
         Program.Command("key Escape");
@@ -73,6 +77,7 @@ public class SettingsTests : GameTest
         var missing = new GameObject("missing").AddComponent<TextMeshProUGUI>();
         missing.gameObject.AddComponent<LocalizedTxt>().key = "no_such_key";
         known.text = "old";
+        Program.Command("click tab_language");
         Program.Command("click language_zh_CN");
         Assert.Equal(LocalizedLanguage.zh_CN, GlobalLocalization.self.cur_language);
         Assert.Equal("Btn confirm", known.text);  // the table has no zh_CN column filled: English shows
