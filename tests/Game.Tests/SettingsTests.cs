@@ -80,7 +80,7 @@ public class SettingsTests : GameTest
         Program.Command("click tab_language");
         Program.Command("click language_zh_CN");
         Assert.Equal(LocalizedLanguage.zh_CN, GlobalLocalization.self.cur_language);
-        Assert.Equal("Btn confirm", known.text);  // the table has no zh_CN column filled: English shows
+        Assert.Equal("确认", known.text);
         Assert.Equal("miss_UI/no_such_key", missing.text);
         Assert.Equal("zh_CN", LocalizationSetting.instance.slicker_sdf.sourceFontFile.name);
         Program.Command("key Escape");
