@@ -17,7 +17,8 @@ public static class Program
     public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
     {
         ["CONFIG_SEL"] = new[] { new[] { "CONFIG_SEL" } },
-        ["MAIN"] = new[] { new[] { "MAINMENU" }, new[] { "-UI_WINDOW", "UI_MAIN_COVER" }, new[] { "-UI_MAIN_Menu" }, new[] { "-UI_MAIN_NEW_CP" }, new[] { "BenchTest_Button" } },
+        ["MAIN"] = new[] { new[] { "MAINMENU" }, new[] { "-UI_WINDOW", "UI_MAIN_COVER" }, new[] { "-UI_MAIN_Menu" }, new[] { "-UI_MAIN_NEW_CP" }, new[] { "BenchTest_Button" },
+            new[] { "-UI_MAIN_HeroList" }, new[] { "-UI_MAIN_CmdList" } },
         ["CPMENU"] = new[] { new[] { "CPMENU" }, new[] { "-UI_CP_LevelInfo" }, new[] { "-UI_CP_LEVEL_RESULT" }, new[] { "-UI_CP_Complete" } },
         ["LOADING"] = new[] { new[] { "SCENE_Loading" } },
         ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" } },
@@ -32,8 +33,9 @@ public static class Program
     };
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
-    // Engine.Wire, "child/path/Class", or "child/path/-": that child starts inactive, a window or
-    // panel the code shows).
+    // Engine.Wire, "child/path/Class", "child/path/-": that child starts inactive, a window or
+    // panel the code shows, or "child/path>Class.Method": a button there that the scene wired to
+    // that handler of the scene's Class).
     public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
     {
         ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
@@ -59,6 +61,11 @@ public static class Program
         ["CONFIG_SEL"] = new[] { "pop_box_new_profile/-", "pop_box_load/-" },
         ["STG_Debug"] = new[] { "super_debug/-" },
         ["IslandEdUI"] = new[] { "pop_mapInfo/-" },
+        ["UI_MAIN_Menu"] = new[] { "btn_heroes>UI_MAIN_HeroList.Show", "btn_cmds>UI_MAIN_CmdList.Show" },
+        ["UI_MAIN_HeroList"] = new[] { "hero_complex=hero_complex", "auto_stack=true", "btn_close>UI_MAIN_HeroList.TryHideAndPop" },
+        ["UI_HERO_COMPLEX@hero_complex"] = new[] { "hero_info=hero_info" },
+        ["UI_MAIN_CmdList"] = new[] { "cmd_display=cmd_display", "auto_stack=true", "btn_close>UI_MAIN_CmdList.TryHideAndPop" },
+        ["UI_CMD_DISPLAY@cmd_display"] = new[] { "btn_list_pool=list" },
     };
 
     // The buttons the scenes wire to a handler ("Class.Method" -> its button, a field of the class;
@@ -172,8 +179,18 @@ public static class Program
             if (Inspector.TryGetValue(key, out var values))
                 foreach (var v in values)
                     if (v.EndsWith("/-")) Engine.Child(c, v.Substring(0, v.Length - 2)).SetActive(false);
+                    else if (v.Contains('>')) Engine.Child(c, v.Substring(0, v.IndexOf('>'))).AddComponent<Button>().onClick.AddListener(() => Handler(v.Substring(v.IndexOf('>') + 1)));
                     else if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
                     else Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
+    }
+
+    // "Class.Method": the handler on the scene's instance of Class, shown or hidden, with its defaults.
+    static void Handler(string spec)
+    {
+        var t = Type.GetType(spec.Substring(0, spec.LastIndexOf('.')) + ", Game");
+        var o = Engine.AllObjects().SelectMany(g => g.GetComponents(t)).First();
+        var m = t.GetMethods().First(x => x.Name == spec.Substring(spec.LastIndexOf('.') + 1));
+        m.Invoke(o, m.GetParameters().Select(p => p.DefaultValue).ToArray());
     }
 
     public static void Command(string line)
