@@ -11,12 +11,6 @@ public class BarrenLevelTests : GameTest
     static CPScript Cp => GlobalObject.self.cur_compaign;
     static string Text(string key) => GlobalLocalization.self.GetLocalizedString("UI", key);
 
-    static void RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
     // An unpaid GooglePlay game with BARREN's first `completed` levels cleared, on its campaign map.
     static void StartUnpaid(int completed)
     {
@@ -73,6 +67,8 @@ public class BarrenLevelTests : GameTest
         Program.Command("call UIPOPUP_General.Hide");
         Assert.False(GlobalObject.self.main.game_purchased);
 
+        Program.Command("click LEVEL_ICON(Clone)#4"); // locked: no info opens
+        Assert.Null(info.leveldata_sel);
         Program.Command("click LEVEL_ICON(Clone)#3");
         Assert.Contains("text_content: " + Text("hint_req_purchase_game"), Program.Screen_());
         Assert.Null(info.leveldata_sel);

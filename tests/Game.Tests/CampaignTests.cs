@@ -10,12 +10,6 @@ public class CampaignTests : GameTest
 {
     static CPScript Cp => GlobalObject.self.cur_compaign;
 
-    static void RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
     // A campaign of HARDCORE started as MAIN starts one, with `completed` levels already cleared, then
     // its map; by default on the code's test config with a new save (tutorial done for a chapter).
     internal static void StartCampaign(int completed = 0, string chapter = "BARREN", GameStartConfig? cfg = null)
@@ -191,20 +185,5 @@ public class CampaignTests : GameTest
         Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
         RunUntil(() => CPMENU.self != null, 130); // MAIN goes straight on to chapter one
         Assert.Equal("BARREN", Cp.cp_logic.sd_chapter.name);
-    }
-
-    [Fact]
-    public void Unpaid_game_gets_the_buy_prompt_for_the_third_Barren_level_and_locked_levels_do_not_open()
-    {
-        var cfg = GameStartConfig.GenWithChannel(TARGET_CHANNEL.GooglePlay);
-        cfg.mode = GameStartConfig.StartMode.NEW2;
-        StartCampaign(2, "BARREN", cfg);
-        var info = CPMENU.self.panel_levelinfo;
-
-        Program.Command("click LEVEL_ICON(Clone)#4"); // locked
-        Assert.Null(info.leveldata_sel);
-        Program.Command("click LEVEL_ICON(Clone)#3");
-        Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
-        Assert.Null(info.leveldata_sel);
     }
 }

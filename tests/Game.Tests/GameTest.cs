@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -70,6 +71,32 @@ public abstract class GameTest : IDisposable
         Engine.Step();
         if (Program.Screen_().Contains("Hint save and purchase 1")) Play("call UIPOPUP_General.Hide");
         Play("call UI_MAIN_COVER.OnClk_Start");
+    }
+
+    // Frames until done, at most max (time_scale: the game's clock that much faster meanwhile).
+    protected static void RunUntil(Func<bool> done, int max, float time_scale = 0)
+    {
+        for (int i = 0; i < max && !done(); i++)
+        {
+            if (time_scale > 0) STG.game_time_scale = time_scale;
+            Engine.Step();
+        }
+        if (time_scale > 0) STG.game_time_scale = 1;
+        Assert.True(done());
+    }
+
+    // A paid chapter bought as a person buys it (the store approves at the test's own call): MAIN
+    // unpaid with every chapter opened, a new campaign, the chapter's option, its buy prompt and the
+    // buy window; then its campaign with HARDCORE, on its map.
+    protected static void BuyChapterAndStart(string chapter)
+    {
+        StandardPurchasingModule.TestApprovePurchase(IAPManager.FORMAL_EDITION);
+        StartMain(GameStartConfig.StartMode.NEW3);
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click " + chapter);
+        Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
+        Assert.True(GlobalObject.self.main.game_purchased);
+        Play("call UIPOPUP_General.Hide", "click btn_confirm", "call UI_Hero_Btn_BIG.Btn_Click", "call UI_HERO_COMPLEX.OnBtn_Confirm");
+        RunUntil(() => CPMENU.self != null, 300);
     }
 
     public void Dispose()

@@ -11,32 +11,13 @@ public class LavaLevelTests : GameTest
     static CPScript Cp => GlobalObject.self.cur_compaign;
     static LevelData Level => STG.level_data;
 
-    static void RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
-    // A game on the GooglePlay release config with every chapter opened (NEW3), unpaid; MAIN past its
-    // cover, a new campaign, Lava clicked in its chapter select.
-    static void ClickLava()
-    {
-        StartMain(GameStartConfig.StartMode.NEW3);
-        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Lava");
-    }
-
     // Level n of a Lava campaign bought through the game's buy flow (the store's test approval), the
     // levels before it cleared as CPScript clears them; its map icon, info, LOADING, then STG to START,
     // where the game's clock is set to run ten times as fast. The level's class and its bar
     // (UI_LEVEL_SP_2_<n>) are the ones given.
     static TBar EnterLevel<TLevel, TBar>(int n) where TLevel : LevelData where TBar : UI_LEVEL_SP_UI
     {
-        StandardPurchasingModule.TestApprovePurchase(IAPManager.FORMAL_EDITION);
-        ClickLava();
-        Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
-        Assert.True(GlobalObject.self.main.game_purchased);
-        Play("call UIPOPUP_General.Hide", "click btn_confirm", "call UI_Hero_Btn_BIG.Btn_Click", "call UI_HERO_COMPLEX.OnBtn_Confirm");
-        RunUntil(() => CPMENU.self != null, 200);
+        BuyChapterAndStart("Lava");
         Assert.Equal("LAVA", Cp.cp_logic.sd_chapter.name);
         for (int i = 1; i < n; i++) Cp.CompleteLevel(Cp.cp_logic.GetNextLevel());
         GlobalObject.self.Save_CP();
@@ -63,20 +44,6 @@ public class LavaLevelTests : GameTest
     }
 
     static void Kill(STG_Unit u) => u.OnDam(100000, false, null, Level.player_base);
-
-    [Fact]
-    public void Unpaid_the_Lava_chapter_asks_to_buy_and_the_store_refuses()
-    {
-        ClickLava();
-        Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
-        Play("call UIPOPUP_General.OnClk_Btn1");
-        Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf);
-        Play("call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
-
-        Assert.Contains("text_content: Hint buy fail", Program.Screen_());
-        Assert.False(GlobalObject.self.main.game_purchased);
-        Assert.Equal("BARREN", MAINMENU.self.p_new_cp.panel_chapter_sel.selected_chapter.name);
-    }
 
     [Fact]
     public void Crystal_level_is_won_when_every_marked_crystal_is_broken()

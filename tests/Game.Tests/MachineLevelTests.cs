@@ -11,35 +11,11 @@ public class MachineLevelTests : GameTest
 {
     static CPScript Cp => GlobalObject.self.cur_compaign;
 
-    static void RunUntil(Func<bool> done, int max, float time_scale = 1)
-    {
-        for (int i = 0; i < max && !done(); i++)
-        {
-            STG.game_time_scale = time_scale;
-            Engine.Step();
-        }
-        STG.game_time_scale = 1;
-        Assert.True(done());
-    }
-
-    // MAIN on the GooglePlay release config (unpaid, every chapter opened), a new campaign, Machine on
-    // the chapter select: its buy prompt, then buy, as a person does; the store answers.
-    static void ChooseMachineAndBuy()
-    {
-        StartMain(GameStartConfig.StartMode.NEW3);
-        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Machine");
-        Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
-        Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
-    }
-
     // Bought through the game's own flow (the store approves at the test's call), the Machine campaign
     // with HARDCORE, its first n-1 levels cleared, then level n through LOADING until its intro ends.
     static LevelData EnterLevel(int n, string name)
     {
-        StandardPurchasingModule.TestApprovePurchase(IAPManager.FORMAL_EDITION);
-        ChooseMachineAndBuy();
-        Play("call UIPOPUP_General.Hide", "click btn_confirm", "call UI_Hero_Btn_BIG.Btn_Click", "call UI_HERO_COMPLEX.OnBtn_Confirm");
-        RunUntil(() => CPMENU.self != null, 300);
+        BuyChapterAndStart("Machine");
         Assert.Equal("MACHINE", Cp.cp_logic.sd_chapter.name);
         if (n > 1)
         {
@@ -84,19 +60,6 @@ public class MachineLevelTests : GameTest
     {
         foreach (var node in ld.target_nodes.ToArray()) Kill(node);
         WinsAndReturnsToTheMap(ld);
-    }
-
-    [Fact]
-    public void Unpaid_game_gets_the_buy_prompt_for_Machine_and_the_refused_purchase_keeps_it_closed()
-    {
-        ChooseMachineAndBuy();
-        Assert.Contains("text_content: Hint buy fail", Program.Screen_());
-        Play("call UIPOPUP_General.Hide");
-        Assert.False(GlobalObject.self.main.game_purchased);
-        var new_cp = MAINMENU.self.p_new_cp;
-        Assert.NotEqual("MACHINE", new_cp.panel_chapter_sel.selected_chapter.name);
-        Assert.Null(new_cp.chapter_selected);
-        Assert.Null(Cp);
     }
 
     [Fact]

@@ -80,10 +80,14 @@ public class MainMenuTests : GameTest
         StartMain(GameStartConfig.StartMode.NEW3); // every chapter and hero opened, not purchased
         Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf); // BARREN done: the buy prompt
         var new_cp = MAINMENU.self.p_new_cp;
-        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Barren (Phalanx)");
-        Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
-        Assert.Equal("BARREN", new_cp.panel_chapter_sel.selected_chapter.name);
-        Play("call UIPOPUP_General.Hide");
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New");
+        foreach (var chapter in new[] { "Barren (Phalanx)", "Lava", "Machine", "All random" })
+        {
+            Play("click " + chapter);
+            Assert.Contains("text_content: Hint req purchase game", Program.Screen_());
+            Assert.Equal("BARREN", new_cp.panel_chapter_sel.selected_chapter.name);
+            Play("call UIPOPUP_General.Hide");
+        }
 
         new_cp.OnChapterSelected(SDBase<SD_Chapter>.dic["BARREN_PHALANX"], 0);
         Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf);

@@ -13,23 +13,6 @@ public class RandomChapterTests : GameTest
     static ChapterLogic_RANDOM Logic => (ChapterLogic_RANDOM)Cp.cp_logic;
     static string Text(string cate, string key) => GlobalLocalization.self.GetLocalizedString(cate, key);
 
-    static void RunUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) Engine.Step();
-        Assert.True(done());
-    }
-
-    // MAIN on the GooglePlay release config (unpaid, every chapter opened), a new campaign, the random
-    // chapter's option.
-    static void ClickRandomChapter()
-    {
-        StartMain(GameStartConfig.StartMode.NEW3);
-        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click All random");
-    }
-
-    // The gate's buy button, the buy window's buy and its confirm: the store answers in a notice.
-    static void BuyAtTheGate() => Play("call UIPOPUP_General.OnClk_Btn1", "call UI_POP_BUY_FORMAL_EDITION.OnBtn_BuyNow", "call UIPOPUP_General.OnClk_Btn1");
-
     // A level's stage as the code's own test start builds one (CPMENU.TestMap): its data on the test
     // campaign, STG, then the intro played out.
     static LevelData StartStage(string level, string stage = "BARREN")
@@ -57,28 +40,9 @@ public class RandomChapterTests : GameTest
     }
 
     [Fact]
-    public void Unpaid_game_gets_the_buy_prompt_for_the_random_chapter_and_the_store_refuses()
-    {
-        ClickRandomChapter();
-        Assert.Contains("text_content: " + Text("UI", "hint_req_purchase_game"), Program.Screen_());
-        BuyAtTheGate();
-        Assert.Contains(Text("UI", "hint_buy_fail"), Program.Screen_());
-        Play("call UIPOPUP_General.Hide");
-
-        Assert.False(GlobalObject.self.main.game_purchased);
-        Assert.Equal("BARREN", MAINMENU.self.p_new_cp.panel_chapter_sel.selected_chapter.name);
-    }
-
-    [Fact]
     public void Random_chapter_bought_at_its_gate_offers_four_choices_plays_one_on_a_generated_map_and_offers_new_ones()
     {
-        StandardPurchasingModule.TestApprovePurchase(IAPManager.FORMAL_EDITION);
-        ClickRandomChapter();
-        BuyAtTheGate();
-        Play("call UIPOPUP_General.Hide");
-        Assert.True(GlobalObject.self.main.game_purchased);
-        Play("click btn_confirm", "call UI_Hero_Btn_BIG.Btn_Click", "call UI_HERO_COMPLEX.OnBtn_Confirm");
-        RunUntil(() => CPMENU.self != null, 200);
+        BuyChapterAndStart("All random");
         Engine.Run(5);
 
         // Two NORMAL choices, one EASY with a good modifier, one HARD with a bad one, each rewarded.
