@@ -1,8 +1,5 @@
-using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Purchasing;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Job: the LAVA chapter (paid) and its five special levels, each from CPMENU to its result.
