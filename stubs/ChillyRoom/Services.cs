@@ -142,31 +142,18 @@ namespace ChillyRoom.Services.Accounts.Features.Payment
     public class PaymentService
     {
         public const string FullGameSkuId = "full_game";
-        static readonly HashSet<string> approved = new HashSet<string>();
-        static readonly List<OrderItem> orders = new List<OrderItem>();
 
         public Task<Result<List<SKU>, string>> ListSku() =>
             Task.FromResult(Result<List<SKU>, string>.Ok(new List<SKU> { new SKU { Id = FullGameSkuId, Name = "full game" } }));
 
         public Task<Result<List<OrderItem>, string>> ListOrder() =>
-            Task.FromResult(Result<List<OrderItem>, string>.Ok(new List<OrderItem>(orders)));
+            Task.FromResult(Result<List<OrderItem>, string>.Ok(new List<OrderItem>()));
 
-        public Task<Result<Order, string>> Purchase(string skuId, int count)
-        {
-            if (!approved.Remove(skuId ?? ""))
-                return Task.FromResult(Result<Order, string>.Fail("payment unavailable: no payment service here"));
-            var order = new Order { Id = Guid.NewGuid().ToString("N"), Sku_id = skuId, Sku_name = skuId, Status = OrderStatus.ORDERSTATUS_CONFIRMED };
-            orders.Add(new OrderItem { Order = order, Received = true });
-            return Task.FromResult(Result<Order, string>.Ok(order));
-        }
+        public Task<Result<Order, string>> Purchase(string skuId, int count) =>
+            Task.FromResult(Result<Order, string>.Fail("payment unavailable: no payment service here"));
 
-        public Task<Result<Order, string>> ConfirmOrder(Order order)
-        {
-            if (order == null || !orders.Exists(o => o.Order == order))
-                return Task.FromResult(Result<Order, string>.Fail("order unknown: no payment service here"));
-            order.Status = OrderStatus.ORDERSTATUS_CONSUMED;
-            return Task.FromResult(Result<Order, string>.Ok(order));
-        }
+        public Task<Result<Order, string>> ConfirmOrder(Order order) =>
+            Task.FromResult(Result<Order, string>.Fail("order unknown: no payment service here"));
     }
 }
 
