@@ -226,11 +226,18 @@ public static class Program
     // An object the mouse clicks through its collider (Unity sends it OnMouseDown/OnMouseUp).
     static bool Mouse(GameObject go) => go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
 
-    // The covers now over the screen: the objects the Covers table names, and each popup's back drop
-    // (the window's own object).
-    static List<GameObject> ActiveCovers()
+    // The covers now over the screen, each with its place in the draw order (roots: the root objects
+    // in order, which that place is counted from).
+    sealed class CoverSet
     {
-        roots = Engine.AllObjects().Where(g => g.transform.parent == null).ToList();
+        public List<GameObject> roots;
+        public List<(GameObject go, List<int> key)> list;
+    }
+
+    // The objects the Covers table names, and each popup's back drop (the window's own object).
+    static CoverSet ActiveCovers()
+    {
+        var roots = Engine.AllObjects().Where(g => g.transform.parent == null).ToList();
         var covers = new List<GameObject>();
         foreach (var go in Engine.AllObjects().Where(g => g.activeInHierarchy))
             foreach (var c in go.GetComponents<MonoBehaviour>())
@@ -244,14 +251,13 @@ public static class Program
                     if (cover != null && cover.activeInHierarchy) covers.Add(cover);
                 }
             }
-        return covers;
+        return new CoverSet { roots = roots, list = covers.Select(c => (c, DrawKey(c, roots))).ToList() };
     }
 
     // Draw order: the scene's own objects first (in Unity they lie in the scene's canvas, before the
     // windows UI_Manager adds to it), then that canvas (tagged CANVAS), then the SDKs' own canvases
     // by sorting order; then down the tree.
-    static List<GameObject> roots = new List<GameObject>(); // the root objects in order, as ActiveCovers found them
-    static List<int> DrawKey(GameObject go)
+    static List<int> DrawKey(GameObject go, List<GameObject> roots)
     {
         var key = new List<int>();
         var t = go.transform;
@@ -273,8 +279,12 @@ public static class Program
     }
 
     // The active cover drawn over go (one that go neither holds nor lies in), or null.
-    static GameObject CoverOver(GameObject go, List<GameObject> covers) =>
-        covers.FirstOrDefault(c => !go.transform.IsChildOf(c.transform) && !c.transform.IsChildOf(go.transform) && Before(DrawKey(go), DrawKey(c)));
+    static GameObject CoverOver(GameObject go, CoverSet covers)
+    {
+        if (covers.list.Count == 0) return null;
+        var key = DrawKey(go, covers.roots);
+        return covers.list.FirstOrDefault(c => !go.transform.IsChildOf(c.go.transform) && !c.go.transform.IsChildOf(go.transform) && Before(key, c.key)).go;
+    }
 
     public static void Click(string name)
     {
@@ -359,7 +369,7 @@ public static class Program
     }
 
     // A button a person can press: active, not covered, interactable.
-    static bool Reachable(object button, List<GameObject> covers)
+    static bool Reachable(object button, CoverSet covers)
     {
         var go = button as GameObject ?? (button as Component)?.gameObject;
         return go != null && go.activeInHierarchy && CoverOver(go, covers) == null && go.GetComponents<Selectable>().All(x => x.IsInteractable());
