@@ -300,7 +300,7 @@ public class WeaponActionAOE : WeaponAction
                 if (temp != null)
                 {
                     // An explicit unit type filter replaces the troop-only rule; the default ALL
-                    // filters nothing.
+                    // is no filter, so that rule applies.
                     if (target_type_override != UNIT_TYPE.ALL)
                     {
                         if (temp.sd.unit_type != target_type_override)
