@@ -38,11 +38,7 @@ public class BarrenLevelTests : GameTest
         BuyAtIcon(n);
         Assert.True(GlobalObject.self.main.game_purchased);
         Program.Command("call UIPOPUP_General.Hide");
-        Program.Command("click LEVEL_ICON(Clone)#" + n);
-        Program.Command("call UI_CP_LevelInfo.OnBtn_Start");
-        RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
-        Program.Command("click btn_continue");
-        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 1200);
+        EnterLevel(n);
         Assert.True(STG.level_data.sp_ui.gameObject.activeInHierarchy);
         return STG.level_data;
     }

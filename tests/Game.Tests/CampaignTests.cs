@@ -26,16 +26,6 @@ public class CampaignTests : GameTest
         Engine.Run(5);
     }
 
-    // The n-th level icon of the map, its info panel's start, LOADING's Continue, then the stage.
-    static void EnterLevel(int n)
-    {
-        Program.Command("click LEVEL_ICON(Clone)#" + n);
-        Program.Command("call UI_CP_LevelInfo.OnBtn_Start");
-        RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
-        Program.Command("click btn_continue");
-        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 1200);
-    }
-
     // The end screen's Continue, back to the map.
     static void BackToMap()
     {

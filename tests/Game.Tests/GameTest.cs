@@ -99,6 +99,16 @@ public abstract class GameTest : IDisposable
         RunUntil(() => CPMENU.self != null, 300);
     }
 
+    // The n-th level icon of the campaign map, its info panel's start, LOADING's Continue, then the
+    // stage until it starts.
+    protected static void EnterLevel(int n)
+    {
+        Play("click LEVEL_ICON(Clone)#" + n, "call UI_CP_LevelInfo.OnBtn_Start");
+        RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
+        Play("click btn_continue");
+        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 1200);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

@@ -20,10 +20,7 @@ public class LavaLevelTests : GameTest
         GlobalObject.self.Save_CP();
         Cp.Continue();
         Engine.Run(5);
-        Play("click LEVEL_ICON(Clone)#" + n, "call UI_CP_LevelInfo.OnBtn_Start");
-        RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
-        Play("click btn_continue");
-        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START, 900);
+        GameTest.EnterLevel(n);
         Engine.Run(100); // the HUD back after the intro
         STG.game_time_scale = 10;
         Assert.IsType<TLevel>(Level);

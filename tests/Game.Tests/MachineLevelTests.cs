@@ -22,10 +22,8 @@ public class MachineLevelTests : GameTest
             SceneManager.LoadScene("CPMENU");
         }
         Engine.Run(5);
-        Play("click LEVEL_ICON(Clone)#" + n, "call UI_CP_LevelInfo.OnBtn_Start");
-        RunUntil(() => SCENE_Loading.self != null && SCENE_Loading.self.btn_continue.gameObject.activeInHierarchy, 400);
-        Play("click btn_continue");
-        RunUntil(() => STG.self != null && STG.self.game_state == GameState.START && STG.self.input.enabled, 1200);
+        GameTest.EnterLevel(n);
+        RunUntil(() => STG.self.input.enabled, 1200);
         var ld = STG.level_data;
         Assert.Equal(name, ld.sd_level.name);
         Assert.True(ld.sp_ui.gameObject.activeInHierarchy);
