@@ -21,7 +21,7 @@ public static class Program
             new[] { "-UI_MAIN_HeroList" }, new[] { "-UI_MAIN_CmdList" } },
         ["CPMENU"] = new[] { new[] { "CPMENU" }, new[] { "-UI_CP_LevelInfo" }, new[] { "-UI_CP_LEVEL_RESULT" }, new[] { "-UI_CP_Complete" } },
         ["LOADING"] = new[] { new[] { "SCENE_Loading" } },
-        ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" } },
+        ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" }, new[] { "TEMP_BD_SEL" } },
         ["MAPED"] = new[] { new[] { "-ISLED_FILE_POP" }, new[] { "ISLED_ToolList" }, new[] { "TerrainRender_NEW" }, new[] { "MapEd" }, new[] { "IslandEdUI" }, new[] { "UI_MapGen", "RectTransform" } },
         ["EXT_SOUND"] = new[] { new[] { "SCENE_LoadExtSound" } },
         ["TIME_CHECK"] = new[] { new[] { "SceneTimeCheck" } },
@@ -29,7 +29,6 @@ public static class Program
         ["TestBTree"] = new[] { new[] { "TestBTree" } },
         ["TestSPM"] = new[] { new[] { "TestSPM", "SpriteMerge" } },
         ["TestCompression"] = new[] { new[] { "TestCompression" } },
-        ["TEMP_BD_SEL"] = new[] { new[] { "TEMP_BD_SEL" } },
     };
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
@@ -60,17 +59,20 @@ public static class Program
         ["UI_STG_BTM_GENERAL@item"] = new[] { "mode=ITEM" },
         ["CONFIG_SEL"] = new[] { "pop_box_new_profile/-", "pop_box_load/-" },
         ["STG_Debug"] = new[] { "super_debug/-" },
+        ["STGUI_TOP"] = new[] { "debug_info/-" },
+        ["TEMP_BD_SEL"] = new[] { "sr=sprite", "msp=sprite" },
         ["IslandEdUI"] = new[] { "pop_mapInfo/-" },
         ["UI_MAIN_Menu"] = new[] { "btn_heroes>UI_MAIN_HeroList.Show", "btn_cmds>UI_MAIN_CmdList.Show" },
         ["UI_MAIN_HeroList"] = new[] { "hero_complex=hero_complex", "auto_stack=true", "btn_close>UI_MAIN_HeroList.TryHideAndPop" },
-        ["UI_HERO_COMPLEX@hero_complex"] = new[] { "hero_info=hero_info" },
+        ["UI_HERO_COMPLEX"] = new[] { "hero_info=hero_info", "btn_confirm_wide=hero_info/btn_confirm_wide", "btn_confirm_tall=hero_info/btn_confirm_tall",
+            "btn_purchase_wide=hero_info/btn_purchase_wide", "btn_purchase_tall=hero_info/btn_purchase_tall" },
         ["UI_MAIN_CmdList"] = new[] { "cmd_display=cmd_display", "auto_stack=true", "btn_close>UI_MAIN_CmdList.TryHideAndPop" },
         ["UI_CMD_DISPLAY@cmd_display"] = new[] { "btn_list_pool=list" },
     };
 
-    // The buttons the scenes wire to a handler ("Class.Method" -> its button, a field of the class;
-    // "a,b": either of two), where the code sets the button's state: a `call` of the handler goes
-    // through the button, as a person's click does.
+    // The buttons the scenes wire to a handler ("Class.Method" -> its button, a field of the class or
+    // a child of its object; "a,b": either of two), where the code sets the button's state: a `call`
+    // of the handler goes through the button, as a person's click does.
     public static readonly Dictionary<string, string> Wired = new Dictionary<string, string>
     {
         ["UI_MAIN_COVER.OnClk_Start"] = "back_drop",
@@ -87,6 +89,9 @@ public static class Program
         ["UI_CP_LEVEL_RESULT.OnClk_Continue"] = "btn_next",
         ["SCENE_Loading.OnClk_Continue"] = "btn_continue",
         ["UI_STG_GAMEEND.Btn_Restart"] = "btn_restart",
+        ["UI_MAIN_PAUSE.OnBtn_Debug"] = "btn_debug",
+        ["UI_CP_POP_PAUSE.OnBtn_Debug"] = "btn_debug",
+        ["STGUI_Minimap.OnClk_CamPos_Base"] = "btn_base",
     };
 
     // What lies over the screen so that a person can't reach what is drawn under it ("Class" -> its
@@ -357,7 +362,7 @@ public static class Program
         if (CoverOver(target.gameObject, covers) is GameObject cover) throw new Exception(t.Name + " is covered by " + cover.name);
         // A handler the scene wires to a button is reached through that button.
         if (Wired.TryGetValue(t.Name + "." + parts[0].Substring(dot + 1), out var wired)
-            && !wired.Split(',').Any(f => Reachable(t.GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target), covers)))
+            && !wired.Split(',').Any(f => Reachable(t.GetField(f, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target) ?? target.transform.Find(f), covers)))
             throw new Exception(t.Name + "." + parts[0].Substring(dot + 1) + ": its button " + wired + " is inactive, covered or not interactable");
         var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .First(x => x.Name == parts[0].Substring(dot + 1) && x.GetParameters().Length <= (parts.Length > 1 ? 1 : 0) + x.GetParameters().Count(p => p.IsOptional));

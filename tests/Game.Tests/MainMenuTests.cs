@@ -25,6 +25,7 @@ public class MainMenuTests : GameTest
         Program.Command("click Barren");
         Assert.Contains("not interactable", Assert.ThrowsAny<Exception>(() => Program.Command("click diff_1")).Message);
         Program.Command("click btn_confirm");
+        Assert.Contains("is inactive", Assert.ThrowsAny<Exception>(() => Program.Command("call UI_HERO_COMPLEX.OnBtn_Confirm")).Message); // no hero chosen
         Program.Command("call UI_Hero_Btn_BIG.Btn_Click");
         Program.Command("call UI_HERO_COMPLEX.OnBtn_Confirm");
         WaitForCampaign();

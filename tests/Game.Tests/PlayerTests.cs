@@ -59,4 +59,16 @@ public class PlayerTests : GameTest
         Assert.False(MAINMENU.self.p_menu.gameObject.activeInHierarchy);
         ServicesTests.Fresh();
     }
+
+    [Fact]
+    public void The_release_start_refuses_the_hidden_debug_openers_and_the_save_stays_unpaid()
+    {
+        Start("--channel", "GooglePlay");
+        Play("call UIPOPUP_General.OnClk_Btn1", "call UIPOPUP_General.Hide", "call UI_MAIN_COVER.OnClk_Start", "frames 30", "call UI_MAIN_Menu.OnBtn_Pause");
+        Assert.Contains("btn_debug is inactive", Refused("call UI_MAIN_PAUSE.OnBtn_Debug"));
+        Play("call UI_MAIN_PAUSE.Hide", "call UI_MAIN_Menu.OnBtn_New", "call UIPOPUP_General.OnClk_Btn2", "frames 150", "call CPMENU.OnBtn_Pause");
+        Assert.Contains("btn_debug is inactive", Refused("call UI_CP_POP_PAUSE.OnBtn_Debug"));
+        Assert.Contains("no active UIDebugBtnSIMPLE", Refused("call UIDebugBtnSIMPLE@购买游戏.OnClk"));
+        Assert.Contains("\"game_purchased\":\"FALSE\"", File.ReadAllText(Path.Combine(data_dir, "GooglePlay", "SAVE_MAIN.txt")));
+    }
 }

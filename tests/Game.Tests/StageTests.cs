@@ -21,6 +21,7 @@ public class StageTests : GameTest
     {
         StartTestStage();
         Engine.Run(150);
+        Assert.DoesNotContain(" fps ", Program.Screen_()); // the debug readout is the empty level's alone
         var ld = STG.level_data;
         foreach (var node in ld.target_nodes.ToArray())
             node.core_unit.OnDam(100000, false, null, ld.player_base);
@@ -146,7 +147,14 @@ public class StageTests : GameTest
         Assert.Equal(price - 1, STG.self.metal);
 
         STG.self.metal = price;
+        Play("call UI_STG_BOTTOM.OnBtn_BD");
+        STG.self.SelectButton(Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd == cmd));
+        Engine.Step();
         cmd.OnPosSelected(wp);
+        Engine.Step(); // the placement preview on the tile, tinted buildable (its size's first sprite)
+        var preview = Object.FindObjectOfType<TEMP_BD_SEL>();
+        Assert.Equal(STG.toWP(tile), (Vector2)preview.transform.position);
+        Assert.Equal((cmd.unit_main.sd.bd_size - 1) * 3, preview.msp.ind);
         cmd.OnPosSelected(wp);
         Engine.Run(2);
         Assert.Equal(0, STG.self.metal);
