@@ -34,8 +34,9 @@ public static class Program
 
     // What the scenes' inspectors hold that the game's code needs ("Class" -> "field=values", see
     // Engine.Wire, "child/path/Class", "child/path/-": that child starts inactive, a window or
-    // panel the code shows, or "child/path>Class.Method": a button there that the scene wired to
-    // that handler of the scene's Class).
+    // panel the code shows, or "child/path>Class.Method": a button there (the one it holds, or a
+    // new one) that the scene wired to that handler of the scene's Class; a hotkey on such a
+    // button: "child/path/ButtonTrigger" after it and "ButtonTrigger@child" -> "key=HOTKEY").
     public static readonly Dictionary<string, string[]> Inspector = new Dictionary<string, string[]>
     {
         ["VideoListPlayer"] = new[] { "videos=menu_video_0,menu_video_1,menu_video_2" },
@@ -51,8 +52,19 @@ public static class Program
             "txt_diff_lock=part_diff_sel/diff_0/txt,part_diff_sel/diff_1/txt,part_diff_sel/diff_2/txt", "mc_diff_lock=part_diff_sel/diff_0,part_diff_sel/diff_1,part_diff_sel/diff_2" },
         ["UI_MAIN_CHAPTER_OPTION"] = new[] { "txt_chapter=btn_select/txt_chapter" },
         ["Localized_MulSp"] = new[] { "sps=sprite_0,sprite_1" },
-        ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2", "game_end/-", "new_cmd/-" },
-        ["UI_STG_BOTTOM"] = new[] { "ui_preset_skill=skill", "ui_preset_troop=troop", "ui_preset_bd=bd", "ui_item=item" },
+        ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2", "game_end/-", "new_cmd/-",
+            "btn_hero/UI_STG_HERO_BTN", "btn_hero>UI_STG_HERO_BTN.OnClick", "btn_hero/ButtonTrigger" },
+        ["UI_STG_BOTTOM"] = new[] { "ui_preset_skill=skill", "ui_preset_troop=troop", "ui_preset_bd=bd", "ui_item=item",
+            "tab_troop>UI_STG_BOTTOM.OnBtn_Troop", "tab_troop/ButtonTrigger", "tab_bd>UI_STG_BOTTOM.OnBtn_BD", "tab_bd/ButtonTrigger",
+            "tab_skill>UI_STG_BOTTOM.OnBtn_Skill", "tab_skill/ButtonTrigger", "tab_item>UI_STG_BOTTOM.OnBtn_Item", "tab_item/ButtonTrigger" },
+        ["STGUI_Minimap"] = new[] { "btn_troop>STGUI_Minimap.OnClk_CamPos_Troop", "btn_troop/ButtonTrigger", "btn_base>STGUI_Minimap.OnClk_CamPos_Base", "btn_base/ButtonTrigger" },
+        ["ButtonTrigger@tab_troop"] = new[] { "key=CMD_TROOP" },
+        ["ButtonTrigger@tab_bd"] = new[] { "key=CMD_BUILD" },
+        ["ButtonTrigger@tab_skill"] = new[] { "key=CMD_SKILL" },
+        ["ButtonTrigger@tab_item"] = new[] { "key=CMD_ITEM" },
+        ["ButtonTrigger@btn_troop"] = new[] { "key=CAM_TROOP" },
+        ["ButtonTrigger@btn_base"] = new[] { "key=CAM_HOME" },
+        ["ButtonTrigger@btn_hero"] = new[] { "key=CAM_HERO" },
         ["UI_STG_BTM_GENERAL"] = new[] { "btn_list=list" },
         ["UI_STG_BTM_GENERAL@skill"] = new[] { "mode=SKILL" },
         ["UI_STG_BTM_GENERAL@troop"] = new[] { "mode=TROOP" },
@@ -179,7 +191,7 @@ public static class Program
             if (Inspector.TryGetValue(key, out var values))
                 foreach (var v in values)
                     if (v.EndsWith("/-")) Engine.Child(c, v.Substring(0, v.Length - 2)).SetActive(false);
-                    else if (v.Contains('>')) Engine.Child(c, v.Substring(0, v.IndexOf('>'))).AddComponent<Button>().onClick.AddListener(() => Handler(v.Substring(v.IndexOf('>') + 1)));
+                    else if (v.Contains('>')) Engine.Child(c, v.Substring(0, v.IndexOf('>'))).GetComponent<Button>().onClick.AddListener(() => Handler(v.Substring(v.IndexOf('>') + 1)));
                     else if (v.IndexOf('=') < 0) Engine.Child(c, v.Substring(0, v.LastIndexOf('/'))).AddComponent(Type.GetType(v.Substring(v.LastIndexOf('/') + 1) + ", Game"));
                     else Engine.Wire(c, v.Substring(0, v.IndexOf('=')), v.Substring(v.IndexOf('=') + 1));
     }

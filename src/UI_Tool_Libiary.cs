@@ -886,16 +886,16 @@ public class UI_CP_LEVEL_RESULT : UI_WINDOW
 
             sb.Clear();
             sb.Append(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("UI", "text_battle_score"));
-            sb.Append(Mathf.CeilToInt(data.score_monster * timer / ANI_TIME));
+            sb.Append(Mathf.CeilToInt(data.score_monster * Mathf.Min(1, timer / ANI_TIME)));
             sb.Append("\n");
             sb.Append(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("UI", "text_time_score"));
-            sb.Append(Mathf.CeilToInt(data.score_time * timer / ANI_TIME));
+            sb.Append(Mathf.CeilToInt(data.score_time * Mathf.Min(1, timer / ANI_TIME)));
             sb.Append("\n");
             sb.Append(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("UI", "text_mission_score"));
-            sb.Append(Mathf.CeilToInt(data.score_mission * timer / ANI_TIME));
+            sb.Append(Mathf.CeilToInt(data.score_mission * Mathf.Min(1, timer / ANI_TIME)));
             sb.Append("\n");
             sb.Append(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("UI", "text_total_score"));
-            sb.Append(Mathf.CeilToInt(total_score * timer / ANI_TIME));
+            sb.Append(Mathf.CeilToInt(total_score * Mathf.Min(1, timer / ANI_TIME)));
 
             txt_score.text = sb.ToString();
 

@@ -108,6 +108,23 @@ public class StageTests : GameTest
     }
 
     [Fact]
+    public void Field_repair_heals_a_damaged_unit_of_the_players_and_not_a_monster()
+    {
+        StartTestStage();
+        var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
+        var bot = STG.self.CreateUnitFromSD("T_HARDCORE_MINIBOT", at, Fraction.PLAYER);
+        var bug = STG.self.CreateUnitFromSD("T_BUG_MELEE2", at + new Vector3(2, 0), Fraction.MONSTER);
+        bot.OnDam(60, false, null, null);
+        bug.OnDam(60, false, null, null);
+        Engine.Step();
+        float bot_hp = bot.cur_hp, bug_hp = bug.cur_hp;
+        STG.self.dic_cmd["S_HARDCORE_HEAL"].DoCastCMD(at);
+        Engine.Run(2);
+        Assert.True(bot.cur_hp > bot_hp);
+        Assert.Equal(bug_hp, bug.cur_hp);
+    }
+
+    [Fact]
     public void Metal_from_a_held_deposit_and_energy_come_in_each_second()
     {
         StartTestStage();
@@ -204,6 +221,26 @@ public class StageTests : GameTest
 
         Engine.Run(60);
         Assert.Equal(0, logic.bb_ind);
+    }
+
+    // The bottom bar's tab and the minimap's camera buttons answer their hotkeys, as the options bind them.
+    [Fact]
+    public void A_rebound_troop_key_opens_the_troop_tab_and_the_home_key_looks_at_the_base()
+    {
+        StartTestStage();
+        GlobalObject.self.settings.hotkey_setting.SetKey(SaveData_Key.HotKeys.CMD_TROOP, KeyCode.T);
+        Play("key Q");
+        Assert.NotEqual(UI_STG_BOTTOM.SHOW_MODE.TROOP, STG.self.ui.current_mode);
+        Play("key T");
+        Assert.Equal(UI_STG_BOTTOM.SHOW_MODE.TROOP, STG.self.ui.current_mode);
+
+        // The camera up from the base (the map's edge may hold its x), then F2 brings it back down.
+        Vector2 home = STG.level_data.player_base.GetBodyCenter();
+        STG.self.cam.LookAt(home + new Vector2(0, 10));
+        Play("frames 1");
+        Assert.Equal(home.y + 10, Camera.main.transform.position.y, 3);
+        Play("key F2", "frames 30");
+        Assert.Equal(home.y, Camera.main.transform.position.y, 3);
     }
 
     // A typed press on the map goes up in the next frame: one tap; two in a row, a double tap. The
