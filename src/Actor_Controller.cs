@@ -29,7 +29,7 @@ public class Actor_Controller : MonoBehaviour, IOccupier
             Init();
             // Before the level is prepared, the initial passable state waits for the prepared
             // event; otherwise it is applied at once.
-            if (STG.self.game_state == GameState.NONE)
+            if (STG.self.game_state == GameState.PREPARE)
             {
                 SingletonCMN<GlobalEvent>.self.EVNET_LEVEL_PREPARED += OnSTG_Prepared;
             }

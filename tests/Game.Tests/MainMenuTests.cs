@@ -80,7 +80,7 @@ public class MainMenuTests : GameTest
         StartMain(GameStartConfig.StartMode.NEW3); // every chapter and hero opened, not purchased
         Assert.True(UI_Manager.self.pop_buy_formal_edition.gameObject.activeSelf); // BARREN done: the buy prompt
         var new_cp = MAINMENU.self.p_new_cp;
-        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New");
+        Play("call UI_POP_BUY_FORMAL_EDITION.Hide", "call UI_MAIN_Menu.OnBtn_New", "click Barren");
         foreach (var chapter in new[] { "Barren (Phalanx)", "Lava", "Machine", "All random" })
         {
             Play("click " + chapter);

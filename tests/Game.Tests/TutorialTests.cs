@@ -154,4 +154,60 @@ public class TutorialTests : GameTest
         Assert.Equal("BARREN", CPMENU.cpscript.cp_logic.sd_chapter.name);
         Assert.Equal(2, GlobalObject.self.main.tut_completed_levels);
     }
+
+    [Fact]
+    public void Hook_tutorial_level_played_to_its_end_through_the_heros_commands()
+    {
+        StartMain(GameStartConfig.StartMode.NEW2); // the tutorial's first two levels done
+        Play("call UI_MAIN_Menu.OnBtn_New", "click Tutorial", "click btn_confirm", "frames 125");
+        EnterLevel(3);
+        var ld = Assert.IsType<LevelData_Tutorial_Hook>(STG.level_data);
+        Time.timeScale = STG.game_time_scale = 4f;
+        var cmds = STG.self.dic_cmd;
+        void Build(string cmd, Vector2 at) { cmds[cmd].OnPosSelected(at); cmds[cmd].OnPosSelected(at); }
+        Vector2 Mark(string actor) => STG.self.map_deco.named_actors.First(a => a.First == actor).Second.transform.position;
+        bool Prompt(string text) => Program.Screen_().Contains(text);
+
+        STG.self.OnTap(ld.GetPosByName("END_OF_ROAD").Value);
+        Assert.True(Until(() => cmds["S_HARDCORE_RETURN"].is_show, 30));
+        cmds["S_HARDCORE_RETURN"].OnPosSelected(STG.self.player_base_pos);
+        Assert.True(Until(() => cmds["B_HARDCORE_FIRE"].is_show, 30));
+        Build("B_HARDCORE_FIRE", Mark("MARK_1"));
+        Build("B_HARDCORE_FIRE", Mark("MARK_2"));
+        Assert.True(Until(() => cmds["B_HARDCORE_TECH"].is_show, 200)); // the wave held off
+        Build("B_HARDCORE_TECH", Mark("MARK_TECH"));
+        Assert.True(Until(() => Prompt("Text train troop Ultimate 0/3"), 30));
+        Build("B_HARDCORE_POP", STG.toWP(ConstData.GetNearbyBuildableSlot(2, STG.toGrid(STG.self.player_base_pos)).Value)); // room for the third
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.True(Until(() => cmds["T_HARDCORE_ULTIMATE"].IsCMDUsable(true) == EqCmd.CMDUsableResult.OK, 60));
+            cmds["T_HARDCORE_ULTIMATE"].OnPosSelected(STG.self.player_base_pos);
+        }
+        Assert.True(Until(() => Prompt("Text kill target"), 200)); // the last wave held off, the wall open
+        STG.self.OnTap(STG.toWP(ld.target_nodes[0].pos));
+        Assert.True(Until(() => GlobalObject.self.cur_compaign.state == STG_CP_STATE.LEVEL_WIN, 120));
+
+        RunUntil(() => STG.self.ui.game_end.gameObject.activeInHierarchy, 300);
+        Play("call UI_STG_GAMEEND.Btn_Continue", "frames 300", "call UI_CP_LEVEL_RESULT.OnClk_Continue");
+        Assert.Equal(3, GlobalObject.self.main.tut_completed_levels);
+    }
+
+    [Fact]
+    public void Tutorial_chosen_again_after_its_first_level_and_a_restart_starts_at_the_second()
+    {
+        NewGameAndTutorialPrompt("OnClk_Btn1");
+        StartFirstLevel();
+        Play("call STGUI.OnBtnClick_Pause", "call UI_CP_POP_PAUSE_MENU.OnCli_Skip_TUT", "call UIPOPUP_General.OnClk_Btn1", "frames 30");
+        Assert.Equal(1, GlobalObject.self.main.tut_completed_levels);
+
+        Restart();
+        StartMain(GameStartConfig.StartMode.LOAD);
+        Play("call UI_MAIN_Menu.OnBtn_New");
+        Assert.Contains("txt_chapter: Tutorial", Program.Screen_());
+        Assert.Contains("txt_complete: Text chapter unfinish", Program.Screen_());
+        Play("click Tutorial", "click btn_confirm", "frames 125");
+        Assert.Equal(new[] { LevelDataState.COMPLETED_TUT, LevelDataState.NORMAL, LevelDataState.LOCKED, LevelDataState.LOCKED }, CPMENU.cpscript.cp_logic.levels.Select(l => l.state));
+        EnterLevel(2);
+        Assert.IsType<LevelData_Tutorial_Second>(STG.level_data);
+    }
 }
