@@ -37,7 +37,7 @@ public class TutorialTests : GameTest
         Assert.NotEmpty(cells);
         return STG.self.navmesh.surface.GetComponentsInChildren<NavMeshModifier>(true).Where(m => cells.Contains(m.transform.position)).Max(m => m.area);
     }
-    static bool Shown(string actor) => STG.self.map_deco.named_actors.First(a => a.First == actor).Second.activeSelf;
+    static bool Shown(string actor) => STG.self.map_deco.GetActor(actor).gameObject.activeSelf;
 
     [Fact]
     public void First_tutorial_level_played_to_its_end_is_saved_as_done()
@@ -165,7 +165,7 @@ public class TutorialTests : GameTest
         Time.timeScale = STG.game_time_scale = 4f;
         var cmds = STG.self.dic_cmd;
         void Build(string cmd, Vector2 at) { cmds[cmd].OnPosSelected(at); cmds[cmd].OnPosSelected(at); }
-        Vector2 Mark(string actor) => STG.self.map_deco.named_actors.First(a => a.First == actor).Second.transform.position;
+        Vector2 Mark(string actor) => STG.self.map_deco.GetActor(actor).transform.position;
         bool Prompt(string text) => Program.Screen_().Contains(text);
 
         STG.self.OnTap(ld.GetPosByName("END_OF_ROAD").Value);
