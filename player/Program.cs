@@ -13,7 +13,8 @@ public static class Program
 {
     // Scene name -> root objects, each a list of the controller classes on it (read off the code);
     // "-" before the first class: the object starts inactive (a window the code shows);
-    // "RectTransform": a UI object.
+    // "RectTransform": a UI object. A root "Main Camera" puts its classes on the scene's camera, a
+    // root "Canvas/name" is a UI object of that name under the scene's canvas.
     public static readonly Dictionary<string, string[][]> Scenes = new Dictionary<string, string[][]>
     {
         ["CONFIG_SEL"] = new[] { new[] { "CONFIG_SEL" } },
@@ -21,7 +22,7 @@ public static class Program
             new[] { "-UI_MAIN_HeroList" }, new[] { "-UI_MAIN_CmdList" } },
         ["CPMENU"] = new[] { new[] { "CPMENU" }, new[] { "-UI_CP_LevelInfo" }, new[] { "-UI_CP_LEVEL_RESULT" }, new[] { "-UI_CP_Complete" } },
         ["LOADING"] = new[] { new[] { "SCENE_Loading" } },
-        ["STG"] = new[] { new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" }, new[] { "TEMP_BD_SEL" } },
+        ["STG"] = new[] { new[] { "Main Camera", "CameraControl" }, new[] { "Canvas/ui", "STGUI" }, new[] { "STG", "STG_Debug", "STG_Command", "STG_Pool", "STG_UnitManager", "STG_BossManager", "STG_MapManager", "STG_Input", "STG_HeroLevel" }, new[] { "TEMP_BD_SEL" } },
         ["MAPED"] = new[] { new[] { "-ISLED_FILE_POP" }, new[] { "ISLED_ToolList" }, new[] { "TerrainRender_NEW" }, new[] { "MapEd" }, new[] { "IslandEdUI" }, new[] { "UI_MapGen", "RectTransform" } },
         ["EXT_SOUND"] = new[] { new[] { "SCENE_LoadExtSound" } },
         ["TIME_CHECK"] = new[] { new[] { "SceneTimeCheck" } },
@@ -52,7 +53,8 @@ public static class Program
         ["UI_MAIN_CHAPTER_OPTION"] = new[] { "txt_chapter=btn_select/txt_chapter" },
         ["Localized_MulSp"] = new[] { "sps=sprite_0,sprite_1" },
         ["STGUI"] = new[] { "bottom_area_layouts=layout_0,layout_1,layout_2", "game_end/-", "new_cmd/-",
-            "btn_hero/UI_STG_HERO_BTN", "btn_hero>UI_STG_HERO_BTN.OnClick", "btn_hero/ButtonTrigger" },
+            "btn_hero/UI_STG_HERO_BTN", "btn_hero>UI_STG_HERO_BTN.OnClick", "btn_hero/ButtonTrigger",
+            "drag_bar_text=DRAG_BAR/drag_bar_text" },
         ["UI_STG_BOTTOM"] = new[] { "ui_preset_skill=skill", "ui_preset_troop=troop", "ui_preset_bd=bd", "ui_item=item",
             "tab_troop>UI_STG_BOTTOM.OnBtn_Troop", "tab_troop/ButtonTrigger", "tab_bd>UI_STG_BOTTOM.OnBtn_BD", "tab_bd/ButtonTrigger",
             "tab_skill>UI_STG_BOTTOM.OnBtn_Skill", "tab_skill/ButtonTrigger", "tab_item>UI_STG_BOTTOM.OnBtn_Item", "tab_item/ButtonTrigger" },
@@ -166,14 +168,17 @@ public static class Program
         if (!Scenes.TryGetValue(name, out var roots)) { Debug.LogError("[player] no scene " + name); return; }
         var canvas = new GameObject("Canvas", typeof(RectTransform)) { tag = "CANVAS" };
         canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasScaler>();
         var cam = new GameObject("Main Camera") { tag = "MainCamera" };
         cam.AddComponent<Camera>().orthographic = true;
         var made = new List<GameObject>();
         foreach (var root in roots)
         {
-            var go = new GameObject(root[0].TrimStart('-'));
+            bool placed = root[0] == "Main Camera" || root[0].StartsWith("Canvas/");
+            var go = root[0] == "Main Camera" ? cam : placed ? new GameObject(root[0].Substring(7), typeof(RectTransform)) : new GameObject(root[0].TrimStart('-'));
             go.SetActive(false);
-            foreach (var cls in root.Select(x => x.TrimStart('-')))
+            if (root[0].StartsWith("Canvas/")) go.transform.SetParent(canvas.transform, false);
+            foreach (var cls in root.Skip(placed ? 1 : 0).Select(x => x.TrimStart('-')))
             {
                 var t = cls == "RectTransform" ? typeof(RectTransform) : Type.GetType(cls + ", Game");
                 if (t == null) { Debug.LogError("[player] class not in the build: " + cls); continue; }

@@ -231,7 +231,7 @@ public class StageTests : GameTest
         Assert.Equal(0, logic.bb_ind);
     }
 
-    // The bottom bar's tab and the minimap's camera buttons answer their hotkeys, as the options bind them.
+    // The bottom bar's tab, the minimap's camera buttons and the commands answer their hotkeys, as the options bind them.
     [Fact]
     public void A_rebound_troop_key_opens_the_troop_tab_and_the_home_key_looks_at_the_base()
     {
@@ -249,6 +249,22 @@ public class StageTests : GameTest
         Assert.Equal(home.y + 10, Camera.main.transform.position.y, 3);
         Play("key F2", "frames 30");
         Assert.Equal(home.y, Camera.main.transform.position.y, 3);
+
+        // A number key on the build tab's first command starts its drag with no error (the hotkey's drag
+        // shows no drag bar, and the bar's hint goes with it); a right click ends the drag.
+        var errors = new List<string>();
+        Application.LogCallback error = (c, s, t) => { if (t == LogType.Exception) errors.Add(c); };
+        Application.logMessageReceived += error;
+        try { Play("call UI_STG_BOTTOM.OnBtn_BD", "key Alpha1", "frames 2"); }
+        finally { Application.logMessageReceived -= error; }
+        Assert.Empty(errors);
+        var bunker = Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd is EqCmd_BD && b.hotkey == SaveData_Key.HotKeys.CMD_1);
+        Assert.True(bunker.selected);
+        Assert.Equal("Hint cancel build", STG.self.ui.drag_bar_text.text);
+        Assert.False(STG.self.ui.DRAG_BAR.activeSelf);
+        Assert.DoesNotContain("drag_bar_text", Program.Screen_());
+        Play("key Mouse1", "frames 2");
+        Assert.False(bunker.selected);
     }
 
     // A typed press on the map goes up in the next frame: one tap; two in a row, a double tap. The
@@ -272,9 +288,10 @@ public class StageTests : GameTest
         finally { Application.logMessageReceived -= order; }
     }
 
-    // Units forced across a block of wall walk around it, on ground tiles all the way, and arrive.
+    // Units forced across a block of wall walk around it, on ground tiles all the way, and arrive; the
+    // emergency recall brings them back.
     [Fact]
-    public void Units_ordered_across_a_wall_walk_around_it()
+    public void Units_ordered_across_a_wall_walk_around_it_and_the_emergency_recall_brings_them_home()
     {
         StartTestStage();
         var tiles = STG.self.map_manager.dic_tiles;
@@ -294,5 +311,13 @@ public class StageTests : GameTest
             arrived.UnionWith(army.Where(u => Vector2.Distance(u.transform.position, target) < 1.5f));
         }
         Assert.Equal(army.Count, arrived.Count);
+
+        // The emergency recall, selected on the skill tab, is cast by a tap on the map: the army's living are back home.
+        Play("call UI_STG_BOTTOM.OnBtn_Skill");
+        STG.self.SelectButton(Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd == STG.self.dic_cmd["S_HARDCORE_HURT_RETURN"]));
+        var alive = army.Where(u => !u.dead).ToList();
+        Assert.NotEmpty(alive);
+        Play("frames 1", "key Mouse0", "frames 2");
+        Assert.All(alive, u => Assert.InRange(Vector2.Distance(u.transform.position, STG.self.player_base_pos), 0, 3));
     }
 }

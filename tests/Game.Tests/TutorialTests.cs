@@ -55,8 +55,11 @@ public class TutorialTests : GameTest
 
         // Each step as a player takes it: orders by tapping the map (past the gate the step opened),
         // skills cast on a spot.
+        Vector2 view = Camera.main.transform.position;
         STG.self.OnTap(P("MOVE_TO"));
         Assert.True(Until(() => Area("GATE1") == 0, 30));
+        // The step's cutscene looks at BATTLE_1, then the camera goes back where it was (on START).
+        Assert.True(Until(() => Vector2.Distance(Camera.main.transform.position, view) < 0.01f, 2));
         STG.self.OnTap(P("BATTLE_1"));
         Assert.True(Until(() => Alive("GROUP1") == 0, 30));
         Assert.Contains("Text kill enemy", Program.Screen_());
@@ -193,7 +196,7 @@ public class TutorialTests : GameTest
     }
 
     [Fact]
-    public void Tutorial_chosen_again_after_its_first_level_and_a_restart_starts_at_the_second()
+    public void Tutorial_chosen_again_after_its_first_level_and_a_restart_starts_at_the_second_whose_boxes_make_its_side_mission()
     {
         NewGameAndTutorialPrompt("OnClk_Btn1");
         StartFirstLevel();
@@ -209,5 +212,29 @@ public class TutorialTests : GameTest
         Assert.Equal(new[] { LevelDataState.COMPLETED_TUT, LevelDataState.NORMAL, LevelDataState.LOCKED, LevelDataState.LOCKED }, CPMENU.cpscript.cp_logic.levels.Select(l => l.state));
         EnterLevel(2);
         Assert.IsType<LevelData_Tutorial_Second>(STG.level_data);
+
+        // Played up to its box zone (home by the recall, three bunkers on their marks), where its side
+        // mission takes the four boxes.
+        var ld = STG.level_data;
+        Time.timeScale = STG.game_time_scale = 4f;
+        var cmds = STG.self.dic_cmd;
+        STG.self.OnTap(ld.GetPosByName("END_OF_ROAD").Value);
+        Assert.True(Until(() => cmds["S_HARDCORE_RETURN"].is_show, 30));
+        cmds["S_HARDCORE_RETURN"].OnPosSelected(STG.self.player_base_pos);
+        Assert.True(Until(() => cmds["B_HARDCORE_BUNKER"].is_show, 30));
+        foreach (var mark in new[] { "MARK_1", "MARK_2", "MARK_3" })
+        {
+            Vector2 at = STG.self.map_deco.GetActor(mark).transform.position;
+            cmds["B_HARDCORE_BUNKER"].OnPosSelected(at);
+            cmds["B_HARDCORE_BUNKER"].OnPosSelected(at);
+            Assert.True(Until(() => STG.self.map_manager.dic_tiles[STG.toGrid(at)].bd, 60));
+        }
+        var boxes = STG.self.unit_manager.all.Keys.Where(u => u.sd.name.StartsWith("BOX")).ToList();
+        Assert.Equal(4, boxes.Count);
+        boxes[0].OnDam(100000, false, null, null);
+        Assert.True(Until(() => Program.Screen_().Contains("Dialogue box collect (1/4)"), 10)); // after the first box's hint
+        foreach (var box in boxes.Skip(1)) box.OnDam(100000, false, null, null);
+        Play("frames 1");
+        Assert.Contains("Dialogue box collect (Complete)", Program.Screen_());
     }
 }
