@@ -16,6 +16,20 @@ public class StageTests : GameTest
         Assert.Equal(GameState.START, STG.self.game_state);
     }
 
+    // The typed lines played; what the log took meanwhile, each message that keep takes.
+    static List<string> Logged(System.Func<string, LogType, bool> keep, params string[] lines)
+    {
+        var kept = new List<string>();
+        Application.LogCallback log = (c, s, t) => { if (keep(c, t)) kept.Add(c); };
+        Application.logMessageReceived += log;
+        try { Play(lines); }
+        finally { Application.logMessageReceived -= log; }
+        return kept;
+    }
+
+    // The bottom bar's button of a command, as the game finds it.
+    static STG_CMD_BTN Button(EqCmd cmd) => STG.self.ui.bottom_cmds.GetCMDBTN(cmd).GetComponent<STG_CMD_BTN>();
+
     [Fact]
     public void Stage_played_to_a_win_shows_victory_and_Continue_goes_to_CPMENU()
     {
@@ -165,7 +179,7 @@ public class StageTests : GameTest
 
         STG.self.metal = price;
         Play("call UI_STG_BOTTOM.OnBtn_BD");
-        STG.self.SelectButton(Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd == cmd));
+        STG.self.SelectButton(Button(cmd));
         Engine.Step();
         cmd.OnPosSelected(wp);
         Engine.Step(); // the placement preview on the tile, tinted buildable (its size's first sprite)
@@ -252,13 +266,9 @@ public class StageTests : GameTest
 
         // A number key on the build tab's first command starts its drag with no error (the hotkey's drag
         // shows no drag bar, and the bar's hint goes with it); a right click ends the drag.
-        var errors = new List<string>();
-        Application.LogCallback error = (c, s, t) => { if (t == LogType.Exception) errors.Add(c); };
-        Application.logMessageReceived += error;
-        try { Play("call UI_STG_BOTTOM.OnBtn_BD", "key Alpha1", "frames 2"); }
-        finally { Application.logMessageReceived -= error; }
-        Assert.Empty(errors);
-        var bunker = Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd is EqCmd_BD && b.hotkey == SaveData_Key.HotKeys.CMD_1);
+        Assert.Empty(Logged((c, t) => t == LogType.Exception, "call UI_STG_BOTTOM.OnBtn_BD", "key Alpha1", "frames 2"));
+        var bunker = Button(STG.self.dic_cmd["B_HARDCORE_BUNKER"]);
+        Assert.Equal(SaveData_Key.HotKeys.CMD_1, bunker.hotkey);
         Assert.True(bunker.selected);
         Assert.Equal("Hint cancel build", STG.self.ui.drag_bar_text.text);
         Assert.False(STG.self.ui.DRAG_BAR.activeSelf);
@@ -274,18 +284,9 @@ public class StageTests : GameTest
     {
         StartTestStage();
         GlobalObject.self.settings.stg_cmd_interaction_reverse = true;
-        var orders = new List<string>();
-        Application.LogCallback order = (c, s, t) => { if (c.StartsWith("CMDALT")) orders.Add(c); };
-        Application.logMessageReceived += order;
-        try
-        {
-            Play("key Mouse0", "frames 30");
-            Assert.Equal(new[] { "CMDALT MoveTo f:True" }, orders);
-            orders.Clear();
-            Play("key Mouse0", "key Mouse0", "frames 1");
-            Assert.Equal(new[] { "CMDALT MoveTo f:True", "CMDALT MoveTo f:False" }, orders);
-        }
-        finally { Application.logMessageReceived -= order; }
+        System.Func<string, LogType, bool> order = (c, t) => c.StartsWith("CMDALT");
+        Assert.Equal(new[] { "CMDALT MoveTo f:True" }, Logged(order, "key Mouse0", "frames 30"));
+        Assert.Equal(new[] { "CMDALT MoveTo f:True", "CMDALT MoveTo f:False" }, Logged(order, "key Mouse0", "key Mouse0", "frames 1"));
     }
 
     // Units forced across a block of wall walk around it, on ground tiles all the way, and arrive; the
@@ -314,7 +315,7 @@ public class StageTests : GameTest
 
         // The emergency recall, selected on the skill tab, is cast by a tap on the map: the army's living are back home.
         Play("call UI_STG_BOTTOM.OnBtn_Skill");
-        STG.self.SelectButton(Object.FindObjectsOfType<STG_CMD_BTN>().First(b => b.data_cmd == STG.self.dic_cmd["S_HARDCORE_HURT_RETURN"]));
+        STG.self.SelectButton(Button(STG.self.dic_cmd["S_HARDCORE_HURT_RETURN"]));
         var alive = army.Where(u => !u.dead).ToList();
         Assert.NotEmpty(alive);
         Play("frames 1", "key Mouse0", "frames 2");

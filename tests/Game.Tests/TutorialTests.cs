@@ -38,6 +38,14 @@ public class TutorialTests : GameTest
         return STG.self.navmesh.surface.GetComponentsInChildren<NavMeshModifier>(true).Where(m => cells.Contains(m.transform.position)).Max(m => m.area);
     }
     static bool Shown(string actor) => STG.self.map_deco.GetActor(actor).gameObject.activeSelf;
+    static Vector2 Mark(string actor) => STG.self.map_deco.GetActor(actor).transform.position;
+
+    // A building command placed on a spot: its spot chosen, then confirmed.
+    static void Build(string cmd, Vector2 at)
+    {
+        STG.self.dic_cmd[cmd].OnPosSelected(at);
+        STG.self.dic_cmd[cmd].OnPosSelected(at);
+    }
 
     [Fact]
     public void First_tutorial_level_played_to_its_end_is_saved_as_done()
@@ -167,8 +175,6 @@ public class TutorialTests : GameTest
         var ld = Assert.IsType<LevelData_Tutorial_Hook>(STG.level_data);
         Time.timeScale = STG.game_time_scale = 4f;
         var cmds = STG.self.dic_cmd;
-        void Build(string cmd, Vector2 at) { cmds[cmd].OnPosSelected(at); cmds[cmd].OnPosSelected(at); }
-        Vector2 Mark(string actor) => STG.self.map_deco.GetActor(actor).transform.position;
         bool Prompt(string text) => Program.Screen_().Contains(text);
 
         STG.self.OnTap(ld.GetPosByName("END_OF_ROAD").Value);
@@ -224,10 +230,8 @@ public class TutorialTests : GameTest
         Assert.True(Until(() => cmds["B_HARDCORE_BUNKER"].is_show, 30));
         foreach (var mark in new[] { "MARK_1", "MARK_2", "MARK_3" })
         {
-            Vector2 at = STG.self.map_deco.GetActor(mark).transform.position;
-            cmds["B_HARDCORE_BUNKER"].OnPosSelected(at);
-            cmds["B_HARDCORE_BUNKER"].OnPosSelected(at);
-            Assert.True(Until(() => STG.self.map_manager.dic_tiles[STG.toGrid(at)].bd, 60));
+            Build("B_HARDCORE_BUNKER", Mark(mark));
+            Assert.True(Until(() => STG.self.map_manager.dic_tiles[STG.toGrid(Mark(mark))].bd, 60));
         }
         var boxes = STG.self.unit_manager.all.Keys.Where(u => u.sd.name.StartsWith("BOX")).ToList();
         Assert.Equal(4, boxes.Count);
