@@ -174,11 +174,11 @@ public static class Program
         var made = new List<GameObject>();
         foreach (var root in roots)
         {
-            bool placed = root[0] == "Main Camera" || root[0].StartsWith("Canvas/");
-            var go = root[0] == "Main Camera" ? cam : placed ? new GameObject(root[0].Substring(7), typeof(RectTransform)) : new GameObject(root[0].TrimStart('-'));
+            bool on_cam = root[0] == "Main Camera", in_canvas = root[0].StartsWith("Canvas/");
+            var go = on_cam ? cam : in_canvas ? new GameObject(root[0].Substring("Canvas/".Length), typeof(RectTransform)) : new GameObject(root[0].TrimStart('-'));
             go.SetActive(false);
-            if (root[0].StartsWith("Canvas/")) go.transform.SetParent(canvas.transform, false);
-            foreach (var cls in root.Skip(placed ? 1 : 0).Select(x => x.TrimStart('-')))
+            if (in_canvas) go.transform.SetParent(canvas.transform, false);
+            foreach (var cls in root.Skip(on_cam || in_canvas ? 1 : 0).Select(x => x.TrimStart('-')))
             {
                 var t = cls == "RectTransform" ? typeof(RectTransform) : Type.GetType(cls + ", Game");
                 if (t == null) { Debug.LogError("[player] class not in the build: " + cls); continue; }
