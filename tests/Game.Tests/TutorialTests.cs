@@ -235,10 +235,11 @@ public class TutorialTests : GameTest
         }
         var boxes = STG.self.unit_manager.all.Keys.Where(u => u.sd.name.StartsWith("BOX")).ToList();
         Assert.Equal(4, boxes.Count);
-        boxes[0].OnDam(100000, false, null, null);
-        Assert.True(Until(() => Program.Screen_().Contains("Dialogue box collect (1/4)"), 10)); // after the first box's hint
-        foreach (var box in boxes.Skip(1)) box.OnDam(100000, false, null, null);
-        Play("frames 1");
-        Assert.Contains("Dialogue box collect (Complete)", Program.Screen_());
+        // The army breaks them one tap at a time; a box broken within the first one's hint isn't counted.
+        foreach (var (box, count) in boxes.Zip(new[] { "1/4", "2/4", "3/4", "Complete" }))
+        {
+            STG.self.OnTap(box.transform.position);
+            Assert.True(Until(() => Program.Screen_().Contains("Dialogue box collect (" + count + ")"), 60));
+        }
     }
 }
