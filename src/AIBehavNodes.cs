@@ -436,7 +436,7 @@ public class BehavNode_AI_Revenge : BehavNode_AI
 			}
 
 			//Update guard pos imme.
-			if (ai.unit.sd.unit_type == UNIT_TYPE.TROOP)
+			if (ai.unit.sd.unit_type == UNIT_TYPE.TROOP && ai.unit.move != null)
 			{
 				// Only troops move right away; others just keep the new guard position.
 				ai.unit.move.MoveTo(ai.guard_pos);
