@@ -373,6 +373,10 @@ public class AttackWave
         if (target == null)
         {
             ReselectTarget();
+            if (target == null)
+            {
+                return;
+            }
         }
 
         Vector3 next_pos = target.transform.position;
@@ -392,20 +396,26 @@ public class AttackWave
             STG_Unit u = unit_group.units[i];
             // Units that already have a battle target in attack range keep fighting and are not
             // redirected.
-            if (u != null && !u.unit_ai.battle_target_in_atk_range)
+            if (u != null && (!u.unit_ai || !u.unit_ai.battle_target_in_atk_range))
             {
                 // The first unit goes to the exact point. The others scatter within RD_OFFSET (3)
                 // of it.
                 if (i == 0)
                 {
                     u.move?.MoveTo(next_pos);
-                    u.unit_ai.guard_pos = next_pos;
+                    if (u.unit_ai)
+                    {
+                        u.unit_ai.guard_pos = next_pos;
+                    }
                 }
                 else
                 {
                     Vector2 offset_pos = next_pos + (Vector3)UnityEngine.Random.insideUnitCircle * RD_OFFSET;
                     u.move?.MoveTo(offset_pos);
-                    u.unit_ai.guard_pos = offset_pos;
+                    if (u.unit_ai)
+                    {
+                        u.unit_ai.guard_pos = offset_pos;
+                    }
                 }
             }
         }
