@@ -597,6 +597,10 @@ public class BB_Escort_Atk_Wave : LevelBehaviour
 
         //规划行动路线
         var atk_point = FindPointCloseToEnemy(3f);
+        if (atk_point == null)
+        {
+            atk_point = host.level.dic_id_node[escort.escort_wave.node_path[escort.escort_wave.node_path.Count - 1]];
+        }
         start_pos = host.level.GetFlip(atk_point.pos);
 
         // The attack path ends at the node the train is on now, not where it will be when the wave
@@ -647,7 +651,7 @@ public class BB_Escort_Atk_Wave : LevelBehaviour
     public MapDesignPos FindPointCloseToEnemy(float max_range)
     {
         // Nodes are searched from the train's current node forward, and the first path node within
-        // range of any monster spawn point wins. A null result makes Warn fail at atk_point.pos.
+        // range of any monster spawn point wins. On a null result Warn uses the last path node.
         for (int i = escort.escort_wave.now_node_ind; i < escort.escort_wave.node_path.Count; i++)
         {
             var p = escort.escort_wave.node_path[i];
