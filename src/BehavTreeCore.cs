@@ -95,6 +95,8 @@ public class BehavNodeCompo : BehavNode
         {
             behavNode.OnEnd();
         }
+
+        running_node = null;
     }
 
     public virtual bool IsRunningNode(BehavNode node)
@@ -177,6 +179,12 @@ public class BehavNode_ParrelSelector : BehavNodeCompo
         {
             node?.OnEnd();
         }
+        running_nodes.Clear();
+    }
+
+    public override void OnEnd()
+    {
+        base.OnEnd();
         running_nodes.Clear();
     }
 
