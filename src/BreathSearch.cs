@@ -15,6 +15,7 @@ public class BreathSearch
     public List<Inctor2> closed = new List<Inctor2>();
     public List<Inctor2> open = new List<Inctor2>();
     public List<Inctor2> results = new List<Inctor2>();
+    HashSet<Inctor2> rejected = new HashSet<Inctor2>();
 
     public List<Inctor2> DoSearch(Inctor2 start, int step, CLIENT_CALLBACK _client_check)
     {
@@ -58,12 +59,12 @@ public class BreathSearch
                 {
                     var np = point + dir;
                     var next_step = my_step - 1;
-                    // A closed cell reached with more steps than before is reopened, so its area
-                    // is searched again with the larger budget.
+                    // A closed cell reached with more steps than before is reopened (unless the callback
+                    // rejected it), so its area is searched again with the larger budget.
                     var val_updated = UpdateIfLarger(np, next_step);
                     if (closed.Contains(np))
                     {
-                        if (val_updated)
+                        if (val_updated && !rejected.Contains(np))
                         {
                             closed.Remove(np);
                             open.Add(np);
@@ -87,6 +88,7 @@ public class BreathSearch
                         else
                         {
                             closed.Add(np);
+                            rejected.Add(np);
                         }
                     }
                 }
