@@ -154,8 +154,9 @@ public class CMN_BTN : SelectableButton
         goS.name = goS.name + "DRAGGER";
         var cmn = goS.GetComponent<CMN_BTN>();
 
-        // Only data_cmd is passed to the clone.
-        cmn.SetData(data_cmd);
+        // The data matching data_type is passed to the clone.
+        cmn.SetData(data_type == DataType.EQ ? (object) data_cmd
+            : data_type == DataType.SD ? (object) data_sdcmd : data_item);
         cmn.Render();
         // The clone must not catch raycasts, or it would sit under the pointer and take the drop
         // meant for the target button.
