@@ -152,8 +152,7 @@ public class CONFIG_SEL : MonoBehaviour
                     // Domestic Version
                     case TARGET_CHANNEL.IOS_CN:
                     case TARGET_CHANNEL.Domestic_Channels:
-                        // Once the policy has been agreed before, nothing starts here and the case
-                        // only returns.
+                        // Once the policy has been agreed before, the game starts at once.
                         if (!PrivacyPolicyView.HasAgreePrivacyPolicy)
                         {
                             UnityCommon.Util.CommonAgent.Init(); // 加载配置文件
@@ -169,6 +168,11 @@ public class CONFIG_SEL : MonoBehaviour
                                 Application.Quit();
                             };
 
+                        }
+                        else
+                        {
+                            SingletonCMN<GlobalObject>.self.StartWithConfig(config);
+                            UnityEngine.SceneManagement.SceneManager.LoadScene("MAIN");
                         }
                         return;
                 }
