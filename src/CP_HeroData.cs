@@ -192,7 +192,10 @@ public class CP_HeroData : ISaveData
     {
         // Old effects must be destroyed before the lists are cleared, or they would be lost while
         // still live.
-        DestroyCmdEffects();
+        foreach (EqCmd cmd in all_cmds.Where(c => !eq_item.Contains(c)))
+        {
+            cmd.Destroy();
+        }
         eq_skill.Clear();
         eq_bd.Clear();
         eq_troop.Clear();
@@ -344,6 +347,10 @@ public class CP_HeroData : ISaveData
                         return false;
                     }
                     eq_item.Add(eq);
+                }
+                else
+                {
+                    return true;
                 }
 
 
