@@ -8,7 +8,7 @@ public class CP_LS_Planet : MonoBehaviour
     private void Start()
     {
         // The clouds turn a full 360 degrees every 180 seconds, without end.
-        clouds.transform.DORotate(new Vector3(0, 360, 0), 180f, RotateMode.Fast).SetLoops(-1,LoopType.Incremental);        
+        clouds.transform.DORotate(new Vector3(0, 360, 0), 180f, RotateMode.FastBeyond360).SetLoops(-1,LoopType.Incremental);        
     }
 
     private void Update()
