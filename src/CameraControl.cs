@@ -21,7 +21,7 @@ public class CameraControl : MonoBehaviour
     }
     public void SetOrth(float value, float time = 0)
     {
-        Camera.main.DOOrthoSize(value, time);
+        Camera.main.DOOrthoSize(value, time).onUpdate = delegate () { STG.self.input.UpdateBound(); };
         STG.self.input.UpdateBound();
     }
     public void LookAt(Vector3 wpos, float time, Action callback = null)
