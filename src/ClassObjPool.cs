@@ -55,6 +55,7 @@ public class ClassObjPool<T> : ClassObjPoolBase where T : PooledClassObject, new
     protected override void OnDispose()
     {
         while (pool.Count > 0) pool.Dequeue().Dispose();
+        if (instance == this) instance = null;
     }
 }
 
