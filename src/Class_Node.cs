@@ -237,7 +237,10 @@ public class MapNode : CoroutineObject, ISaveData
         if (gurad_unit_group == null)
         {
             CreateGuradUnits();
-            playerCloseUpChecker.active = false;
+            if (playerCloseUpChecker != null)
+            {
+                playerCloseUpChecker.active = false;
+            }
         }
         AttackWave aw = new AttackWave();
         aw.CreateWithGroup(gurad_unit_group);
