@@ -756,6 +756,10 @@ public class ConstData
                 }
 
                 StgTile target_tile_temp = STG.self.map_manager.dic_tiles[inc_temp];
+                if (target_tile_temp.effect == TILE_EFFECT.INFECTED || !target_tile_temp.reachable || target_tile_temp.strong_deco)
+                {
+                    return -1;
+                }
                 //不可建造
                 if (check_enemy && !target_tile_temp.unlocked_by_unit)
                 {
