@@ -394,9 +394,9 @@ public class LevelData_MACHINE_Rail : LevelData_StandardDefense
 
         if (logics.Count > 0)
         {
-            // This is integer division when bb_ind and GetTotalActNum are ints, so progress stays
-            // 0 until the last act and then jumps to 1. A total of 0 would throw.
-            main_mission_progress = logics[0].bb_ind  / logics[0].GetTotalActNum(false) ;
+            // Float division, so progress grows with each act. A total of 0 would give NaN or
+            // infinity.
+            main_mission_progress = (float)logics[0].bb_ind  / (float)logics[0].GetTotalActNum(false) ;
         }
         
 
