@@ -1,4 +1,5 @@
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
@@ -241,8 +242,8 @@ public class DynObParser
                     var arr = str.Substring(2).Split('^');
                     if (arr.Length == 3)
                     {
-                        float x = float.Parse(arr[1]);
-                        float y = float.Parse(arr[2]);
+                        float x = float.Parse(arr[1], CultureInfo.InvariantCulture);
+                        float y = float.Parse(arr[2], CultureInfo.InvariantCulture);
                         return new Vector2(x, y);
                     }
                     else
@@ -279,8 +280,8 @@ public class DynObParser
                 return new NULL();
             }
             // A bare token other than null must be a number; float.Parse throws otherwise. Both
-            // this and float ToString use the current culture.
-            return float.Parse(str);
+            // this and float ToString use the invariant culture.
+            return float.Parse(str, CultureInfo.InvariantCulture);
         }
     }
 
@@ -340,7 +341,7 @@ public class DynObParser
             return "\"" + (val ? "TRUE" : "FALSE") + "\"";
         }else if (obj is float)
         {
-            return ((float)obj).ToString();
+            return ((float)obj).ToString(CultureInfo.InvariantCulture);
         }else if (obj is int)
         {
             return ((int)obj).ToString();
@@ -349,7 +350,7 @@ public class DynObParser
         {
             Vector2 v = (Vector2)obj;
 
-            return "\"^V^" + v.x.ToString() + "^" + v.y.ToString() + "\"";
+            return "\"^V^" + v.x.ToString(CultureInfo.InvariantCulture) + "^" + v.y.ToString(CultureInfo.InvariantCulture) + "\"";
         }
         else if (obj is Inctor2)
         {

@@ -1,11 +1,21 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
 public class DataTests : GameTest
 {
-    [Fact]
-    public void Settings_save_as_text_reads_back_the_same()
+    [Theory]
+    [InlineData("")]
+    [InlineData("de-DE")] // a decimal comma
+    public void Settings_save_as_text_and_table_numbers_read_back_the_same(string culture)
+    {
+        var was = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo(culture);
+        try { Settings_round_trip(); } finally { CultureInfo.CurrentCulture = was; }
+    }
+
+    static void Settings_round_trip()
     {
         var s = new SaveData_Setting();
         s.music_volume = 0.25f;
@@ -30,6 +40,11 @@ public class DataTests : GameTest
         Assert.Equal(LocalizedLanguage.fr, back.language);
         Assert.Equal(2, back.layout_selected);
         Assert.Equal(KeyCode.H, back.hotkey_setting.keys[SaveData_Key.HotKeys.CAM_HERO]);
+
+        // A table cell as the data files write it (cmd.txt).
+        var po = new ParsableObject();
+        po.Parse("P(bd_time=1.5)");
+        Assert.Equal(1.5f, po.GetAsFloat("bd_time"));
     }
 
     [Fact]
