@@ -514,6 +514,11 @@ public class Effect_UNIT_HP_TO_DMG : UnitEffect {
         target.EVENT_CAUSE_DAMAGE_BEFORE += vg;
     }
 
+    public override void OnEnd() {
+        base.OnEnd();
+        target.EVENT_CAUSE_DAMAGE_BEFORE -= vg;
+    }
+
     private void vg(ref STG_Unit unit, ref float damage) {
         // Outgoing damage is scaled by the current HP fraction; at 40% HP, 100 damage becomes 40.
         damage *= target.cur_hp_percent;
@@ -983,6 +988,9 @@ public class Effect_UNIT_EATEN : UnitEffect {
         base.OnEnd();
         if(target) {
             target.ShowUnitBody();
+            if(target.unit_ai.reloader) {
+                target.unit_ai.reloader.active_by_script = true;
+            }
             if(target.fraction == Fraction.PLAYER && target != STG.self.hero_unit) {
                 target.SetAsStationed(0);
             }
