@@ -55,7 +55,7 @@ public class EffectRender_2DFX : EffectRender
                         }
                         else
                         {
-                            fx_value=float.Parse(pair.Value);
+                            fx_value=float.Parse(pair.Value, System.Globalization.CultureInfo.InvariantCulture);
                         }
                         // Keys that do not match a field on the component are ignored.
                         System.Reflection.FieldInfo filed = fx_type.GetField(pair.Key);
