@@ -15,22 +15,26 @@ public class Effect_CMD_PLAYER_UNIT_GEN_EXP : CmdEffect
     {
         base.OnEnd();
         SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START -= OnLevelStart;
+        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_DIED -= OnUnitDied;
     }
 
     private void OnLevelStart()
     {
-        // An anonymous handler is added at every level start and is never removed.
-        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_DIED += delegate (STG_Unit u)
+        // A single unit-death handler is kept registered while the effect is active.
+        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_DIED -= OnUnitDied;
+        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_DIED += OnUnitDied;
+    }
+
+    private void OnUnitDied(STG_Unit u)
+    {
+        if (u.fraction == Fraction.PLAYER)
         {
-            if (u.fraction == Fraction.PLAYER)
+            if (u == STG.self.hero_unit) return;
+            var val = 1;
+            if (STG.self.hero_unit != null)
             {
-                if (u == STG.self.hero_unit) return;
-                var val = 1;
-                if (STG.self.hero_unit != null)
-                {
-                    STG.self.hero_level_manager.InterfaceAddExp(val);
-                }
+                STG.self.hero_level_manager.InterfaceAddExp(val);
             }
-        };
+        }
     }
 }
