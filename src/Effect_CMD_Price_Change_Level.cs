@@ -28,7 +28,7 @@ public class Effect_CMD_Price_Change_Level : CmdEffect {
 
         float value = sd.main.GetAsFloat("value");
 
-        // Compounds only on a win: saved 0.5 with value 0.5 gives 1.5 × 1.5 = 2.25.
-        cmd.SetSavableValue("PRICE_CHANGE_AFTER_LEVEL", (mod_metal_change.mod_value + 1) * (1 + value));
+        // Compounds only on a win: saved 0.5 with value 0.5 gives 1.5 × 1.5 = 2.25, saved as offset 1.25.
+        cmd.SetSavableValue("PRICE_CHANGE_AFTER_LEVEL", (mod_metal_change.mod_value + 1) * (1 + value) - 1);
     }
 }
