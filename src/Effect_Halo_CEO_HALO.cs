@@ -20,7 +20,7 @@ public class Effect_Halo_CEO_HALO : Effect_UNIT_Buff_Client
         base.OnStart();
         res_when_kill = link_cmd.Get<float>("buff_level").value;
         def_down = link_cmd.Get<float>("buff_level_B").value;
-        probability = link_cmd.Get<float>("buff_level_C").value;
+        probability = link_cmd.Get<float>("buff_level_C").value / 100f;
 
         target.EVENT_Die += OnKillEnemy;
         target.unit_data.def.CreateMod(ModAction.ADD, -def_down, mods);
@@ -40,7 +40,7 @@ public class Effect_Halo_CEO_HALO : Effect_UNIT_Buff_Client
     public void OnKillEnemy(STG_Unit unit)
     {
 
-        // buff_level_C is compared as a 0 to 1 fraction against Random.value.
+        // buff_level_C is a percent, converted to a 0 to 1 fraction for Random.value.
         if (Random.value <= probability)
         {
             Item.ResType res_type = wl.Get();
