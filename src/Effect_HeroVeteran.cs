@@ -17,9 +17,9 @@ public class Effect_HeroVeteran : UnitEffect
     {
         base.Refresh();
         var cur_level = STG.self.hero_level_manager.hero_level;
-        // Refresh sets attack to 0.09 per level, unlike the 2 per level set at start; at level 5
-        // start gives 10 and refresh gives 0.45.
-        mod1.mod_value = 0.09f * cur_level;
+        // Refresh sets attack to 2 per level, matching the 2 per level set at start; at level 5
+        // start gives 10 and refresh gives 10.
+        mod1.mod_value = 2 * cur_level;
         mod1.cv.dirty = true;
         mod2.mod_value = 0.1f * cur_level;
         mod2.cv.dirty = true;
