@@ -7,11 +7,13 @@ public class Effect_STG_FIXED_METAL : Effect
     public override void OnStart()
     {
         base.OnStart();
+        SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START -= OnLevelStart;
         SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START += OnLevelStart;
     }
 
     void OnLevelStart()
     {
+        SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START -= OnLevelStart;
         StartCoroutine(proc_Start());
     }
 
