@@ -12,6 +12,7 @@ public class Effect_STG_MONSTER_METAL : Effect
 
     void OnLevelStart()
     {
+        SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START -= OnLevelStart;
         StartCoroutine(proc_Start());
     }
 
