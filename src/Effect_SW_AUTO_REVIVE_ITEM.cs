@@ -67,9 +67,12 @@ public class Effect_SW_AUTO_REVIVE_ITEM : CmdEffect
 				}
 				revived.SetAsStationed(0f);
 			}
-			// revived is used here even when it was left null above, for example a command whose
-			// main and summon data both differ from the dead unit's.
-			VEffect.CreateAtPos("BS_RETURN_UNIT", revived.transform.position, null, true, 0f);
+			// The return effect is shown only when a unit was revived; revived stays null, for
+			// example, for a command whose main and summon data both differ from the dead unit's.
+			if (revived != null)
+			{
+				VEffect.CreateAtPos("BS_RETURN_UNIT", revived.transform.position, null, true, 0f);
+			}
 			// The UI beam is cosmetic, so a failure there is only logged and the charge is still
 			// spent.
 			try
