@@ -52,14 +52,14 @@ public class Effect_S_SHIELD_ITEM : GlobalUnitEffect
     protected void OnUnitDam(ref STG_Unit arg0, ref STG_Unit unit, ref float damage)
     {
         // Damage is taken from the pool. Once it goes below zero, the overflow is worked out, the
-        // shield ends, and the hit is still zeroed at the end.
+        // shield ends, and only the overflow passes through; otherwise the hit is zeroed.
         value -= damage;
         if (value < 0)
         {
-            damage = -value;
+            damage = Mathf.Min(damage, -value);
             tobedel = true;//对该单位的钝化效果也结束了
         }
         VEffect.CreateAtUnit("U_GHPSHD_UnderATK_CASTER_SORT", unit, true);
-        damage = 0f;
+        if (value >= 0) damage = 0f;
     }
 }
