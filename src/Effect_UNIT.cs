@@ -944,6 +944,12 @@ public class Effect_UNIT_REFUND : UnitEffect
         target.EVENT_Die += OnDie;
     }
 
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        target.EVENT_Die -= OnDie;
+    }
+
     public void OnDie(STG_Unit unit)
     {
         float value = sd.main.GetAsFloat("value", 0f);
@@ -960,8 +966,8 @@ public class Effect_UNIT_REFUND : UnitEffect
             STG.self.GetFloatText().Show(ConstData.ToStrColor(r), target.GetBodyCenter() + UnityEngine.Random.insideUnitCircle * 0.5f, 0.8f);
         }
 
-        // This calls only the base cleanup, which clears mods. The die handler is never
-        // unsubscribed.
+        // This calls only the base cleanup, which clears mods. The die handler is
+        // unsubscribed in OnEnd.
         base.OnEnd();
     }
 }
