@@ -34,8 +34,8 @@ public class Effect_UNIT_ArchitectDelegate : UnitEffect, IBuildingDelegate
             sd_unit = sd_;
         }
         callback = callback_;
-        // Reads cmd without a null check, so cmd must be given here.
-        bd_bw = cmd.bd_bw.value;
+        // The builder bandwidth comes from the command, or is 0 without one.
+        bd_bw = cmd != null ? cmd.bd_bw.value : 0f;
 
         STG.self.building_units.Add(this);
         //占领当前格子
