@@ -28,9 +28,12 @@ public class Effect_UNIT_BE_PARASITE : Effect_UNIT_CONTROLLED
     public override void OnEnd()
     {
         base.OnEnd();
-        source?.ShowUnitBody();
+        if (source)
+        {
+            source.ShowUnitBody();
+        }
         target.EVENT_Die -= OnTargetDie;
-        if (source.unit_ai.reloader)
+        if (source && source.unit_ai.reloader)
         {
             source.unit_ai.reloader.active_by_script = true;
             source.unit_ai.Interupt();
