@@ -11,7 +11,7 @@ public class Effect_UNIT_BuildingBuff : UnitEffect {
     {
         base.OnStart();
         damage_reduce = 0.75f;
-        mod = target.unit_data.hurt_dam_mul.CreateMod(ModAction.MUL, 1, mods);
+        mod = target.unit_data.hurt_dam_mul.CreateMod(ModAction.MUL, -damage_reduce, mods);
     }
 
 
