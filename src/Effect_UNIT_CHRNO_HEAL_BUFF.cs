@@ -42,6 +42,6 @@ public class Effect_UNIT_CHRNO_HEAL_BUFF : UnitEffect
             heal_percent = link_cmd.Get<float>("buff_level").value;
         }
         // Lowering reduced_hp is a heal, since hp is tracked as damage taken.
-        target.reduced_hp -= target.unit_data.max_hp.value * heal_percent;
+        target.reduced_hp = Mathf.Max(0f, target.reduced_hp - target.unit_data.max_hp.value * heal_percent);
     }
 }
