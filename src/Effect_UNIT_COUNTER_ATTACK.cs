@@ -27,6 +27,7 @@ public class Effect_UNIT_COUNTER_ATTACK : UnitEffect
         base.OnEnd();
         target.EVENT_ATTACK -= OnAttackStart;
         target.EVENT_ATK_END -= OnAttackEnd;
+        target.EVENT_Hurt -= OnHurt;
         this.veffect?.End();
     }
 
