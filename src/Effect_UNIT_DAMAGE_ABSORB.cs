@@ -31,6 +31,10 @@ public class Effect_UNIT_DAMAGE_ABSORB : UnitEffect
         target.EVENT_ATTACK -= OnAttackStart;
         target.EVENT_ATK_END -= OnAttackEnd;
         target.EVENT_HURT_BEFORE -= OnHurt;
+        if (atk_mod.active)
+        {
+            target.move?.EnableMove();
+        }
         atk_mod.cv.RemoveMod(atk_mod);
         veff?.End();
     }
