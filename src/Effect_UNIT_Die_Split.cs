@@ -46,7 +46,7 @@ public class Effect_UNIT_Die_Split : UnitEffect
         for (int i = 0; i < num; i++)
         {
             Vector3 pos = unit.transform.position + (Vector3)Random.insideUnitCircle.normalized * 0.5f;
-            STG_Unit spawn = STG_Unit.CreateUnitWithCMD(target.cmd, Fraction.PLAYER, pos);
+            STG_Unit spawn = STG_Unit.CreateUnitWithCMD(target.cmd, target.fraction, pos);
             if (time > -1)
             {
                 spawn.max_life_time = time;
@@ -63,7 +63,7 @@ public class Effect_UNIT_Die_Split : UnitEffect
             {
                 spawn.SetAsStationed();
             }
-            else
+            else if (target.fraction == Fraction.PLAYER)
                 STG.self.command.RegUnit(spawn);
         }
     }
