@@ -46,6 +46,11 @@ public class Effect_UNIT_FOG_SOURCE : UnitEffect
     public override void OnEnd()
     {
         base.OnEnd();
+        if (mod!=null)
+        {
+            mod.cv.RemoveMod(mod);
+            mod=null;
+        }
         var em=ps.emission;
         em.rateOverTime=0;
         var ma=ps.main;
