@@ -35,6 +35,7 @@ public class Effect_UNIT_HP_BIND : UnitEffect
     public void OnSourceBeDam(ref STG_Unit arg0, ref STG_Unit self, ref float damage)
     {
         target.reduced_hp += damage;
+        damage = 0;
         // The kill has to be raised here because the damage was written straight to reduced_hp,
         // bypassing the normal damage path.
         if (target.cur_hp <= 0)
