@@ -4,6 +4,7 @@ public class Effect_UNIT_Prepare_Ground_To_Target : UnitEffect
 {
     SuperMod targetable_mod;
     Vector3 target_pos;
+    bool moving;
     public override void OnStart()
     {
         base.OnStart();
@@ -18,6 +19,7 @@ public class Effect_UNIT_Prepare_Ground_To_Target : UnitEffect
     {
         targetable_mod = target.unit_data.targetable.CreateMod(ModAction.SET, false);
         target.no_collider = true;
+        moving = true;
         target_pos = target.unit_ai.reloader.trigger_target_pos;
     }
 
@@ -26,6 +28,7 @@ public class Effect_UNIT_Prepare_Ground_To_Target : UnitEffect
         // EndMove expects StartMove to have run first; otherwise targetable_mod is null.
         targetable_mod.cv.RemoveMod(targetable_mod);
         target.no_collider = false;
+        moving = false;
         target.move.WarpTo(target_pos);
     }
     public override void OnEnd()
@@ -34,6 +37,12 @@ public class Effect_UNIT_Prepare_Ground_To_Target : UnitEffect
         target.EVENT_ATTACK -= StartMove;
         target.EVENT_TRIGGER -= EndMove;
         target.EVENT_CAUSE_DAMAGE_BEFORE -= OnDam;
+        if (moving)
+        {
+            targetable_mod.cv.RemoveMod(targetable_mod);
+            target.no_collider = false;
+            moving = false;
+        }
     }
 
     public void OnDam(ref STG_Unit u, ref float damage)
