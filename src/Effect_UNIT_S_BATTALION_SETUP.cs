@@ -32,12 +32,11 @@ public class Effect_UNIT_S_BATTALION_SETUP : UnitEffect
         target.unit_data.atk.CreateMod(ModAction.ADD, atk_up, mods);
         target.unit_data.def.CreateMod(ModAction.ADD, def_up, mods);
 
-        // The move calls before use move with ?. but SetCollider does not, so a unit without move
-        // throws here.
+        // The move calls use move with ?. so a unit without move skips them.
         target.ClearStationed(); //之前的station结束，释放出来
         target.move?.Stop();
         target.move?.DisableMove();
-        target.move.SetCollider(false);
+        target.move?.SetCollider(false);
 
         //自身增益，生效后从出击队伍中移除，但是不会加到备战队伍 
         STG.self.command.UnRegUnit(target);
@@ -80,7 +79,7 @@ public class Effect_UNIT_S_BATTALION_SETUP : UnitEffect
         if (!target.dead)
         {
             target.SetAsStationed();
-            target.move.SetCollider(true);
+            target.move?.SetCollider(true);
         }
 
         if (target == STG.self.hero_unit)
@@ -107,8 +106,8 @@ public class Effect_UNIT_S_BATTALION_SETUP : UnitEffect
 
         // Gives exp once a second, but only after the unit has been out of battle longer than the
         // requirement.
-        sec_timer -= STG.game_delta_time;
-        if(sec_timer < 0 && target.non_battle_timer > no_battle_time_req)
+        sec_timer = Mathf.Max(sec_timer - STG.game_delta_time, 0f);
+        if(sec_timer <= 0 && target.non_battle_timer > no_battle_time_req)
         {
             eff_veteran.AddExp(exp_add);
             sec_timer += 1;
