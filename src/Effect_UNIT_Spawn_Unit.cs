@@ -20,7 +20,7 @@ public class Effect_UNIT_Maintain_Unit : Effect_UNIT_Smn_Unit_Base
         if (target.cmd == null)
         {
             // Units without a cmd cannot spawn maintained units, so the effect ends at once.
-            OnEnd();
+            tobedel = true;
             return;
         }
         timer = 0;
