@@ -10,6 +10,7 @@ public class Effect_UNIT_Undead : UnitEffect
 
     public override void OnEnd()
     {
+        target.EVENT_HURT_BEFORE -= OnUnitHurt;
         base.OnEnd();
     }
 
