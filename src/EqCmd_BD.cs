@@ -133,8 +133,6 @@ public class EqCmd_BD : EqCmd {
 
 	public override void DoCastCMD( Vector2 wpos )
 	{
-		base.DoCastCMD( wpos );
-
 		Inctor2 logic_pos;
 		if ( this.unit_main.sd.bd_size == 2 ) {
 			logic_pos = STG.toGrid( wpos - new Vector2(0.5f,0.5f) );
@@ -143,11 +141,15 @@ public class EqCmd_BD : EqCmd {
 		}
 
 		if ( !multi_building_first ) {
-			// Value assumes a nearby buildable slot always exists.
-			logic_pos = ConstData.GetNearbyBuildableSlot(this.unit_main.sd.bd_size,logic_pos).Value;
+			// A batch entry with no nearby buildable slot is skipped.
+			var slot = ConstData.GetNearbyBuildableSlot(this.unit_main.sd.bd_size,logic_pos);
+			if ( slot == null ) return;
+			logic_pos = slot.Value;
 		} else {
 			multi_building_first = false;
 		}
+
+		base.DoCastCMD( wpos );
 
 		SingletonCMN<SFX>.self.Play( SFX.lib.ac_menu_click, SoundChannel.UI_HIGH );
 		{
@@ -168,7 +170,6 @@ public class EqCmd_BD : EqCmd {
 				// For size 2 the effect is centred between the four tiles: offset (0.5,0.5).
 				STG.self.DoUnitCreateFX( STG.toWP(logic_pos) + Vector2.one/2f * (this.unit_main.sd.bd_size - 1),
 					(Vector2 drop_wpos) => {
-						this.pending_unit_num--;
 						if ( this.unit_main.sd.bd_train_time <= 0 ) {
 							STG_Unit u = STG_Unit.CreateUnitWithCMD(this,Fraction.PLAYER,drop_wpos);
 
