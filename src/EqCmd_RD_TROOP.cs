@@ -48,10 +48,15 @@ public class EqCmd_RD_TROOP : EqCmd_TROOP
 		// null.
 		var res_cmd = wres.Get() as EqCmd_TROOP;
 
-		res_cmd.Enable(false);
+		// With no troop to copy yet there is nothing to drop.
+		if ( res_cmd == null && this.unit_main == null ) return;
 
-		this.unit_main = res_cmd.unit_main;
-		this.weapon_main = res_cmd.weapon_main;
+		if ( res_cmd != null ) {
+			res_cmd.Enable(false);
+
+			this.unit_main = res_cmd.unit_main;
+			this.weapon_main = res_cmd.weapon_main;
+		}
 
 		
 		base.CreateUnitFromEquip_DropPod( wpos, station, callback );
