@@ -187,8 +187,7 @@ public class EqCmd_TROOP : EqCmd
 	}
 
 	/// <summary>
-	/// Unlike the drop pod, the unit exists immediately, so pending_unit_num is incremented here
-	/// with no matching decrement.
+	/// Unlike the drop pod, the unit exists immediately, so pending_unit_num is not counted.
 	/// </summary>
 	public virtual void CreateUnitFromEquip_WalkOut( Vector3 wpos, bool station, System.Action<STG_Unit> callback = null ) 
 	{
@@ -202,8 +201,6 @@ public class EqCmd_TROOP : EqCmd
 			}
 		}
 		
-		this.pending_unit_num++;
-
 		var u = STG_Unit.CreateUnitWithCMD( this, Fraction.PLAYER, drop_pos );
 		
 		//设置单位型号
