@@ -58,7 +58,7 @@ public class EvenSpacedPointGen
             points_old.Add(UnityEngine.Random.insideUnitCircle * range);
         }
 
-        // Avoid positions sit past points.Count, where UpdatePoints neither copies nor reads them.
+        // Avoid positions sit past points.Count, where UpdatePoints reads them but never copies over them.
         points_old.AddRange(avoids);
 
         for (int i = 0; i < iterate_num; i++)
@@ -80,7 +80,7 @@ public class EvenSpacedPointGen
         for (int i = 0; i < points.Count; i++)
         {
             var sum = Vector2.zero;
-            for (int j = 0; j < points.Count; j++)
+            for (int j = 0; j < points_old.Count; j++)
             {
                 if (i != j)
                 {
