@@ -276,7 +276,7 @@ public class HexagonalLayoutGroup : LayoutGroup
 					{
 						// Mirrors the column for a right-side start. Staggered lines sit half a
 						// cell over, so one more cell is taken off them to stay inside the grid.
-						xyPos = cellCountX - 1 - xyPos-(bevelOut ? yxPos % 2 : (yxPos+1)%2);
+						xyPos = cellCountX - 1 - xyPos - yxPos % 2;
 					}
 					// Odd lines are pushed half a cell along the main axis, which is what makes
 					// the honeycomb.
@@ -286,7 +286,7 @@ public class HexagonalLayoutGroup : LayoutGroup
 				case Axis.Vertical:
 					if (startCornerY == 1)
 					{
-						yxPos = cellCountY - 1 - yxPos-(bevelOut ? xyPos % 2 : (xyPos+1)%2);
+						yxPos = cellCountY - 1 - yxPos - xyPos % 2;
 					}
 					SetChildAlongAxis(rectChildren[i], 0, startOffset.x + cell_x_size_with_spacing * xyPos, cellSize[0]);
 					SetChildAlongAxis(rectChildren[i], 1, startOffset.y + ((xyPos % 2) * 0.5f + yxPos) * cell_y_size_with_spacing, cellSize[1]);
