@@ -144,6 +144,7 @@ public class ISLED_ToolList : MonoBehaviour
                     }
                 }
             }
+            lastcate = tl.cata;
             GameObject go = GameObject.Instantiate(tp_tool, transform);
             go.SetActive(true);
             ISL_ToolButton btn = go.GetComponent<ISL_ToolButton>();
