@@ -574,10 +574,13 @@ public class BB_AttackWP_CORE_NUKE : LevelBehaviour
             }
 
             // Chooses among living cores that have weapon data.
-            this.attack_source_node = tmp_node[Random.Range(0, tmp_node.Count)];
+            if (tmp_node.Count > 0)
+            {
+                this.attack_source_node = tmp_node[Random.Range(0, tmp_node.Count)];
+            }
         }
 
-        if(this.attack_source_node == null || this.attack_source_node.core_unit.dead)
+        if(this.attack_source_node == null || this.attack_source_node.core_unit == null || this.attack_source_node.core_unit.dead)
         {
             this.End();
         }
