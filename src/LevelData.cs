@@ -229,11 +229,11 @@ public class LevelData : CoroutineObject, ISaveData
         // decided.
         LoadMap(map_name);
         this.map_flip = conf.map_flip;
-        // Map flip is stored before the "flip" check, and the check writes NONE into conf, not
-        // into map_flip, so a RANDOM value set here is still rolled below.
+        // Map flip is stored before the "flip" check, and the check overrides it with NONE;
+        // otherwise a RANDOM value set here is rolled below.
         if(sd_level.po_class.GetAsBool("flip", true) == false)
         {
-            conf.map_flip = MapFlipStrategy.NONE;
+            map_flip = MapFlipStrategy.NONE;
         }else
         if (map_flip == MapFlipStrategy.RANDOM)
         {
@@ -1112,12 +1112,12 @@ public class LevelData : CoroutineObject, ISaveData
         }
 
         Dictionary<string, List<string>> tempNodePath = new Dictionary<string, List<string>>();
-        foreach (var pair in dic_pos_node)
+        foreach (var pair in dic_id_node)
         {
             if (!string.IsNullOrEmpty(pair.Value.node_id))
             {
-                // Only nodes in dic_pos_node get successor lists, so a node dropped there for
-                // sharing a grid cell is missing as a key when the walk reaches it.
+                // Every indexed node gets a successor list, including nodes that share a grid
+                // cell with another node.
                 tempNodePath.Add(pair.Value.node_id, GetRamdomNextNode(pair.Value));
             }
         }
