@@ -44,6 +44,7 @@ public class LevelData_BUG_Brain : LevelData_StandardAssault {
         {
             switch (i)
             {
+                case 0: break;
                 case 1: bomb_nodes[i].enemy_force_mul = 1.25f;break;
                 case 2: bomb_nodes[i].enemy_force_mul = 1.5f;break;
                 default: bomb_nodes[i].enemy_force_mul = 2f; break;
