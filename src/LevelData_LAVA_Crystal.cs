@@ -68,9 +68,9 @@ public class LevelData_LAVA_Crystal : LevelData_StandardAssaultWave
         base.UpdateSPUI();
 
         bar_crystal.SetState(whole_target_node - target_nodes.Count, whole_target_node);
-        // Progress is the remaining fraction, e.g. 2 of 5 left gives 0.4; zero targets would
+        // Progress is the cleared fraction, e.g. 2 of 5 left gives 0.6; zero targets would
         // divide by zero.
-        main_mission_progress = (float)target_nodes.Count/(float)whole_target_node;
+        main_mission_progress = (float)(whole_target_node - target_nodes.Count)/(float)whole_target_node;
     }
     #endregion
 

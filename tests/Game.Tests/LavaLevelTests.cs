@@ -50,7 +50,7 @@ public class LavaLevelTests : GameTest
         Kill(crystals[0].core_unit);
         Engine.Run(90);
         Assert.Equal(new[] { 1, 0, 0 }, bar.list_msp.Take(3).Select(m => m.ind));
-        Assert.Equal(2f / 3, Level.main_mission_progress, 3);
+        Assert.Equal(1f / 3, Level.main_mission_progress, 3);
         Kill(crystals[1].core_unit);
         Engine.Run(90);
         Assert.Equal(GameState.START, STG.self.game_state); // one left
