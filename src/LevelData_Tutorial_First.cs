@@ -483,9 +483,9 @@ public class LevelData_Tutorial_First : LevelData_Tutorial_Base
 		STG.self.cam.LookAt(original_cam_pos, 0.5f, null);
 		STG.self.ui.boss_text.SetMainMSNText(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("TUT_1", "text_kill_enemy", true), null);
 		yield return 0.3f;
-		// Tops up both hero skills before the boss fight. This assumes hero_skill_1 was set in the
-		// HERO_SKILL stage.
-		if (this.hero_skill_1.charger.charges < 1f)
+		// Tops up both hero skills before the boss fight. hero_skill_1 stays null if the hero
+		// has no grenade command.
+		if (this.hero_skill_1 != null && this.hero_skill_1.charger.charges < 1f)
 		{
 			this.hero_skill_1.charger.AddCharge(false);
 		}
