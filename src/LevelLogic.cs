@@ -38,7 +38,7 @@ public class LevelLogic
             this.StartBehaviour(this.sd_level_action.actions[this.bb_ind]); //start first behaviour
             
         }
-        // Subscribed here but never removed in this class, so the handler outlives OnLevelEnd.
+        // Subscribed here and removed again in OnLevelEnd.
         SingletonCMN<GlobalEvent>.self.EVENT_NODE_CLEARED += this.OnNodeEnd;
     }
 
@@ -86,6 +86,7 @@ public class LevelLogic
 
     public void OnLevelEnd()
     {
+        SingletonCMN<GlobalEvent>.self.EVENT_NODE_CLEARED -= this.OnNodeEnd;
         foreach (var item in this.list_effects)
         {
             item.host.RemoveEffect(item);
