@@ -60,12 +60,13 @@ public class MOVE_SURROUND_POS : MOVE_FLOAT {
     }
 
     public virtual void SetSurroundPos(Vector3 surroundPos) {
-        surround_pos = surroundPos;
+        surroundPos = (Vector2)surroundPos;
         // Removes the unit from the old point's list before adding it to the new one. Contains
         // stops duplicates.
-        if (dic_surround_pos.ContainsKey(last_surround_pos)) {
-            dic_surround_pos[last_surround_pos].Remove(self_unit);
+        if (dic_surround_pos.ContainsKey(surround_pos)) {
+            dic_surround_pos[surround_pos].Remove(self_unit);
         }
+        surround_pos = surroundPos;
         if (!dic_surround_pos.ContainsKey(surroundPos)) {
             List<STG_Unit> list = new List<STG_Unit>();
             dic_surround_pos.Add(surroundPos, list);
@@ -101,7 +102,7 @@ public class MOVE_SURROUND_POS : MOVE_FLOAT {
         if (!active)
             return;
 
-        if (ignore_target || self_unit.unit_ai.battle_target == null) {
+        if (ignore_target || self_unit.unit_ai == null || self_unit.unit_ai.battle_target == null) {
             // last_surround_pos only follows a new point after wait_follow_time, 1.5 seconds, of
             // the two being different.
             if (last_surround_pos == surround_pos) {
