@@ -62,7 +62,7 @@ public class MOVE_TRAIN : Unit_Move {
         if (node_idx == path.Count - 1) {
             //number end
             direction = path[node_idx] - path[node_idx - 1];
-            pos = Vector2.Lerp(path[node_idx - 1], path[node_idx], length - GetDelayLength() / length);
+            pos = Vector2.Lerp(path[node_idx - 1], path[node_idx], (length - GetDelayLength()) / length);
         } else {
             //numer start
             direction = path[node_idx + 1] - path[node_idx];
