@@ -27,7 +27,7 @@ public class MapDesign
 	public Dictionary<string, BluePrintObsData> dic_obs = new Dictionary<string, BluePrintObsData>();// 坐标依赖 (用于重打包处理)   
 
 	/// <summary>
-	/// Groups and dic_color_terrain are not cleared here.
+	/// dic_color_terrain is not cleared here.
 	/// </summary>
 	public void Reset()
     {
@@ -36,6 +36,7 @@ public class MapDesign
         points.Clear();
         dic_pp.Clear();
         units.Clear();
+        groups.Clear();
         dic_obs.Clear();
         empty_tile_name = "VOID";
     }
