@@ -711,6 +711,8 @@ public class MapEd : MonoBehaviour
 
         RefreshTerrain();
 
+        cur_colorMask = null;
+        SwitchColorLayer(TexType.GROUND);
         ReloadLevelVisual(cur_mapDesign.default_visual);
     }
 
@@ -1266,7 +1268,7 @@ public class MapEd : MonoBehaviour
             // otherwise.
             foreach (ISLED_Obj_Point iobj in self.selected_obj)
             {
-                if (iobj.mapdesign_point != null)
+                if (iobj == go && iobj.mapdesign_point != null)
                     self.LinkNewPointToSelect(iobj.mapdesign_point);
             }
         }
