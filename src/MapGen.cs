@@ -284,10 +284,13 @@ public class MapGen
 					if (dir1.magnitude > dir2.magnitude)
 					{
 						DeLinkNode(node, node.next_pos[i]);
+						--i;
+						break;
 					}
 					else
 					{
 						DeLinkNode(node, node.next_pos[j]);
+						--j;
 					}
 				}
 
@@ -311,6 +314,10 @@ public class MapGen
 			//优先选择不可能连接奖励节点的节点长出奖励节点
 			open_nodes.Sort((a, b) =>
 			{
+				if (a == b)
+				{
+					return 0;
+				}
 				if (a.type == MapEdPointType.X_REWARD)
 				{
 					return 1;
@@ -368,6 +375,10 @@ public class MapGen
 			{
 				open_nodes[0].next_pos.Sort((a, b) =>
 				{
+					if (a == b)
+					{
+						return 0;
+					}
 					if (a.next_pos.Count == b.next_pos.Count)
 					{
 						var d1 = Vector2.Distance(open_nodes[0].pos, a.pos);
@@ -417,6 +428,10 @@ public class MapGen
 			{
 				node.next_pos.Sort((a, b) =>
 				{
+					if (a == b)
+					{
+						return 0;
+					}
 					if (a.next_pos.Count == b.next_pos.Count)
 					{
 						var d1 = Vector2.Distance(node.pos, a.pos);
@@ -1076,23 +1091,22 @@ public class MapGen
 						continue;
 					}
                     
-					target = node2;
 					var eq = true;
 					foreach (var s in list_path)
 					{
 						// A candidate is rejected when some path already reaches it with a score
 						// more than 5 better, which stops two paths from growing toward the same
 						// node.
-						if (s.GetClosetScore(target) > score+5)
+						if (s.GetClosetScore(node2) > score+5)
 						{
 							eq = false;
 							break;
 						}
 					}
 					if(!eq){
-						target = null;
 						continue;
 					}
+					target = node2;
 					max_score = score;
 				}
 
