@@ -68,7 +68,7 @@ public class MonsterGenAdvanced
             SD_UNIT rand_unit = SDB_UNIT.dic[pool[UnityEngine.Random.Range(0, pool.Count)].name];
             if(ConstData.CanBuildCallback(bd_pos, rand_unit.bd_size + 2, false, false, false) != -1)
             {
-                STG.self.BuildBD(rand_unit.name, bd_pos, Fraction.MONSTER);
+                generated_list.Add(STG.self.BuildBD(rand_unit.name, bd_pos, Fraction.MONSTER));
                 num--;
             }
             bd_pos_list.RemoveAt(pick_ind);
@@ -84,9 +84,12 @@ public class MonsterGenAdvanced
         {
             Inctor2 bd_pos = STG.toGrid(wpos);
             List<Inctor2> bd_pos_list = STG.self.map_manager.BreathSimple(bd_pos, 5, 1);
-            int ind = UnityEngine.Random.Range(0, bd_pos_list.Count);
-            bd_pos = bd_pos_list[ind];
-            bd_pos_list.RemoveAt(ind);
+            if (bd_pos_list.Count > 0)
+            {
+                int ind = UnityEngine.Random.Range(0, bd_pos_list.Count);
+                bd_pos = bd_pos_list[ind];
+                bd_pos_list.RemoveAt(ind);
+            }
             new_unit = STG.self.BuildBD(u.name, bd_pos, Fraction.MONSTER);
         }
         else
