@@ -14,6 +14,11 @@ public class NavMeshTool : MonoBehaviour
     /// </summary>
     public void BuildNavMeshTiles()
     {
+        foreach (var old in dic_tile.Values)
+        {
+            old.SetActive(false);
+            Destroy(old);
+        }
         dic_tile.Clear();
         foreach (var t in STG.self.map_manager.dic_tiles.Values)
         {
