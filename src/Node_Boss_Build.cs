@@ -85,7 +85,7 @@ public class Node_Boss_Build : Node_BossBase
                 {
                     // Spawns on a ring about 3.5 from the node, jittered by up to 1, then the
                     // units gather within 2 of it.
-                    STG.self.DoUnitCreateFX(pos + UnityEngine.Random.insideUnitCircle.normalized * 3.5f + UnityEngine.Random.insideUnitCircle,
+                    STG.self.DoUnitCreateFX(STG.toWP(pos + UnityEngine.Random.insideUnitCircle.normalized * 3.5f + UnityEngine.Random.insideUnitCircle),
                         (Vector2 wpos) =>
                         {
                             STG_Unit new_unit = MonsterGenAdvanced.CreateUnit(wpos, gen_unit);
