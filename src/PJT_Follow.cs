@@ -66,6 +66,7 @@ public class PJT_Follow : PJTBase
 
     public override void SetAsPO(ParsableObject parseObj)
     {
+        base.SetAsPO(parseObj);
         to_ground = parseObj.GetAsBool("to_ground", false);
         ARC_HEIGHT_PERCENT = parseObj.GetAsFloat("arc", 0);
         // Flags come from key presence alone.
