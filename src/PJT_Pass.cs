@@ -59,6 +59,7 @@ public class PJT_Pass : PJTBase
 
     public override void SetAsPO(ParsableObject parseObj)
     {
+        base.SetAsPO(parseObj);
         to_ground      = parseObj.GetAsBool("to_ground", false);
         // Absent keys default to 1.
         ARC_HEIGHT_FIXED    = parseObj.GetAsFloat("height", 1);
