@@ -101,7 +101,7 @@ public class ParsableObject
     {
         if (dic_values.ContainsKey(key_name))
         {
-            return float.Parse(dic_values[key_name]);
+            return float.Parse(dic_values[key_name], System.Globalization.CultureInfo.InvariantCulture);
         }
         return default_value;
     }
@@ -173,11 +173,11 @@ public class ParsableObject
     {
         if (dic_values.ContainsKey(key_name))
         {
-            return float.Parse(dic_values[key_name]);
+            return float.Parse(dic_values[key_name], System.Globalization.CultureInfo.InvariantCulture);
         }
         if(dic_values.ContainsKey(key_name2))
         {
-            return float.Parse(dic_values[key_name2]);
+            return float.Parse(dic_values[key_name2], System.Globalization.CultureInfo.InvariantCulture);
         }
         return default_value;
     }
@@ -228,7 +228,7 @@ public class ParsableObject
     {
         if (object_value == null || object_value == "") return default_value;
         float v = default_value;
-        if (float.TryParse(object_value, out v))
+        if (float.TryParse(object_value, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out v))
         {
             return v;
         }
