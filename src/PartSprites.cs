@@ -27,8 +27,8 @@ public class PartSp
     public void UpdateParticle()
     {
         // Texture sheet frame is chosen from remaining lifetime over a start lifetime of 1; the
-        // 0.5 puts it mid-slot. E.g. frame 2 of 4 sprites gives 10*2.5/4 = 6.25.
-        particle.remainingLifetime = 10 * (frame + 0.5f) / sys.ps.textureSheetAnimation.spriteCount;
+        // 0.5 puts it mid-slot. E.g. frame 2 of 4 sprites gives 1-2.5/4 = 0.375.
+        particle.remainingLifetime = 1f - (frame + 0.5f) / sys.ps.textureSheetAnimation.spriteCount;
         particle.startColor = c;
         particle.position = pos;
         particle.rotation = rot;
@@ -113,6 +113,10 @@ public class PartSprites : MonoBehaviour
             }
             // Replaces every live particle, so the particle count always equals fragParts.Count.
             ps.SetParticles(temp.ToArray(), temp.Count);
+        }
+        else
+        {
+            ps.Clear();
         }
     }
 }
