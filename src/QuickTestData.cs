@@ -179,7 +179,7 @@ public class QuickTestData
         //CP 
         if (string.IsNullOrEmpty(level_name))
         {
-            level_data = cpscript.cp_logic.levels[level_completed];
+            level_data = cpscript.cp_logic.levels[Math.Min(level_completed, cpscript.cp_logic.levels.Count - 1)];
         }
         else
         {
