@@ -71,14 +71,14 @@ namespace RTSTools
             // Divides by segment, while the direction overload divides by segment-1.
             float item_angle = angle / segment;
 
-            Vector3 D = center + eDir;
+            Vector3 D = center + sDir;
 
-            for (int i = 0; i < segment; i++)
+            for (int i = 0; i <= segment; i++)
             {
                 float Angle = (item_angle * i - start_angle - angle / 2) * Mathf.Deg2Rad;
                 Vector3 arc = new Vector3(Mathf.Sin(Angle) * radius, Mathf.Cos(Angle) * radius, 0f);
-                Gizmos.DrawLine(D, D + arc);
-                D += arc;
+                Gizmos.DrawLine(D, center + arc);
+                D = center + arc;
             }
         }
 
