@@ -535,13 +535,13 @@ public class RockOption : TerrainOptionBase
             {
                 for (int j=1; j<b; j++)
                 {
-                    if (HasGap(terrain, pp))
+                    if (HasGap(terrain, pos + new Inctor2(i, j)))
                     {
                         Sprite sp = GetAutoFillSP(AutoFillType.BIG);
                         Vector3 posss = vvv + new Vector3(i + 0.5f, j - 0.5f) + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
 
                         posss.z = posss.y * 0.01f - 1;
-                        RegToSPM(terrain, spm, sp, pos + new Inctor2(i, 0), posss);
+                        RegToSPM(terrain, spm, sp, pos + new Inctor2(i, j), posss);
                     }
                 }
             }
