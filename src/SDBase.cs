@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Per-table statics: each T has its own dictionary and validation lists, shared across all rows.
@@ -186,7 +187,7 @@ public class SDBase
 
     protected void Fill(string str_field, out float field)
     {
-        float.TryParse(str_field, out field);
+        float.TryParse(str_field, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out field);
     }
 
     protected void Fill(string str_field, out float[] field)
@@ -198,7 +199,7 @@ public class SDBase
         foreach (var s in ss)
         {
             float f = 0;
-            float.TryParse(s, out f);
+            float.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f);
             floats.Add(f);
         }
 
