@@ -20,11 +20,11 @@ public static class SDValidateHelper
         foreach (var pair in validate_dic)
         {
             var f = t.GetField(pair.Value);
-            // The missing field is only logged, and the loop goes on to hand null to
-            // ValidateItems, which will then fail on field.GetValue.
+            // The missing field is logged and its rule is skipped.
             if (f == null)
             {
                 UnityEngine.Debug.LogErrorFormat("获取字段{0}失败，请检查字段名是否一致", pair.Value);
+                continue;
             }
             // All list attributes use '|' as separator; empty pieces are dropped, so an absent
             // attribute gives an empty array, which the checks treat as "no filter" or "no key".
@@ -88,9 +88,9 @@ public static class SDValidateHelper
                         if (t2 == null)
                         {
                             UnityEngine.Debug.LogError("校验格式错误，请检查 " + t.Name + " REF " + sd_name);
+                            break;
                         }
-                        // Runs even after the error above, so a bad sd name still ends in a null
-                        // dereference here.
+                        // Only reached when the sd type was found.
                         t2 = t2.BaseType;
                         var check_has_func = t2.GetMethod("Has");
                         MethodInfo check_has_func_2 = null;
@@ -278,12 +278,21 @@ public static class SDValidateHelper
                     {
                         var sd_name = "SD_" + pair.Key.GetAsString("sd", "");
                         var ror_cate = pair.Key.GetAsString("cate", "");
-                        // Unlike REF, this lookup is case-sensitive, and a null type fails inside
-                        // HasRef and in the log message.
+                        // Unlike REF, this lookup is case-sensitive; an unknown sd name is logged
+                        // and the rule is skipped.
                         var ror_type = Type.GetType(sd_name);
+                        if (ror_type == null)
+                        {
+                            UnityEngine.Debug.LogError("校验格式错误，请检查 " + t.Name + " REF_OR_RES " + sd_name);
+                            break;
+                        }
                         ValidateItems<T>(f, value =>
                         {
-                            // No null check here, so a null cell throws instead of being reported.
+                            // A null cell passes only when empty values are allowed.
+                            if (value == null)
+                            {
+                                return allow_empty;
+                            }
                             var name = value.ToString();
                             if (HasRef(ror_type, name, true, false) || HasRes(name, ror_cate, true, false))
                             {
@@ -301,6 +310,10 @@ public static class SDValidateHelper
                     {
                         ValidateItems<T>(f, value =>
                         {
+                            if (value == null)
+                            {
+                                return allow_empty;
+                            }
                             var name = value.ToString();
                             // "RD" is accepted without a map lookup.
                             if(name == "RD")
