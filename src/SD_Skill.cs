@@ -42,7 +42,7 @@ public class SD_Skill : SDBase<SD_Skill>
     /// </summary>
     public Skill GetSkillObject()
     {
-        if (main.name == "")
+        if (main == null || main.name == "")
         {
             Debug.LogError("Trying to GetSkillObject with empty name");
             return null;
