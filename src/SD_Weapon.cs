@@ -103,6 +103,7 @@ public class SD_Weapon : SDBase<SD_Weapon>
         else
         {
 			Debug.Log("SD_WEAPON parse action fail with NAME=" + parseObj.name);
+			ret = new WeaponAction();
         }
 
         ret.sd = this;
