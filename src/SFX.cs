@@ -147,6 +147,7 @@ public class SFX : SingletonCMN<SFX>
 		if (player.ass_bgm.clip == ac.clip){
 			return ;
 		}
+		DOTween.Kill(player);
 		player.volume_bgm = 1;
 		player.ass_bgm.clip = ac.clip;
 		player.ass_bgm.Play();
@@ -213,7 +214,7 @@ public class SoundFX : MonoBehaviour
 	/// Tweens the music multiplier only, so a later PlayBGM with a new clip resets it to 1.
 	/// </summary>
 	public void FadeVolume_BGM(float target , float time){
-		DOTween.To(()=>{return volume_bgm;}, (v)=>{volume_bgm = v;}, target, time);
+		DOTween.To(()=>{return volume_bgm;}, (v)=>{volume_bgm = v;}, target, time).SetTarget(this);
 	}
 }
 

@@ -49,6 +49,7 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { if (t != null) t.easeType = ease; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { if (t != null && !t.started) t.delay = delay; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.started) t.isRelative = isRelative; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { return t == null ? t : Plugins.Target(t, target); }
     }
 
     public static class TweenExtensions
