@@ -4,6 +4,7 @@ public class SK_CAPA_TO_ENG : Skill
 {
     float eng;
     string vfx;
+    bool unit_died_hooked;
     public override void OnLevelStart()
     {
         base.OnLevelStart();
@@ -11,8 +12,10 @@ public class SK_CAPA_TO_ENG : Skill
         eng = cmd.sd.main.GetAsFloat("eng");
         vfx = sd_skill.main.GetAsString("vfx");
 
-        // Each player troop that dies adds 1 capacity. The handler is added on every level start
+        // Each player troop that dies adds 1 capacity. The handler is added once per skill instance
         // and is never removed here.
+        if (unit_died_hooked) return;
+        unit_died_hooked = true;
         SingletonCMN<GlobalEvent>.self.EVENT_UNIT_DIED += (unit) =>
         {
             if (unit.fraction == Fraction.PLAYER && unit.sd.unit_type == UNIT_TYPE.TROOP)
