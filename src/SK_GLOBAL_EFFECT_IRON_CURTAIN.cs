@@ -46,7 +46,7 @@ public class SK_GLOBAL_EFFECT_IRON_CURTAIN : Skill
                 {
                     if (u.fraction == Fraction.PLAYER && u.sd.unit_type == UNIT_TYPE.TROOP )
                     {
-                        if ((u.transform.position - STG.self.hero_unit.transform.position).magnitude <= rd)
+                        if (STG.self.hero_unit != null && (u.transform.position - STG.self.hero_unit.transform.position).magnitude <= rd)
                             lslu.Add(u);
                     }
                 }
@@ -56,7 +56,7 @@ public class SK_GLOBAL_EFFECT_IRON_CURTAIN : Skill
                 {
                     if (u.fraction == Fraction.PLAYER )
                     {
-                        if ((u.transform.position - STG.self.hero_unit.transform.position).magnitude <= rd)
+                        if (STG.self.hero_unit != null && (u.transform.position - STG.self.hero_unit.transform.position).magnitude <= rd)
                             lslu.Add(u);
                     }
                 }
