@@ -1102,10 +1102,10 @@ public class STG : MonoBehaviour
         if(weapon != null)
         {
             crit_rate += weapon.crit_level.value * 0.05f;
-            // crit_multi is replaced by ten times the crit rate whenever a weapon exists, so the
-            // default of 2 applies only to weapon-less damage. Example: crit_rate 0.2 gives a
-            // multiplier of 2, and 0.1 gives 1.
-            crit_multi = crit_rate * 10f;
+            // crit_multi is replaced by ten times the crit rate, but never less than 1, whenever a
+            // weapon exists, so the default of 2 applies only to weapon-less damage. Example:
+            // crit_rate 0.2 gives a multiplier of 2, and 0.1 or less gives 1.
+            crit_multi = Mathf.Max(1f, crit_rate * 10f);
         }
 
         bool critical = false;
