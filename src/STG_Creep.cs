@@ -260,7 +260,7 @@ public class STG_Creep
             {
                 dic_value[k] = Mathf.Max(dic_value[k], other.dic_value[k]);
             }
-            else
+            else if (!creeped_pos.Contains(k))
             {
                 dic_value.Add(k, other.dic_value[k]);
             }
@@ -270,6 +270,7 @@ public class STG_Creep
             if (!creeped_pos.Contains(cp))
             {
                 creeped_pos.Add(cp);
+                dic_value.Remove(cp);
             }
         }
     }
