@@ -209,7 +209,7 @@ public class STG_MapManager : MonoBehaviour
             float v = u.unit_data.gen_power_zone.value;
             if (u.unit_data.gen_power_zone.value  > 0)
             {
-                p = u.sd.unit_type == UNIT_TYPE.BD ? u.bd_pos : new Inctor2(u.transform.position);
+                p = u.sd.unit_type == UNIT_TYPE.BD ? u.bd_pos : STG.toGrid(u.transform.position);
                 // Marks a disc with radius v, measured in tiles, around the unit. Tiles off the
                 // map are skipped.
                 for (float dx = -v; dx <= v; dx++)
