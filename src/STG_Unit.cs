@@ -307,7 +307,7 @@ public class STG_Unit : MonoBehaviour
 
         //Init addons
 
-        var _addons = GetComponents<UnitAddon>();
+        var _addons = GetComponents<UnitAddon>().Where(a => !addons.Contains(a)).ToArray();
         addons.AddRange(_addons);
 
         foreach (var addon in _addons)
@@ -400,7 +400,7 @@ public class STG_Unit : MonoBehaviour
         InitEffect();
 
         //Init addons
-        var _addons = GetComponents<UnitAddon>();
+        var _addons = GetComponents<UnitAddon>().Where(a => !addons.Contains(a)).ToArray();
         addons.AddRange(_addons);
 
         foreach (var addon in _addons)
@@ -1182,7 +1182,7 @@ public class STG_Unit : MonoBehaviour
             finalDamange -= remain;
             // Die() only schedules the death for the next frame, so the kill events and experience
             // below still run while the unit is alive in the scene.
-            if (cur_hp <= 0f)
+            if (cur_hp <= 0f && !dead)
             {
                 EVENT_Killed?.Invoke(attacker);
                 Die();

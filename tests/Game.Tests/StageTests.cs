@@ -86,6 +86,7 @@ public class StageTests : GameTest
         Assert.Equal(hp * 3 / 4, bug.cur_hp, 3);
         Assert.True(bug.OnDam(hp, false, null, STG.level_data.player_base));
         Assert.True(bug.dead);
+        bug.OnDam(hp, false, null, STG.level_data.player_base); // a second hit in the same frame
         Assert.Equal(1, killed);
         Engine.Run(60);
         Assert.DoesNotContain(bug, STG.self.unit_manager.all.Keys);
