@@ -167,6 +167,7 @@ public class STG_UnitManager : MonoBehaviour
         player.Remove(u);
         monster.Remove(u);
         soul.Remove(u);
+        pop_dirty = true;
         if (u.fraction == Fraction.PLAYER)
         {
             player.Add(u, true);
