@@ -295,6 +295,10 @@ public class SaveData_Key : ISaveData
 			// twice.
 			if (key2.Value == code)
 			{
+				if (key2.Key <= HotKeys.NONE)
+				{
+					return;
+				}
 				keys[key2.Key] = keys[key];
 				break;
 			}
