@@ -178,7 +178,7 @@ public class Shock : LineBase
     {
         // Consecutive segments share endpoints, so the line takes the first Key plus every Value:
         // N segments make N+1 points.
-        var numSegments = (segments.Count - startIndex) + 1;
+        var numSegments = segments.Count > startIndex ? (segments.Count - startIndex) + 1 : 0;
         lineRenderer.positionCount = numSegments;
 
         if (numSegments < 1)
