@@ -93,15 +93,15 @@ public class SpriteMerge : MonoBehaviour
                     }
                 }
                  
-                // The flat list is rebuilt from dic_sps; it is marked dirty only when it drops
-                // from non-empty to empty.
+                // The flat list is rebuilt from dic_sps; it is marked dirty whenever its size
+                // changes.
                 var tar = this.sps.Count;
                 this.sps.Clear();
                 foreach (var t in dic_sps.Keys)
                 {
                     this.sps.AddRange(dic_sps[t]);
                 }
-                if (tar > 0 && this.sps.Count == 0)
+                if (tar != this.sps.Count)
                 {
                     dirty = true;
                 }
