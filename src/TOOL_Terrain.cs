@@ -128,7 +128,7 @@ public class TOOL_Terrain : ISLED_Tool
 		{
 			var mp_inc = ISLED_Tool.MouseINC();
 			// Skips repeat draws while the mouse stays in one cell.
-			if (last_block != mp_inc)
+			if (last_block != mp_inc || Input.GetMouseButtonDown(0))
 			{
 				last_block = mp_inc;
 
