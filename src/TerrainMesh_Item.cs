@@ -45,6 +45,7 @@ public class TerrainMesh_Item : PoolItem
 
     public void Build()
     {
+        if (mf.sharedMesh != null) Destroy(mf.sharedMesh);
         var mesh = new Mesh();
         // UInt32 indices allow more than 65535 vertices, which is 16384 quads at 4 vertices each.
         mesh.indexFormat = IndexFormat.UInt32;

@@ -120,6 +120,7 @@ namespace UnityEngine
     {
         Mesh mesh_;
         public Mesh mesh { get { if (mesh_ == null) mesh_ = new Mesh(); return mesh_; } set => mesh_ = value; }
+        public Mesh sharedMesh { get => mesh_; set => mesh_ = value; }
     }
 }
 
