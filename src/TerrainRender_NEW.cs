@@ -444,8 +444,8 @@ public class TerrainRender_NEW : TerrainRenderBase
 	}
 
 	/// <summary>
-	/// A tile rises by 1 only when every existing 8-neighbour has the same sign and at least the
-	/// same magnitude. A tile that fails is removed and never checked again. The loop runs
+	/// A tile moves 1 further from 0 only when every existing 8-neighbour has the same sign and at
+	/// least the same magnitude. A tile that fails is removed and never checked again. The loop runs
 	/// backwards so that RemoveAt does not skip entries.
 	/// </summary>
 	void CalAltitude(List<Inctor2> dirty_tiles){
@@ -470,7 +470,7 @@ public class TerrainRender_NEW : TerrainRenderBase
 			}
 
 			if (flag) {
-				dic_altitude [dirty_tiles [i]]++;
+				dic_altitude [dirty_tiles [i]] += val > 0 ? 1 : -1;
 			} else {
 				//持续迭代移除不再增加的格子 减少负载
 				dirty_tiles.RemoveAt (i);
