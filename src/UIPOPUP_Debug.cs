@@ -141,8 +141,8 @@ public class UIPOPUP_Debug : UI_WINDOW
     }
     void Init_CPMENU(Transform panel)
     {
-        GenBtn_SIMPLE(panel).SetUp("立即完成战役", () => { CPMENU.cpscript.state = STG_CP_STATE.CP_WIN; CPMENU.self.DoCompleteCP(); });
-        GenBtn_SIMPLE(panel).SetUp("立即完成当前关卡", () => { CPMENU.cpscript.cp_logic.OnLevelStart(CPMENU.cpscript.cp_logic.GetNextLevel()); CPMENU.self.OnLevelSummaryComplete(); });
+        GenBtn_SIMPLE(panel).SetUp("立即完成战役", () => { if (CPMENU.self == null) return; CPMENU.cpscript.state = STG_CP_STATE.CP_WIN; CPMENU.self.DoCompleteCP(); });
+        GenBtn_SIMPLE(panel).SetUp("立即完成当前关卡", () => { if (CPMENU.self == null) return; CPMENU.cpscript.cp_logic.OnLevelStart(CPMENU.cpscript.cp_logic.GetNextLevel()); CPMENU.self.OnLevelSummaryComplete(); });
         GenBtn_SIMPLE(panel).SetUp("+100基地血量", () => { CPMENU.cpscript.AddGHP(100); });
         GenBtn_SIMPLE(panel).SetUp("-100基地血量", () => { CPMENU.cpscript.AddGHP(-100); });
 
