@@ -61,7 +61,7 @@ public class UI_BTN_LIST : MonoBehaviour
     /// </summary>
     public void CreateList<D>(List<D> list, Action<CMN_BTN> onCreate = null, Action<CMN_BTN> onRender = null) where D : class
     {
-        int create_count = list.Count;
+        int create_count = Mathf.Max(list.Count - cur_page * page_num, 0);
         if (fixed_num)
         {
             create_count = page_num;
