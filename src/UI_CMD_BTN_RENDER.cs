@@ -95,6 +95,7 @@ public class UI_CMD_BTN_RENDER : MonoBehaviour
             {
                 change_cmn_btn_bg = true;
             }
+            last_cmd_type = sdcmd.type;
             // The mask sprite index follows the type: TROOP 0, BD 1, SKILL 2, PS and SW share 3,
             // so msp_mask needs at least four sprites.
             switch (sdcmd.type)
@@ -126,6 +127,7 @@ public class UI_CMD_BTN_RENDER : MonoBehaviour
         {
             change_cmn_btn_bg = true;
         }
+        last_selected = cmn_btn.selected;
 
         if (change_cmn_btn_bg)
         {
