@@ -284,13 +284,14 @@ public class UI_CMD_VFX_PJT : UI_CMD_VFX
         base.SetRes(res);
 
         pjt_res = (PJT_RES)STG.self.pool.GetPoolItem(res);
-        // Placed at from_pos, so SetFromTo must run before SetRes, as SetData does.
-        pjt_res.transform.position = from_pos;
-        pjt_res.Reset();
         if (pjt_res == null)
         {
             tobedel = true;
+            return;
         }
+        // Placed at from_pos, so SetFromTo must run before SetRes, as SetData does.
+        pjt_res.transform.position = from_pos;
+        pjt_res.Reset();
     }
 
     public override void SetTime(float time)
@@ -299,7 +300,7 @@ public class UI_CMD_VFX_PJT : UI_CMD_VFX
         is_end = false;
         // The release delay extends the total life past the flight time, leaving room for the
         // release effect to play.
-        if (pjt_res.release_delay > 0)
+        if (pjt_res != null && pjt_res.release_delay > 0)
         {
             life_time += pjt_res.release_delay;
         }
@@ -351,6 +352,12 @@ public class UI_CMD_VFX_PJT : UI_CMD_VFX
     /// </summary>
     public override void OnUpdate()
     {
+        // No pool item: SetData has cleared the tobedel that SetRes set, so it is set again here.
+        if (pjt_res == null)
+        {
+            tobedel = true;
+            return;
+        }
         timer += STG.game_delta_time;
         if (timer > life_time)
         {
@@ -393,7 +400,7 @@ public class UI_CMD_VFX_PJT : UI_CMD_VFX
     public override void End()
     {
         base.End();
-        pjt_res.Release();
+        pjt_res?.Release();
         call_back = null;
     }
 
@@ -546,7 +553,7 @@ public class UI_CMD_VFX_VEFFECT : UI_CMD_VFX
     {
         base.End();
         // Only looping effects are ended here; one-shot effects are left to finish on their own.
-        if (vef_res.loop_play)
+        if (vef_res && vef_res.loop_play)
         {
             vef_res?.End();
         }
