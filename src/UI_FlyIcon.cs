@@ -134,7 +134,7 @@ public class UI_FlyIcon : MonoBehaviour
 		{
 			// Moves 14% of the remaining distance each frame for 0.4 seconds, so the path eases
 			// out, depends on frame rate and follows a moving target.
-			Vector3 move_pos = Vector3.Lerp( go.transform.position, target.transform.position, 0.14f );
+			Vector3 move_pos = target != null ? Vector3.Lerp( go.transform.position, target.transform.position, 0.14f ) : go.transform.position;
 			go.transform.position = move_pos;
 
 			timer += Time.deltaTime;
