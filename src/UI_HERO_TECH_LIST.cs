@@ -29,9 +29,8 @@ public class UI_HERO_TECH_LIST : UI_WINDOW
         {
             UI_TECH_BTN btn = UI_Tool_Libiary.ReplaceOrAddItemToList<UI_TECH_BTN>(content, ins, i);
             btn.data = techs[i];
-            // += adds to earlier handlers on reused buttons, so opening the list again can fire a
-            // click more than once.
-            btn.EVNET_CLICK += cb_onClick;
+            // = replaces earlier handlers on reused buttons, so a click fires only the current callback.
+            btn.EVNET_CLICK = cb_onClick;
             btn.Render();
             SaveData_Hero data_hero = SingletonCMN<GlobalObject>.self.AcquireData_Hero(techs[i].hero);
             // Locked beats unacquired; reached and owned techs keep the default look from Render.
