@@ -15,10 +15,13 @@ public class UI_LEVEL_SP_1_3 : UI_LEVEL_SP_UI
     public TextMeshProUGUI txt_des;
     public Image img_bar;
 
+    private bool values_set;
+
 	// Start is called before the first frame update
 	public void Start()
 	{
-        // Demo values shown at start; live data must overwrite them.
+        // Demo values shown at start unless live data has already been set.
+        if (values_set) return;
         SetIconStates(new int[] { 2, 1, 0 });
         SetText("Until Next Boss Hatch: 13");
         SetBarPercent(0.6f);
@@ -36,6 +39,7 @@ public class UI_LEVEL_SP_1_3 : UI_LEVEL_SP_UI
 
     public void SetIconState(int index, int state)
     {
+        values_set = true;
         icon_mcs[index].setColor(state);
         switch (state)
         {
@@ -51,11 +55,13 @@ public class UI_LEVEL_SP_1_3 : UI_LEVEL_SP_UI
 
     public void SetText(string value)
     {
+        values_set = true;
         txt_des.text = value;
     }
 
     public void SetBarPercent(float value01)
     {
+        values_set = true;
         img_bar.fillAmount = value01;
     }
 }
