@@ -66,7 +66,7 @@ public class UI_MAIN_CmdSel : MonoBehaviour {
     private void OnPoolCmdClick(CMN_BTN btn)
     {
         // Once full, pool clicks are ignored; the same command can be added more than once.
-        if (this.selected_eq.Count >= MAX_NUM)
+        if (this.selected_eq.Count >= MAX_NUM || btn.data_sdcmd == null)
         {
             return;
         }
