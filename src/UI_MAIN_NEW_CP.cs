@@ -45,6 +45,9 @@ public class UI_MAIN_NEW_CP : UI_WINDOW
 
     void OnHeroSelected(SD_Hero sd_hero)
     { 
+        if (mode == UI_NEW_CP_MODE.START)
+            return;
+
         fraction_selected = sd_hero;
 
         //直接开始
