@@ -136,6 +136,7 @@ public class UI_Panel_UnitDebug : MonoBehaviour
 
     public void Close()
    {
+      STG.self.input.active = true;
       gameObject.SetActive(false);
    }
 
