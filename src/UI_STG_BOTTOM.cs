@@ -124,6 +124,8 @@ public class UI_STG_BTM_GENERAL : MonoBehaviour
             return;
         }
         ring.gameObject.SetActive(true);
+        ring.transform.DOKill();
+        ring.DOKill();
         // Zero-length tweens reset scale and alpha at once, so every restart of the loop begins
         // from a small, opaque ring.
         ring.transform.DOScale(1, 0f);
@@ -139,6 +141,8 @@ public class UI_STG_BTM_GENERAL : MonoBehaviour
         {
             return;
         }
+        ring.transform.DOKill();
+        ring.DOKill();
         ring.gameObject.SetActive(false);
     }
 
