@@ -39,6 +39,7 @@ public class UI_STG_HERO_BTN : MonoBehaviour
             return;
         }
         
+        data_eq = (EqCmd_HERO)heroData.cmd_hero_unit;
         var si_hero = GlobalObject.self.AcquireData_Hero(heroData.sd_hero.name);
 
         txt_level.gameObject.SetActive(false);
