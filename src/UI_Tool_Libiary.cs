@@ -481,9 +481,7 @@ public class UI_CP_Complete : UI_WINDOW
             var btn = UI_Tool_Libiary.ReplaceOrAddItemToList<UI_TECH_BTN>(con_techs, prefab_tech_item, i + 1);
             btn.SetData(CPMENU.cpscript.hero_techs[i].sd);
             btn.Render();
-            // Uses += on a reused button, so every showing adds another handler to rows kept from
-            // the last time.
-            btn.EVNET_CLICK += UI_TECH_BTN.ShowInfo;
+            btn.EVNET_CLICK = UI_TECH_BTN.ShowInfo;
         }
     }
 
@@ -835,6 +833,7 @@ public class UI_CP_LEVEL_RESULT : UI_WINDOW
 
         btn_next.onClick.RemoveAllListeners();
         btn_next.onClick.AddListener(OnClk_Continue);
+        btn_next.interactable = true;
 
         cg_pop_new_tech.gameObject.SetActive(false);
     }
@@ -967,7 +966,7 @@ public class UI_CP_LEVEL_RESULT : UI_WINDOW
         {
             var btn = UI_Tool_Libiary.ReplaceOrAddItemToList<UI_TECH_BTN>(tf_content_new_tech, prefab_tech_item, i);
             btn.data = techs[i];
-            btn.EVNET_CLICK += cb_onClick;
+            btn.EVNET_CLICK = cb_onClick;
             btn.Render();
             var data_hero = SingletonCMN<GlobalObject>.self.AcquireData_Hero(techs[i].hero);
             // A listed tech needing a level higher than its hero's current level is shown as
