@@ -355,6 +355,8 @@ public class UnitAni : PoolItem
             {
                 animator.SetFloat(STR_facing, activate_dir);
                 animator.SetFloat(STR_facing_atk , activate_dir);
+                last_focus_dir = -1;
+                last_focus_dir_atk = -1;
                 return;
             }
         }
