@@ -32,6 +32,13 @@ public class UnitGroup_Protect_Core: UnitGroup
         base.OnUnitDieOrBetrayed(u);
         core.Remove(u);
         bodyguard.Remove(u);
+        SuperMod<float> mod;
+        if (u!=null && dic_mods.TryGetValue(u,out mod))
+        {
+            mod.active=false;
+            mod.cv.dirty=true;
+            dic_mods.Remove(u);
+        }
     }
     public override void OnUpdate()
     {
