@@ -29,7 +29,7 @@ public class UnitGroup_SpeedControl : UnitGroup
         // The mod is computed after min_speed is updated, so the new unit's offset already uses
         // the new minimum.
         dic_mods.Add(u,u.unit_data.move_speed.CreateMod(
-            ModAction.ADD,-(default_speed-min_speed),null
+            ModAction.ADD,default_speed==0?0:-(default_speed-min_speed),null
             ));
     }
     public override void OnUnitDieOrBetrayed(STG_Unit u=null)
@@ -82,9 +82,10 @@ public class UnitGroup_SpeedControl : UnitGroup
     {
         foreach (var mod in dic_mods.Values)
         {
-            // Each mod is rebuilt from its unit's default value, so each unit's speed becomes min
-            // minus default added to its default.
-            mod.mod_value=-((mod.cv as SuperValue<float>).default_value-min_speed);
+            // Each mod is rebuilt from its unit's default value, so each moving unit's speed becomes min
+            // minus default added to its default; zero-speed units keep a zero mod.
+            float dv=(mod.cv as SuperValue<float>).default_value;
+            mod.mod_value=dv==0?0:-(dv-min_speed);
             mod.cv.dirty=true;
         }
         last_min_speed=min_speed;
