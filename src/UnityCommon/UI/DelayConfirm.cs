@@ -46,8 +46,8 @@ namespace UnityCommon.UI
 
         void OnEnable()
         {
-            // With DelayTime 0 or NeedDealyTime off, _checkTime stays at its last value, so agree
-            // works only if it is already zero.
+            // With DelayTime 0 or NeedDealyTime off, no countdown runs and agree works at once.
+            _checkTime = 0;
             if (NeedDealyTime && DelayTime > 0)
             {
                 _checkTime = DelayTime;
