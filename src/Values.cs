@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public enum ModAction
@@ -134,10 +135,11 @@ public class SuperValue<T> : SuperValue
 
     public override void AddMod(SuperMod mod)
     {
-        // A mismatched mod is only logged; the cast below then throws.
+        // A mismatched mod is logged and not added.
         if(!(mod is SuperMod<T>))
         {
             UnityEngine.Debug.LogErrorFormat("Can not add mod{0} to {1}", typeof(SuperMod), typeof(T));
+            return;
         }
         mods.Add((SuperMod<T>)mod);
         mod.cv = this;
@@ -301,11 +303,12 @@ public class SuperObject
         }
         if(has)
         {
-            // The mod type comes from the text, so a float mod on a string value fails in AddMod.
+            // The mod type comes from the text; a float mod on a string value is refused by AddMod
+            // and gives null.
             SuperMod mod = SVUtils.GeneralStringToMod(str_val);
             mod.mod_action = action;
             sv.AddMod(mod);
-            return mod;
+            return mod.cv != null ? mod : null;
         }
         else
         {
@@ -387,7 +390,7 @@ public class SVUtils
 {
     public static SuperValue GeneralStringToSV(string str)
     {
-        if(float.TryParse(str, out float f))
+        if(float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float f))
         {
             return new SuperValue<float>(f);
         }
@@ -408,7 +411,7 @@ public class SVUtils
         {
             return new SuperMod<bool>(false);
         }
-        else if (float.TryParse(str, out float f))
+        else if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out float f))
         {
             return new SuperMod<float>(f);
         }
