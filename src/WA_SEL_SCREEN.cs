@@ -668,7 +668,7 @@ public class Reloader : MonoBehaviour
         List<Transform> tfs = new List<Transform>();
         foreach (int i in attacking.wp_points)
         {
-            tfs.Add(wpai.unit.wp_points[i]);
+            tfs.Add(wpai.unit.wp_points.Count > i ? wpai.unit.wp_points[i] : wpai.unit.transform);
         }
         return tfs;
     }
@@ -1130,7 +1130,8 @@ public class Reloader_Marked_Circle : Reloader_Marked
         {
             // The hit point is taken once at attack start and scattered by up to RD_OFFSET, so a
             // target that moves during charge can step out of it.
-            target_wpos = wpai.unit.unit_ai.battle_target.transform.position + (Vector3)UnityEngine.Random.insideUnitCircle * RD_OFFSET;
+            Vector3 base_pos = wpai.unit.unit_ai.battle_target != null ? wpai.unit.unit_ai.battle_target.transform.position : trigger_target_pos;
+            target_wpos = base_pos + (Vector3)UnityEngine.Random.insideUnitCircle * RD_OFFSET;
         }
         marker.Show(wpai.unit.transform.position, target_wpos);
     }
@@ -1189,7 +1190,7 @@ public class Reloader_Marked_Line : Reloader_Marked
     {
         base.Attack();
         target_wpos =
-            wpai.unit.unit_ai.battle_target.transform.position
+            (wpai.unit.unit_ai.battle_target != null ? wpai.unit.unit_ai.battle_target.transform.position : trigger_target_pos)
             + (Vector3)UnityEngine.Random.insideUnitCircle * RD_OFFSET;
         marker.Show(wpai.unit.transform.position, target_wpos);
     }
