@@ -215,7 +215,7 @@ public class WeaponActionADD_RES_TO_DAM : WeaponAction
     {
         // A command exchange rate overrides the parsed rate and stays on this instance for later
         // calls.
-        if (wp_data.cmd.HasValue("exchange_rate"))
+        if (wp_data.cmd != null && wp_data.cmd.HasValue("exchange_rate"))
         {
             res_to_dam_rate = wp_data.cmd.Get<float>("exchange_rate").value;
         }
