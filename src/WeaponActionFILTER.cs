@@ -58,7 +58,7 @@ public class WeaponActionFILTER : WeaponAction
         else if(station && target.stationed==false) { }
         else if(no_hero&& target==STG.self.hero_unit) { }
         else if(unit_type!=UNIT_TYPE.ALL&& target.sd.unit_type!=unit_type) { }
-        else if ( probability < 1 && Random.value < probability) { }
+        else if ( probability < 1 && Random.value >= probability) { }
         else if(fraction!=Fraction.BOTH&& ConstData.FitFraction(fraction,target.fraction)==false) { }
         else if(sd_unit!=null&&target.sd!=sd_unit){ }
         else if (hp_under<1 && target.cur_hp_percent > hp_under) { }
