@@ -33,9 +33,9 @@ public class WeaponActionGLOBAL_SEL : WeaponAction
             atkFraction = attacker.fraction;
         }
 
-        // Needs an attacker, as attacker.fraction is read without a check. wp_data, when present,
+        // Uses the fallback fraction when there is no attacker. wp_data, when present,
         // overrides the fraction.
-        Fraction tarFraction = ConstData.GetTargetFraction(attacker.fraction, sd.target);
+        Fraction tarFraction = ConstData.GetTargetFraction(atkFraction, sd.target);
         if (wp_data != null)
         {
             tarFraction = wp_data.target_fraction_final;
@@ -50,7 +50,7 @@ public class WeaponActionGLOBAL_SEL : WeaponAction
             if (no_player_base && u.sd.main.GetAsBool("is_core")) continue;
 
             sd.Next(this, attacker,
-                u, attacker.transform.position, u.transform.position, base_damage);
+                u, attacker != null ? attacker.transform.position : u.transform.position, u.transform.position, base_damage);
         }
     }
 }
