@@ -30,9 +30,9 @@ public class WeaponActionRANGE_SEL : WeaponAction
 			atkFraction = attacker.fraction;
 		}
 
-        // Reads attacker.fraction directly, so this needs an attacker even though the guard above
-        // allows null. wp_data, when present, overrides this fraction.
-        Fraction tarFraction= ConstData.GetTargetFraction(attacker.fraction, sd.target);
+        // Uses the fraction chosen above, so a missing attacker falls back to it.
+        // wp_data, when present, overrides this fraction.
+        Fraction tarFraction= ConstData.GetTargetFraction(atkFraction, sd.target);
         if (wp_data != null)
         {
             tarFraction=wp_data.target_fraction_final;
@@ -60,7 +60,7 @@ public class WeaponActionRANGE_SEL : WeaponAction
 			{
 				STG_Unit t = units[UnityEngine.Random.Range(0,units.Count)];
 				sd.Next(this, attacker, 
-					t, attacker.transform.position, t.transform.position, base_damage);        
+					t, attacker != null ? attacker.transform.position : t.transform.position, t.transform.position, base_damage);        
 			}
 		}
 	}
