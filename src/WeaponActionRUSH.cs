@@ -24,6 +24,10 @@ public class WeaponActionRUSH: WeaponAction
         {
 			Fraction atkFraction = attacker.fraction;
         }
+        if (attacker == null)
+        {
+            return;
+        }
 
         // Needs an attacker, as attacker.fraction is read directly.
         Fraction tarFraction = ConstData.GetTargetFraction(attacker.fraction, sd.target);
