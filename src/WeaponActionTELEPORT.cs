@@ -34,7 +34,7 @@ public class WeaponActionTELEPORT : WeaponAction
         VEffect.CreateAtPos("H_CHRNO_FIGHTER_TP_EFFECT", target.transform.position);
 
         // Units without a move component are placed directly. A non-building unit without one
-        // would still reach WarpTo below.
+        // skips WarpTo below.
         if (target.move == null)
         {
             target.transform.position = tar_pos + (Vector3)UnityEngine.Random.insideUnitCircle * rd_offset;
@@ -50,7 +50,7 @@ public class WeaponActionTELEPORT : WeaponAction
 			target.bd_pos = grid;
             STG.self.unit_manager.RegBD(target);
 		}
-		else{
+		else if (target.move != null){
             target.move.WarpTo(tar_pos + (Vector3)UnityEngine.Random.insideUnitCircle * rd_offset);
             // Resets the guard position and interrupts the AI so the unit does not walk back to
             // its old order.
