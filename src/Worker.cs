@@ -25,6 +25,7 @@ public class Worker {
 	public void Reset() {
 		jobs = 0;
 		progress_value = 0;
+		time_passed = 0;
 	}
 
 	public void AddJob() {
