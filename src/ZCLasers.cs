@@ -244,7 +244,8 @@ public class Effect_UNIT_CopyAttackWithSkill : UnitEffect
     public override void OnEnd()
     {
         base.OnEnd();
-        STG.self.dic_cmd[skill_cmd].EVENT_SKILL_CAST -= OnSkillCast;
+        if (STG.self.dic_cmd.ContainsKey(skill_cmd))
+            STG.self.dic_cmd[skill_cmd].EVENT_SKILL_CAST -= OnSkillCast;
     }
     void OnSkillCast(Vector2 wpos)
     {
@@ -1015,7 +1016,7 @@ public class Effect_UNIT_WP_Timer : UnitEffect
         {
             // Subtracting cd keeps the leftover time so the interval does not drift.
             timer -= cd;
-            weapon.TriggerAt(target, target.transform.position, target.transform.position, null);
+            weapon?.TriggerAt(target, target.transform.position, target.transform.position, null);
         }
     }
 }
