@@ -26,6 +26,7 @@ public class Effect_STG_TIME_LIMIT : Effect
 
     void OnLevelStart()
     {
+        SingletonCMN<GlobalEvent>.self.EVENT_LEVEL_START -= OnLevelStart;
         StartCoroutine(proc_Start());
     }
 
