@@ -32,9 +32,7 @@ public class UI_CP_POP_PAUSE_TECH : UI_WINDOW
             {
                 _tech_btn.SetData( eq_techs[i].sd );
                 _tech_btn.Render();
-                // Handler is added with +=, so a reused button may already hold it and open the
-                // info more than once.
-                _tech_btn.EVNET_CLICK += UI_TECH_BTN.ShowInfo;
+                _tech_btn.EVNET_CLICK = UI_TECH_BTN.ShowInfo;
             }
             else
             {
