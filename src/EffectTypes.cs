@@ -511,15 +511,15 @@ public class Effect_UNIT_ResMachine : UnitEffect {
 public class Effect_UNIT_HP_TO_DMG : UnitEffect {
     public override void OnStart() {
         base.OnStart();
-        target.EVENT_CAUSE_DAMAGE_BEFORE += vg;
+        target.EVENT_CAUSE_DAMAGE_BEFORE += ScaleDamageByHp;
     }
 
     public override void OnEnd() {
         base.OnEnd();
-        target.EVENT_CAUSE_DAMAGE_BEFORE -= vg;
+        target.EVENT_CAUSE_DAMAGE_BEFORE -= ScaleDamageByHp;
     }
 
-    private void vg(ref STG_Unit unit, ref float damage) {
+    private void ScaleDamageByHp(ref STG_Unit unit, ref float damage) {
         // Outgoing damage is scaled by the current HP fraction; at 40% HP, 100 damage becomes 40.
         damage *= target.cur_hp_percent;
     }

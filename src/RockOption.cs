@@ -467,28 +467,28 @@ public class RockOption : TerrainOptionBase
             return;
         }
 
-        Vector3 vvv = (pos + Vector2.down * 0.5f);
+        Vector3 sprite_pos = (pos + Vector2.down * 0.5f);
         // Moves the sprite to the footprint centre: +0.5 for a 2-wide block and +1 for a 3-wide
         // one. Jitter shrinks to a half or a quarter for the bigger blocks.
         switch (fill_type)
         {
             case AutoFillType.LARGE:
-                vvv += (rock_style == RockStyle.PILLAR ? 0 : 0.5f) * Vector3.right
+                sprite_pos += (rock_style == RockStyle.PILLAR ? 0 : 0.5f) * Vector3.right
                     + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random * 0.5f;
                 break;
             case AutoFillType.HUGE:
-                vvv += (rock_style == RockStyle.PILLAR ? 0.5f : 1) * Vector3.right
+                sprite_pos += (rock_style == RockStyle.PILLAR ? 0.5f : 1) * Vector3.right
                     + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random * 0.25f;
                 break;
             default:
-                vvv += (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
+                sprite_pos += (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
                 break;
         }
         // Lower tiles get a smaller z; e.g. y=10 gives -0.9.
-        vvv.z = vvv.y * 0.01f - 1;
+        sprite_pos.z = sprite_pos.y * 0.01f - 1;
 
         SpriteMerge spm = terran.GetSPM(STG.toWP(pos), this);
-        RegToSPM(terran, spm, sp, pos, vvv);
+        RegToSPM(terran, spm, sp, pos, sprite_pos);
 
         if (fill_gap)
         {
@@ -518,18 +518,18 @@ public class RockOption : TerrainOptionBase
                 b = 1;
                 break;
         }
-        Vector3 vvv = (pos + Vector2.down * 0.5f);
-        vvv.z = 0.1f * vvv.y;
-        vvv.z += -1;
+        Vector3 origin = (pos + Vector2.down * 0.5f);
+        origin.z = 0.1f * origin.y;
+        origin.z += -1;
         for (int i=0; i<a; i++)
         {
-            Inctor2 pp = pos + new Inctor2(i, 0);
-            if (HasGap(terrain, pp))
+            Inctor2 cell = pos + new Inctor2(i, 0);
+            if (HasGap(terrain, cell))
             {
                 Sprite sp = GetAutoFillSP(AutoFillType.BIG);
-                Vector3 posss = vvv + new Vector3(i + 0.5f, -0.5f) + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
-                posss.z = posss.y * 0.01f - 1;
-                RegToSPM(terrain, spm, sp, pos + new Inctor2(i,0), posss);
+                Vector3 sprite_pos = origin + new Vector3(i + 0.5f, -0.5f) + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
+                sprite_pos.z = sprite_pos.y * 0.01f - 1;
+                RegToSPM(terrain, spm, sp, pos + new Inctor2(i,0), sprite_pos);
             }
             if (i == a - 1)
             {
@@ -538,10 +538,10 @@ public class RockOption : TerrainOptionBase
                     if (HasGap(terrain, pos + new Inctor2(i, j)))
                     {
                         Sprite sp = GetAutoFillSP(AutoFillType.BIG);
-                        Vector3 posss = vvv + new Vector3(i + 0.5f, j - 0.5f) + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
+                        Vector3 sprite_pos = origin + new Vector3(i + 0.5f, j - 0.5f) + (Vector3)UnityEngine.Random.insideUnitCircle * auto_fill_pos_random;
 
-                        posss.z = posss.y * 0.01f - 1;
-                        RegToSPM(terrain, spm, sp, pos + new Inctor2(i, j), posss);
+                        sprite_pos.z = sprite_pos.y * 0.01f - 1;
+                        RegToSPM(terrain, spm, sp, pos + new Inctor2(i, j), sprite_pos);
                     }
                 }
             }

@@ -95,13 +95,13 @@ public class SpriteMerge : MonoBehaviour
                  
                 // The flat list is rebuilt from dic_sps; it is marked dirty whenever its size
                 // changes.
-                var tar = this.sps.Count;
+                var old_count = this.sps.Count;
                 this.sps.Clear();
                 foreach (var t in dic_sps.Keys)
                 {
                     this.sps.AddRange(dic_sps[t]);
                 }
-                if (tar != this.sps.Count)
+                if (old_count != this.sps.Count)
                 {
                     dirty = true;
                 }
