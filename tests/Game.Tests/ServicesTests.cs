@@ -80,6 +80,23 @@ public class ServicesTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void An_agreed_policy_starts_the_game_at_once_when_no_save_is_left()
+    {
+        Launch("IOS_CN", true);
+        Program.Command("click Toggle");
+        Program.Command("click AgreeButton");
+        Engine.Run(3);
+        Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
+
+        Restart();
+        Fresh(keep_real_name: true);
+        File.Delete(Path.Combine(data_dir, "SAVE_MAIN.txt")); // the save removed by hand
+        Launch("IOS_CN", true);
+        Engine.Run(3);
+        Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void Real_name_refuses_a_malformed_id_and_an_adult_id_lets_the_cover_start()
     {
         Launch("IOS_CN", true);
