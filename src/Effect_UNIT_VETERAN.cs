@@ -17,6 +17,7 @@ public class Effect_UNIT_VETERAN : UnitEffect
     float add_str;
     float add_max_hp;
     float no_battle_time_req;
+    float clear_pec;
     string level_up_vfx;
 
 
@@ -28,6 +29,7 @@ public class Effect_UNIT_VETERAN : UnitEffect
         add_max_hp = sd.main.GetAsFloat("add_max_hp");
         level_up_vfx = sd.main.GetAsString("vfx");
         no_battle_time_req = sd.main.GetAsFloat("no_battle_time_req");
+        clear_pec = sd.main.GetAsFloat("clear_pec");
 
         mod1 = target.unit_data.atk.CreateMod(ModAction.ADD, 0, mods);
         mod2 = target.unit_data.max_hp.CreateMod(ModAction.MUL, 0, mods);
@@ -77,8 +79,6 @@ public class Effect_UNIT_VETERAN : UnitEffect
     public override void OnUpdate()
     {
         base.OnUpdate();
-
-        float clear_pec = 0;
 
         // Out of combat at rank 3, HP is restored first, then shield, then energy, with only one
         // of them per frame.
