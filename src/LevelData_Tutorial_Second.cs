@@ -581,11 +581,11 @@ public class LevelData_Tutorial_Second : LevelData_Tutorial_Base
 
     void OnBoxDie(STG_Unit u)
     {
-        // The first box only schedules its hint and returns. opened_box_num stays 0 until
-        // Proc_OnFirstBoxDied sets it to 1, so the "n/4" count starts from that coroutine and not
-        // from here.
+        // The first box counts as 1 and schedules its hint; the "1/4" count shows from that
+        // coroutine, unless a later box has been counted by then.
         if (opened_box_num == 0)
         {
+            opened_box_num = 1;
             StartCoroutine(Proc_OnFirstBoxDied(u), null, false);
             return;
         }
@@ -611,10 +611,13 @@ public class LevelData_Tutorial_Second : LevelData_Tutorial_Base
         yield return 4f;
         STG.self.ui.dialogue.Show(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("TUT_2", "dialogue_box_hint"));
         yield return 1f;
-        // The flag is reset here so that the next box opened triggers HintTeleHome exactly once.
-        teleport_after_box_hinted = false;
-        opened_box_num = 1;
-        STG.self.ui.boss_text.SetSubMSNText(string.Format(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("TUT_2", "dialogue_box_collect"), string.Format("{0}/{1}", opened_box_num, max_box_num)), 0);
+        // Unless a later box was counted meanwhile, the flag is reset here so that the next box
+        // opened triggers HintTeleHome exactly once.
+        if (opened_box_num == 1)
+        {
+            teleport_after_box_hinted = false;
+            STG.self.ui.boss_text.SetSubMSNText(string.Format(SingletonCMN<GlobalLocalization>.self.GetLocalizedString("TUT_2", "dialogue_box_collect"), string.Format("{0}/{1}", opened_box_num, max_box_num)), 0);
+        }
 
     }
     void HintTeleHome()

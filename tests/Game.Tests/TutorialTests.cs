@@ -235,8 +235,14 @@ public class TutorialTests : GameTest
         }
         var boxes = STG.self.unit_manager.all.Keys.Where(u => u.sd.name.StartsWith("BOX")).ToList();
         Assert.Equal(4, boxes.Count);
-        // The army breaks them one tap at a time; a box broken within the first one's hint isn't counted.
-        foreach (var (box, count) in boxes.Zip(new[] { "1/4", "2/4", "3/4", "Complete" }))
+        // The army breaks them one tap at a time; a box broken within the first one's hint counts too.
+        STG.self.OnTap(boxes[0].transform.position);
+        Assert.True(Until(() => boxes[0].dead, 60));
+        boxes[1].OnDam(100000, false, null, null);
+        Assert.True(Until(() => Program.Screen_().Contains("Dialogue box hint"), 10));
+        Until(() => false, 1);
+        Assert.Contains("Dialogue box collect (2/4)", Program.Screen_());
+        foreach (var (box, count) in boxes.Skip(2).Zip(new[] { "3/4", "Complete" }))
         {
             STG.self.OnTap(box.transform.position);
             Assert.True(Until(() => Program.Screen_().Contains("Dialogue box collect (" + count + ")"), 60));
