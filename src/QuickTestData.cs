@@ -186,9 +186,7 @@ public class QuickTestData
             var sd = SDBase<SD_Level>.dic[level_name];
             level_data = sd.GenLevelDataObj();
 
-            // The stage is looked up by chapter_name, not by sd.stage; sd.stage only decides
-            // whether a stage is looked up at all.
-            SD_Stage stage = string.IsNullOrEmpty(sd.stage) ? null : SDBase<SD_Stage>.dic[chapter_name];
+            SD_Stage stage = string.IsNullOrEmpty(sd.stage) ? null : SDBase<SD_Stage>.dic[sd.stage];
 
             LevelConfigeration level_conf = new LevelConfigeration();
             level_conf.cp_diff = cpscript.diff_ind;

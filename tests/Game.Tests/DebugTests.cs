@@ -81,6 +81,11 @@ public class DebugTests : GameTest
         main.DoTest();
         Engine.Step();
         Assert.Equal("MAIN", SceneManager.GetActiveScene().name);
+
+        var lava = Quick();                             // a named level of another stage than the chapter's
+        lava.level_name = "LAVA_CRYSTAL";
+        lava.DoTest();
+        Assert.Equal("LAVA", GlobalObject.self.cur_compaign.cp_logic.cur_level.stage.name);
     }
 
     [Fact]
