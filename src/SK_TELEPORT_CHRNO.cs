@@ -52,15 +52,14 @@ public class SK_TELEPORT_CHRNO : SK_TELEPORT_BASE
                     }
                 }
         }
+        }
 
-            // Runs once per unit, inside the loop, so the weapon fires once for each fighter when
-            // enabled.
-            if (cmd.Get<bool>("use_weapon").value)
+        // Runs once per teleport, after the loop, when enabled.
+        if (cmd.Get<bool>("use_weapon").value)
+        {
+            if (SDBase<SD_Weapon>.Has(sd_skill.weapon))
             {
-                if (SDBase<SD_Weapon>.Has(sd_skill.weapon))
-                {
-                    SDBase<SD_Weapon>.dic[sd_skill.weapon].TriggerAt(cmd.weapon_main, wpos, wpos);
-                }
+                SDBase<SD_Weapon>.dic[sd_skill.weapon].TriggerAt(cmd.weapon_main, wpos, wpos);
             }
         }
 
