@@ -19,5 +19,6 @@ public class WeaponActionLOG : WeaponAction
     {
         base.Call();
         Debug.LogFormat("WeaponActionLog: tag={0} wp={1} dam={2}", tag, sd.name, base_damage);
+        sd.Next(this, attacker, target, from_pos, tar_pos, base_damage);
     }
 }
