@@ -8,6 +8,12 @@ public class Effect_GEN_UNIT_ON_DIE : Effect_UNIT_Smn_Unit_Base
         target.EVENT_Die += OnDie;
     }
 
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        target.EVENT_Die -= OnDie;
+    }
+
     protected virtual void OnDie(STG_Unit unit)
     {
         //只触发一次

@@ -10,6 +10,12 @@ public class Effect_RELIC_CORE_UNIT_WP : Effect
         SingletonCMN<GlobalEvent>.self.EVENT_UNIT_CREATE += OnUnitCreate; 
     }
 
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        SingletonCMN<GlobalEvent>.self.EVENT_UNIT_CREATE -= OnUnitCreate;
+    }
+
     void OnUnitCreate(STG_Unit unit)
     {
         base.OnUpdate();

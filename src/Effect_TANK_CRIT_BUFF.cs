@@ -37,6 +37,12 @@ public class Effect_TANK_CRIT_BUFF : Effect_UNIT_Buff_Client
             target.EVENT_Critical += OnCrit;
         }
     }
+
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        target.EVENT_Critical -= OnCrit;
+    }
     /// <summary>
     /// Each crit by this unit gives crit_res metal and shows the gain above the victim's head.
     /// </summary>

@@ -18,6 +18,7 @@ public class Effect_UNIT_BOX_Reward : UnitEffect
     public override void OnEnd()
     {
         base.OnEnd();
+        target.EVENT_Die -= OnUnitDie;
         GameObject.Destroy(mini_icon);
     }
 

@@ -13,6 +13,7 @@ public class Effect_UNIT_DROP_Reward : UnitEffect
     public override void OnEnd()
     {
         base.OnEnd();
+        target.EVENT_Die -= OnUnitDie;
         GameObject.Destroy(mini_icon);
     }
     void OnUnitDie(STG_Unit u)

@@ -17,6 +17,12 @@ public class Effect_UNIT_DieGenEng : UnitEffect {
         target.EVENT_Die += OnUnitDie;
     }
 
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        target.EVENT_Die -= OnUnitDie;
+    }
+
     public void OnUnitDie(STG_Unit unit)
     {
         // Pays out energy only when the dying unit belongs to a command.

@@ -10,6 +10,12 @@ public class Effect_UNIT_WP_ON_DIE : UnitEffect
         target.EVENT_Die += OnDie;
     }
 
+    public override void OnEnd()
+    {
+        base.OnEnd();
+        target.EVENT_Die -= OnDie;
+    }
+
     private void OnDie(STG_Unit u)
     {
         //目标死亡时立刻触发武器发射
