@@ -14,7 +14,7 @@ public class Node_SP_Unit_Extra : Node_SP_Unit
             int num = sd_node.main.GetAsInt("num", 0);
             for (int i = 0; i < num; i++)
             {
-                STG_Unit.CreateUnit(SDB_UNIT.dic[extra_unit], extra_f, pos + UnityEngine.Random.insideUnitCircle.normalized * 2.5f + UnityEngine.Random.insideUnitCircle);
+                STG_Unit.CreateUnit(SDB_UNIT.dic[extra_unit], extra_f, STG.toWP(pos) + UnityEngine.Random.insideUnitCircle.normalized * 2.5f + UnityEngine.Random.insideUnitCircle);
             }
         }
     }
