@@ -169,7 +169,7 @@ public class PJT_Pass : PJTBase
             if (BOUNC_REPEAT)
             {
                 // Repeat mode picks any collider in range, including the unit just hit.
-                unit_target = cols[Random.Range(0, cols.Length)].GetComponent<STG_Unit>();
+                unit_target = cols[Random.Range(0, cols.Length)].GetComponentInParent<STG_Unit>();
                 from_pos    = to_pos;
                 // The new landing point lies within HIT_RANGE of the new target.
                 to_pos      = unit_target.transform.position + (Vector3)Random.insideUnitCircle * HIT_RANGE;
@@ -187,7 +187,7 @@ public class PJT_Pass : PJTBase
                     if (col.gameObject != unit_target.gameObject && !hitted.Contains(col))
                     {
                         hitted.Add(unit_target.gameObject.GetComponent<Collider2D>());
-                        unit_target = col.GetComponent<STG_Unit>();
+                        unit_target = col.GetComponentInParent<STG_Unit>();
                         from_pos    = to_pos;
                         to_pos      = unit_target.transform.position + (Vector3)Random.insideUnitCircle * HIT_RANGE;
                         Launch();
