@@ -69,6 +69,7 @@ public class SaveData_Main
 		SaveList("ob_hero", dic_hero, dynOb);
 		SaveList("ob_ach", dic_ach, dynOb);
 		SaveList("ob_chapter", dic_chapter, dynOb);
+		dynOb.SetKey("list_cp_history", list_cp_history.ConvertAll(h => h.SaveOb()));
 		dynOb.SetKey("open_dic", open_dic);
 		dynOb.SetKey("tut_completed_levels", tut_completed_levels);
 		dynOb.SetKey("game_purchased", game_purchased);
@@ -85,6 +86,13 @@ public class SaveData_Main
 		LoadList("ob_hero", dic_hero, ob);
 		LoadList("ob_ach", dic_ach, ob);
 		LoadList("ob_chapter", dic_chapter, ob);
+		list_cp_history.Clear();
+		foreach (DynOb item in ob.GetKey_List("list_cp_history"))
+		{
+			SaveData_CpHistory history = new SaveData_CpHistory();
+			history.LoadOb(item);
+			list_cp_history.Add(history);
+		}
 		// A missing open_dic falls back to an empty object so callers never see null.
 		open_dic = ob.GetKey_Obj("open_dic");
 		if (open_dic == null)

@@ -32,6 +32,8 @@ public class StartScreenTests : GameTest
         Assert.True(File.Exists(Save("SAVE_MAIN")));
         GlobalObject.self.settings.music_volume = 0.25f;
         GlobalObject.self.Save_Setting();
+        GlobalObject.self.main.list_cp_history.Add(new SaveData_CpHistory { chapter = "BARREN", hero = "HARDCORE", result = true, techs = { "TECH_HARDCORE_METAL" } });
+        GlobalObject.self.Save_Main();
 
         Restart();
         Launch("GooglePlay");
@@ -43,6 +45,8 @@ public class StartScreenTests : GameTest
         Assert.Equal(new[] { 5, 5 }, new[] { "HARDCORE", "PHALANX" }.Select(h => main.dic_hero[h].hero_level));
         Assert.True(main.dic_chapter["BARREN_PHALANX"].unlocked && main.dic_chapter["BARREN_PHALANX"].completed);
         Assert.False(main.dic_chapter.ContainsKey("TEST"));
+        var run = Assert.Single(main.list_cp_history);
+        Assert.Equal(("BARREN", "HARDCORE", true, "TECH_HARDCORE_METAL"), (run.chapter, run.hero, run.result, Assert.Single(run.techs)));
     }
 
     [Fact]
