@@ -38,6 +38,7 @@ public class WeaponActionAOE_EFFECT_SEL : WeaponAction
        
 
         int mask = ConstData.GetLayerMask(wp_data.target_fraction_final);
+        float range = this.range == -1 ? wp_data.aoe_size.value : this.range;
 
         // The shared buffer is cleared so stale colliders from an earlier query cannot remain.
         for (int i = 0; i < cols.Length; i++)
@@ -52,7 +53,7 @@ public class WeaponActionAOE_EFFECT_SEL : WeaponAction
         for (int i = 0; i < num; i++)
         {
             STG_Unit unit = cols[i].GetComponent<STG_Unit>();
-            if (IsMeet(unit))
+            if (unit != null && IsMeet(unit))
             {
                 if (!string.IsNullOrEmpty(effect) && unit.effect_host.GetEffect(effect) != null)
                 {
@@ -438,10 +439,11 @@ public class WeaponActionAOE : WeaponAction
             float damage = cost * dam_mul;
             // Each hit varies by ±20%.
             damage *= UnityEngine.Random.Range(0.8f, 1.2f);
+            Vector3 hit_pos = tar_pos;
             if (!keep_tar_pos)
-                tar_pos = unit.GetBodyCenter();
+                hit_pos = unit.GetBodyCenter();
 
-            sd.Next(this, attacker, unit, from_pos, tar_pos, base_damage * damage);
+            sd.Next(this, attacker, unit, from_pos, hit_pos, base_damage * damage);
             final_trigger_num++;
             if (max_num != -1)
             {
@@ -613,9 +615,8 @@ public class WeaponActionFAN : WeaponActionRING
     {
 
         timer_whole = 0;
-        // Only exactly -1 takes the attack range here, unlike the ring's check for any
-        // non-positive radius.
-        if (radius == -1)
+        // A radius of 0 or less takes the attack range, as in the ring.
+        if (radius <= 0)
         {
             radius = wp_data.attack_range.value;
         }
@@ -664,11 +665,10 @@ public class WeaponActionFAN : WeaponActionRING
             if (target == attacker && !cast_to_self)
                 continue;
 
-            var ang = Vector3.SignedAngle(Vector3.up, target.transform.position - from_pos, Vector3.forward);
-            // Angles are compared without wrap-around, so sectors crossing ±180° miss units past
-            // that line.
-            if (ang > start_angle + angle / 2) continue;
-            if (ang < start_angle - angle / 2) continue;
+            var ang = Mathf.DeltaAngle(start_angle, Vector3.SignedAngle(Vector3.up, target.transform.position - from_pos, Vector3.forward));
+            // The angle from the aim direction wraps around, so a sector may cross ±180°.
+            if (ang > angle / 2) continue;
+            if (ang < -angle / 2) continue;
 
             // Only units within 2 of the current edge are hit, so units left inside are skipped
             // rather than caught up.

@@ -110,17 +110,20 @@ public class StageTests : GameTest
     }
 
     [Fact]
-    public void A_grenade_hurts_the_enemies_on_its_spot_and_none_beyond()
+    public void A_grenade_hurts_the_enemies_around_its_spot_by_their_distance_and_none_beyond()
     {
         StartTestStage();
         var at = (Vector3)STG.self.player_base_pos + new Vector3(0, -20);
         var bug = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at, Fraction.MONSTER);
         var far = STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at + new Vector3(6, 0), Fraction.MONSTER);
+        var sides = new[] { -1.8f, 1.8f }.Select(x => STG.self.CreateUnitFromSD("T_BUG_MELEE_SMALL", at + new Vector3(x, 0), Fraction.MONSTER)).ToArray();
         Engine.Step();
         STG.self.dic_cmd["S_HARDCORE_GRENADE_A"].DoCastCMD(at);
         Engine.Run(10);
         Assert.True(bug.reduced_hp > 0);
         Assert.Equal(0, far.reduced_hp);
+        // Each falls off from the grenade's spot (0.92 at 1.8 of 2.5 ±20%), not from the unit hit before.
+        Assert.All(sides, u => Assert.True(u.reduced_hp > 0.6f * bug.reduced_hp));
     }
 
     [Fact]

@@ -38,5 +38,6 @@ namespace UnityEngine
             return to * t + from * (1f - t);
         }
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+        public static float DeltaAngle(float current, float target) { float d = Repeat(target - current, 360f); return d > 180f ? d - 360f : d; }
     }
 }
