@@ -60,9 +60,9 @@ public class EqCmd_SW : EqCmd {
 		
 		//消耗人口
 		if ( pop_cost.value > 0 ) {
-			// Population is added rather than subtracted here, the opposite sign of the other
-			// commands.
+			// Population is taken up here as in EqCmd.CastCMD_Single, which this method replaces.
 			STG.self.unit_manager.temp_unit_pop += (int)pop_cost.value;
+			STG.self.unit_manager.pop_dirty = true;
 		}
 
 		if ( use_charges ) {
