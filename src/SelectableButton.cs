@@ -205,13 +205,13 @@ public class SelectableButton : MonoBehaviour, IPointerDownHandler, IPointerUpHa
             this.ScrollRectParent.OnDrag(eventData);
         }
 
-        // A drag with the right mouse button is ended at once by sending end-drag and pointer-up
-        // events to itself.
+        // A drag with the right mouse button is ended at once by sending pointer-up and end-drag
+        // events to itself, so the release still ends a drag and is no click.
         if (eventData.button == PointerEventData.InputButton.Right)
         {
             //通过发送事件的方式模拟鼠标拖拽结束以及抬起操作
-            ExecuteEvents.Execute(this.gameObject, eventData, ExecuteEvents.endDragHandler);
             ExecuteEvents.Execute(this.gameObject, eventData, ExecuteEvents.pointerUpHandler);
+            ExecuteEvents.Execute(this.gameObject, eventData, ExecuteEvents.endDragHandler);
         }
     }
 

@@ -38,6 +38,13 @@ public class ProgressTests : GameTest
         // The hero's medals: a new campaign's hero choice, the hero's intro page, a medal pressed.
         Play("call UI_MAIN_Menu.OnBtn_New", "click Barren", "click btn_confirm", "call UI_Hero_Btn_BIG.Btn_Click", "click tab_intro");
         Assert.Equal(new[] { "ACH_HARDCORE_CP_BARREN", "ACH_HARDCORE_LEVEL_3" }, UnityEngine.Object.FindObjectsOfType<HERO_MEDAL_BTN>().Select(m => m.sd_ach.name));
+        // A drag with the right button on a medal is ended at once, as a release and no click.
+        var right = new UnityEngine.EventSystems.PointerEventData(null) { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right };
+        var medal = UnityEngine.Object.FindObjectsOfType<HERO_MEDAL_BTN>().First();
+        medal.OnPointerDown(right);
+        medal.OnBeginDrag(right);
+        medal.OnDrag(right);
+        Assert.DoesNotContain("txt_progress", Program.Screen_());
         Play("call HERO_MEDAL_BTN.OnClick");
         Assert.Contains("txt_name: Barren cleared\ntext txt_des: Complete the Barren chapter.\ntext txt_progress: 1/1", Program.Screen_());
     }
