@@ -240,7 +240,7 @@ public class TutorialTests : GameTest
         Assert.True(Until(() => boxes[0].dead, 60));
         boxes[1].OnDam(100000, false, null, null);
         Assert.True(Until(() => Program.Screen_().Contains("Dialogue box hint"), 10));
-        Until(() => false, 1);
+        Engine.Run(60);
         Assert.Contains("Dialogue box collect (2/4)", Program.Screen_());
         foreach (var (box, count) in boxes.Skip(2).Zip(new[] { "3/4", "Complete" }))
         {
